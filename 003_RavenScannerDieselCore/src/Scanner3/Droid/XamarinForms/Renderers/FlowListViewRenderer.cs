@@ -1,0 +1,29 @@
+using Android;
+using Android.App;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using DLToolkit.Forms.Controls;
+using NLog;
+using TorriTix.UI.XamarinForms.Controls;
+using Scanner3.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Scanner3.Droid.XamarinForms.Renderers
+{
+    public class FlowListViewRenderer : ListViewRenderer
+    {
+
+        /// <summary>
+        /// The base ListViewRenderer gets a ContextThemeWrapper, so the native list takes the style
+        /// with this resource id.
+        /// </summary>
+        public FlowListViewRenderer(Context context)
+           : base(new ContextThemeWrapper(context, 2131689703))
+        {
+        }
+
+    }
+}

@@ -1,0 +1,21 @@
+namespace Raven.ScannerDiesel.Core.Services {
+    using System.Dynamic;
+    using System.Net.Http;
+
+    using Raven.ScannerDiesel.Android;
+
+    public class AtualizacaoService : IService {
+
+        private Aplicativo aplicativo;
+
+        public AtualizacaoService(Aplicativo Aplicativo) {
+            this.aplicativo = Aplicativo;
+        }
+
+        /// <summary>
+        /// The body is empty, so calling this never checks for or fetches an update.
+        /// </summary>
+        public void VerificaAtualizacao() {
+        }
+    }
+}

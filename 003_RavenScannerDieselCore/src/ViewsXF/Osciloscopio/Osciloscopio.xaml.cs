@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls;
+using Raven.ScannerDiesel.XF;
+using DevExpress.Xpo;
+using Raven.ScannerDiesel.Core.ViewsXF.Complementos;
+
+namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+
+    [ViewMapping(typeof(IOsciloscopioView))]
+    public partial class Osciloscopio : XFViewBase, IOsciloscopioView, IXFView, IView
+    {
+        /// <summary>
+        /// Explicit IXFView implementation forwards to the Forms BindingContext, so setting it
+        /// through the interface rebinds this page and its XAML children.
+        /// </summary>
+        object IXFView.BindingContext
+        {
+            get { return base.BindingContext; }
+            set { base.BindingContext = value; }
+        }
+    }
+}

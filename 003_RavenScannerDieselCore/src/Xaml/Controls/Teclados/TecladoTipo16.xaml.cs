@@ -1,0 +1,15 @@
+using Xamarin.Forms.Xaml;
+
+namespace Raven.ScannerDiesel.Core.Xaml.Controls.Teclados
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TecladoTipo16 : BaseTeclado
+    {
+        public TecladoTipo16()
+        {
+            // Builds the keys; each binds KeyPressedCommand from the ancestor BaseTeclado's
+            // binding context.
+            InitializeComponent();
+        }
+    }
+}
