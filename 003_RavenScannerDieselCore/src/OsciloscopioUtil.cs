@@ -1015,7 +1015,7 @@ namespace Raven.ScannerDiesel.Core
                     case OscStartResult.ErroLicenca:
                         bt.ModoOsciloscopio = false;
                         var respsBtErrorLicence = await Aplicativo.Instance.GetPresenter<DialogoConfirmarPresenter>().ShowYesNo(strings.GetString("menu_mensagemOscErroLicenca"));
-                        if (respsBtErrorLicence == RespostaDialogoConfirmacao.Yes)
+                        if (respsBtErrorLicence == RespostaDialogoConfirmacao.Sim)
                         {
                             aplicativo.GetPresenter<SincronizacaoScannerPresenter>().Show();
                         }

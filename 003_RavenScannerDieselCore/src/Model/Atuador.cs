@@ -2,6 +2,7 @@ using Raven.ScannerDiesel.Core.Kernel;
 
 namespace Raven.ScannerDiesel.Core.Model
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     public class Atuador : BaseNotifyPropertyChanged
     {
         private int _Identificador;

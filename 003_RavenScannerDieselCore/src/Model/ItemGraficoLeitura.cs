@@ -10,6 +10,7 @@ using OxyPlot.Annotations;
 
 namespace Raven.ScannerDiesel.Core.Model
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// One live reading shown as its current, minimum and maximum values, plus a rolling line chart
     /// of at most MaxChartPoints samples.

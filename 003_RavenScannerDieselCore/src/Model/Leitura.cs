@@ -4,6 +4,7 @@ using System;
 
 namespace Raven.ScannerDiesel.Core.Model
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Reading of one sensor parameter, with its limits, unit, decimal places and an out-of-range
     /// flag kept in step with the value.

@@ -1,5 +1,4 @@
 using NLog;
-using Raven.ScannerDiesel.Core.Extensions;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
 using Raven.ScannerDiesel.Core.ViewsXF;
@@ -155,7 +154,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                     }
                     logger.Info("Verificando modo Bootloader");
                     ping = await bt.Protocolo.PingAsync();
-                    if (ping == PingResult.Desconectou)
+                    if (ping == PingResult.ErroBT)
                     {
                         logger.Warn("Não foi possível verificar o modo bootloader. Ocorreu um erro com o bluetooth");
                         await MostrarMensagemEFechar("atualizacaoFirmware_erroAtualizar");
@@ -289,7 +288,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                 return true;
             }
             // Erro ao iniciar modo bootloader
-            if (resultado == IniciaModoBootloaderResult.Erro)
+            if (resultado == IniciaModoBootloaderResult.ErroBt)
             {
                 logger.Warn("Não foi possível iniciar o modo bootloader. Ocorreu um erro com o bluetooth");
                 await MostrarMensagemEFechar("atualizacaoFirmware_erroAtualizar");
@@ -616,7 +615,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                     var strings = Aplicativo.GetService<IStringsService>();
 
                     var resultado = await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowYesNo(strings.GetString("atualizacaoFirmware_atualizacaoNecessaria"));
-                    if (resultado == RespostaDialogoConfirmacao.Yes)
+                    if (resultado == RespostaDialogoConfirmacao.Sim)
                         await Show();
                 }
                 return ret;
@@ -631,7 +630,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                     var strings = Aplicativo.GetService<IStringsService>();
 
                     var resultado = await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowYesNo(strings.GetString("atualizacaoFirmware_atualizacaoNecessaria"));
-                    if (resultado == RespostaDialogoConfirmacao.Yes)
+                    if (resultado == RespostaDialogoConfirmacao.Sim)
                         await Show();
                 }
                 return ret;

@@ -123,6 +123,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public Montadora MontadoraSelecionada
         {
             get { return _MontadoraSelecionada; }
+            set { ChangeProperty(ref _MontadoraSelecionada, value); }
         }
 
         private List<string> _Modelos;

@@ -1,13 +1,8 @@
 using DevExpress.Xpo;
-using Raven.ScannerDiesel.Core.Auth;
-using Raven.ScannerDiesel.Core.SAAF;
 using Raven.ScannerDiesel.Core.ViewsXF;
-using Raven.Desire.XPBase;
 using Raven.ScannerDiesel.Core.Util;
-using Raven.ScannerDiesel.Core.Dao;
 using Raven.ScannerDiesel.Dados;
 using NLog;
-using Raven.ScannerDiesel.Core.Util.XF;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,14 +6,11 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Plugin.FilePicker;
 using Raven.ScannerDiesel.Core.DebugMode;
-using Raven.ScannerDiesel.Core.FormatDataConverter;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Presenter.Conectar;
 using Raven.ScannerDiesel.Core.Presenter.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.Services.Acesso;
-using Raven.ScannerDiesel.Core.Services.PCM.Sistemas;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Dados;
 using Raven.ScannerDiesel.Dados.Estatisticas;
@@ -476,6 +473,18 @@ namespace Raven.ScannerDiesel.Core.Presenter
 	        // VerificaAtualizacoes runs on a worker thread, and the appearance handler waits for
 	        // it before releasing the lock.
 	        await Task.Factory.StartNew(VerificaAtualizacoes);
+        }
+
+        /// <summary>
+        /// Pergunta ao atualizador se há versão nova; só uma resposta sem erro encerra as
+        /// verificações, e o aviso aparece no menu e na barra de status.
+        /// </summary>
+        private void VerificaAtualizacoes()
+        {
+            var status = Aplicativo.GetService<IAtualizadorService>().VerificaAtualizacao(false).Result;
+            atualizacaoVerificada = status != StatusAtualizacao.ErroVerificacao;
+            AvisoAtualizacao = status == StatusAtualizacao.AtualizacaoDisponivel;
+            Aplicativo.GetPresenter<BarraDeStatusPresenter>().AvisoAtualizacao = AvisoAtualizacao;
         }
 
         /// <summary>

@@ -2,9 +2,7 @@ using Raven.ScannerDiesel.Core.Kernel;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Model.RelatorioGeral;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
-using Raven.ScannerDiesel.Core.Presenter.Provider;
 using Raven.ScannerDiesel.Core.Presenter.Testes;
-using Raven.ScannerDiesel.Core.Relatorios;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
 using Raven.ScannerDiesel.Core.ViewsXF;
@@ -180,7 +178,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                 if (resultados[tipo] == ResultadoVerificacao.ErroConectar)
                     s.Status = StatusSistema.ErroConectar;
                 else
-                    s.Status = falhasPorTipo[tipo].Count > 0 ? StatusSistema.ErroFalhas : StatusSistema.Ok;
+                    s.Status = falhasPorTipo[tipo].Count > 0 ? StatusSistema.FalhasEncontradas : StatusSistema.SemFalhas;
 
                 s.Falhas = falhasPorTipo[tipo];
                 relatorio.Add(s);

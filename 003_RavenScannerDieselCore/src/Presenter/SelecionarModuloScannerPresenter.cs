@@ -90,8 +90,8 @@ namespace Raven.ScannerDiesel.Core.Presenter
             var service = Aplicativo.GetService<BluetoothService>();
             var resultado = await service.ParearAsync(scanner);
             await aguarde.Close();
-            await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowOk(strings.GetString(resultado == ParearScannerResult.Sucesso ? "selecionarModuloScanner_msgOk" : "selecionarModuloScanner_msgErro"));
-            if (resultado == ParearScannerResult.Sucesso)
+            await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowOk(strings.GetString(resultado == ParearScannerResult.Ok ? "selecionarModuloScanner_msgOk" : "selecionarModuloScanner_msgErro"));
+            if (resultado == ParearScannerResult.Ok)
             {
                 var settings = Aplicativo.GetService<SettingsService>();
                 // The serial and address are saved only after a successful pairing.
@@ -128,7 +128,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
             var retScanners = new Result<IList<IScanner>>();
             var ret = await bt.ListarScannersAsync(retScanners);
             Aplicativo.Trace();
-            if (ret == ListarScannersResult.Sucesso)
+            if (ret == ListarScannersResult.Ok)
             {
                 var scanner3 = Aplicativo.GetService<SettingsService>().App == TipoApp.Scanner3;
                 Aplicativo.Trace();

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using NLog;
-using Raven.ScannerDiesel.App.Component.Dialog;
-using Raven.ScannerDiesel.App.Component.ProgressDialog;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Conectar;
 using Raven.ScannerDiesel.Core.Services;

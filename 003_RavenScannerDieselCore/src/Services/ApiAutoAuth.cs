@@ -1,7 +1,5 @@
-using Core;
 using NLog;
 using Newtonsoft.Json.Linq;
-using Raven.ScannerDiesel.Core.Models;
 using Raven.ScannerDiesel.Core.Presenter.Stellantis;
 using System;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Raven.ScannerDiesel.Core.Model.CentralDoCliente;
-using Raven.ScannerDiesel.Repository;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

@@ -1,4 +1,3 @@
-using Core;
 using NLog;
 using Newtonsoft.Json.Linq;
 using Raven.ScannerDiesel.Core.Presenter.Stellantis;
@@ -229,7 +228,7 @@ namespace Raven.ScannerDiesel.Core.Services
 					{
 						LastError = response.Content;
 					}
-					return new ApiResponse(response.StatusCode, respObj.Value<string>("result"));
+					return new ApiResponse((HttpStatusCode)response.StatusCode, respObj.Value<string>("result"));
 				}
 			}
 			catch (System.Exception ex)
@@ -258,7 +257,7 @@ namespace Raven.ScannerDiesel.Core.Services
 					{
 						LastError = response.Content;
 					}
-					return new ApiResponse(response.StatusCode, respObj.Value<string>("result"));
+					return new ApiResponse((HttpStatusCode)response.StatusCode, respObj.Value<string>("result"));
 				}
 			}
 			catch (System.Exception ex)

@@ -2,7 +2,6 @@ namespace Raven.ScannerDiesel.Core.Services {
     using System.Dynamic;
     using System.Net.Http;
 
-    using Raven.ScannerDiesel.Android;
 
     public class AtualizacaoService : IService {
 

@@ -1,7 +1,6 @@
 namespace Raven.ScannerDiesel.Core.Services {
     using System;
 
-    using Raven.ScannerDiesel.Android;
 
     [ServiceMapping(typeof(BluetoothEventsService))]
     public class BluetoothEventsService : IService {

@@ -9,9 +9,11 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
+using Java.Nio;
 
 namespace Raven.ScannerDiesel.Core.Services
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     public abstract class BluetoothService : IService
     {
         private static readonly Logger logger = LogManager.GetLogger(typeof(BluetoothService).FullName);
@@ -355,13 +357,13 @@ namespace Raven.ScannerDiesel.Core.Services
         public async Task VerificarStatusLiberacaoAsync()
         {
             var otto = new Result<DadosLiberacao>();
-            var ottoRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.OTTO, otto);
+            var ottoRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.Otto, otto);
 
             var dieselLeve = new Result<DadosLiberacao>();
-            var dieselLeveRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.NEXX_Diesel_Leve, dieselLeve);
+            var dieselLeveRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.DieselLeve, dieselLeve);
 
             var dieselPesado = new Result<DadosLiberacao>();
-            var dieselPesadoRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.NEXX_Diesel_Pesado, dieselPesado);
+            var dieselPesadoRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.DieselPesado, dieselPesado);
 
             var osciloscopio = new Result<DadosLiberacao>();
             var osciloscopioRes = await Protocolo.LicencaDataCheck((int)SistemaLiberacao.Osciloscopio, osciloscopio);

@@ -2,7 +2,6 @@ namespace Raven.ScannerDiesel.Core.Services {
     using System;
     using System.Collections.Concurrent;
 
-    using Raven.ScannerDiesel.Android;
 
     using Xamarin.Forms;
 

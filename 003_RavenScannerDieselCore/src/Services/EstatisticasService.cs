@@ -78,7 +78,7 @@ namespace Raven.ScannerDiesel.Core.Services
         /// Returns the new row's Oid, which callers pass on to RegistraTempo and RegistraUsoAjuste
         /// to link to this session.
         /// </summary>
-        public Guid RegistraUsoSistema(string Sistema, DateTime DataAtualizacao, int Status, string DadosECU, string VIN, string DiagIdx, string EcuID, string SoftECU, Modelo Modelo, bool RelatorioFalhas)
+        public Guid RegistraUsoSistema(string Sistema, DateTime DataAtualizacao, int Status, string DadosECU = null, string VIN = null, string DiagIdx = null, string EcuID = null, string SoftECU = null, Modelo Modelo = null, bool RelatorioFalhas = false)
         {
             var s = app.GetService<SettingsService>();
             using (var uow = new UnitOfWork(app.Database.UserDataLayer))

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using DevExpress.Xpo;
 using NLog;
-using Raven.ScannerDiesel.Core.Exceptions;
-using Raven.ScannerDiesel.Core.Persistence.Repository;
 using Raven.ScannerDiesel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Services

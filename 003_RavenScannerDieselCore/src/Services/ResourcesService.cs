@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using Raven.ScannerDiesel.Core.Services.Resources;
-using Raven.ScannerDiesel.Repository;
 using System.Runtime.CompilerServices;
-using Raven.ScannerDiesel.Core.Tools;
 using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.Services

@@ -6,6 +6,7 @@ namespace Raven.ScannerDiesel.Core.Services
     public enum TipoApp
     {
         ScannerDiesel = 0,
-        Scanner3 = 1
+        Scanner3 = 1,
+        Otto = 2
     }
 }

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {

@@ -1,4 +1,4 @@
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {
@@ -18,7 +18,7 @@ namespace Raven.ScannerDiesel.Core.Simulador
         private readonly bool valorScanner;
         private readonly int casasDecimais;
 
-        public AjusteSimulacaoMudaValor(SimuladorBluetooth bt, string Identificador, int Tipo, string Texto, string TextoExplicativo, int Unidade, int ValorAtual, int ValorMinimo, int ValorMaximo, int Incremento, bool NotificarMudanca, bool ValorScanner, int CasasDecimais) : this(bt, DadosScanner.EnumAjustes[Identificador], Tipo, DadosScanner.EnumTextos[Texto], DadosScanner.EnumTextos[TextoExplicativo], Unidade, ValorAtual, ValorMinimo, ValorMaximo, Incremento, NotificarMudanca, ValorScanner, CasasDecimais)
+        public AjusteSimulacaoMudaValor(SimuladorBluetooth bt, string Identificador, int Tipo, string Texto, string TextoExplicativo, int Unidade, int ValorAtual, int ValorMinimo, int ValorMaximo, int Incremento, bool NotificarMudanca = false, bool ValorScanner = false, int CasasDecimais = 0) : this(bt, DadosScanner.EnumAjustes[Identificador], Tipo, DadosScanner.EnumTextos[Texto], DadosScanner.EnumTextos[TextoExplicativo], Unidade, ValorAtual, ValorMinimo, ValorMaximo, Incremento, NotificarMudanca, ValorScanner, CasasDecimais)
         {
 
         }

@@ -1,4 +1,4 @@
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {

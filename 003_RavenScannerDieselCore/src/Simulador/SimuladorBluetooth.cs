@@ -4,9 +4,10 @@ using System.Threading.Tasks;
 using NLog;
 using Raven.Constantes.BluetoothCore;
 using Raven.ScannerDiesel.Core.DebugMode;
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Simulador.Osciloscopio;
+using Java.Nio;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {

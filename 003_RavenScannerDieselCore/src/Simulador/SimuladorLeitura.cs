@@ -1,5 +1,5 @@
 using System;
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {

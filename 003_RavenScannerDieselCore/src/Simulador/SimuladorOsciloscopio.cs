@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using AltBlueProto.Com;
 using Raven.ScannerDiesel.Core.Simulador.Osciloscopio;
 
 namespace Raven.ScannerDiesel.Core.Simulador {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Timers;
-using Raven.ScannerDiesel.Core.Kernel.Dados;
+using static Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Raven.ScannerDiesel.Core.Simulador
 {
@@ -39,6 +39,29 @@ namespace Raven.ScannerDiesel.Core.Simulador
             // Active readings are reported every 200 ms while any reading is active.
             timerLeitura = new Timer(200);
             timerLeitura.Elapsed += timerLeitura_Elapsed;
+            AdicionarAjustesDebug();
+        }
+
+        /// <summary>
+        /// Every simulated system also offers the [AjusteDebug] scripts of Simulador/Ajustes. Each
+        /// gets the link and the id of its EnumAjuste, or else the next free adjustment id; in
+        /// debug mode its name becomes the adjustment's description.
+        /// </summary>
+        private void AdicionarAjustesDebug()
+        {
+            var proximoId = DadosScanner.EnumAjustes.Values.Max();
+            var descricoes = new Dictionary<string, string>();
+            foreach (var tipo in typeof(SistemaBase).Assembly.GetTypes().Where(t => t.IsDefined(typeof(Ajustes.AjusteDebugAttribute), false)).OrderBy(t => t.Name))
+            {
+                var atributo = (Ajustes.AjusteDebugAttribute)tipo.GetCustomAttributes(typeof(Ajustes.AjusteDebugAttribute), false)[0];
+                var ajuste = (AjusteSimulacao)Activator.CreateInstance(tipo);
+                ajuste.bt = bt;
+                ajuste.Identificador = atributo.EnumAjuste != null ? DadosScanner.EnumAjustes[atributo.EnumAjuste] : ++proximoId;
+                descricoes[DadosScanner.GetDescricaoAjuste(ajuste.Identificador)] = atributo.Nome;
+                AdicionarAjuste(ajuste);
+            }
+            if (Aplicativo.Instance.DebugMode)
+                Aplicativo.Instance.GetService<Services.IStringsService>().SetOverride(descricoes);
         }
 
         public string Recursos
@@ -186,7 +209,7 @@ namespace Raven.ScannerDiesel.Core.Simulador
                 bt.ComandoRecebido("CfgLeitura", "Erro_01");
                 return;
             }
-            if (Modo == ModoCfgLeitura.Desativa)
+            if (Modo == ModoCfgLeitura.Desativar)
             {
                 leitura.Desativar();
             }
@@ -210,7 +233,7 @@ namespace Raven.ScannerDiesel.Core.Simulador
             {
                 // Each reading gets its own CfgLeitura reply, so the injected Erro_01 can also hit
                 // here, and "CfgLeituraAll OK" follows anyway.
-                CfgLeitura(k.Key, Ativar ? ModoCfgLeitura.Continuamente : ModoCfgLeitura.Desativa);
+                CfgLeitura(k.Key, Ativar ? ModoCfgLeitura.Ativar : ModoCfgLeitura.Desativar);
             }
             bt.ComandoRecebido("CfgLeituraAll", "OK");
         }

@@ -266,7 +266,7 @@ namespace Raven.ScannerDiesel.Core.Util
 
                     // On legacy Scanner_Diesel hardware, an unknown system shows the hardware
                     // error instead of "system does not exist".
-                    if (settings.App == AppScope.Scanner_Diesel && FirmwareVersion.HardwareLegado)
+                    if (settings.App == TipoApp.ScannerDiesel && FirmwareVersion.HardwareLegado)
                     {
                         await MostrarErroHardware();
 
@@ -291,7 +291,7 @@ namespace Raven.ScannerDiesel.Core.Util
 
                     SettingsService settingsService = Aplicativo.GetService<SettingsService>();
 
-                    if (settingsService.App == AppScope.Scanner_Diesel)
+                    if (settingsService.App == TipoApp.ScannerDiesel)
                     {
                         Sistema sistemaPrincipal = sistemaSelecionado;
 
@@ -370,7 +370,7 @@ namespace Raven.ScannerDiesel.Core.Util
 
                     await mensagem.Close();
 
-                    if (Aplicativo.GetService<SettingsService>().App == AppScope.Scanner_Diesel)
+                    if (Aplicativo.GetService<SettingsService>().App == TipoApp.ScannerDiesel)
                     {
                         Sistema sistemaPrincipal = sistemaSelecionado;
 
@@ -406,9 +406,9 @@ namespace Raven.ScannerDiesel.Core.Util
         {
             switch (await bt.Protocolo.IniciaFirmwareSistema(sistemaSelecionado))
             {
-                case IniciaFirmwareSistemaResult.ErroArquivoInvalido:
-                case IniciaFirmwareSistemaResult.ErroConectarCodificacao:
-                case IniciaFirmwareSistemaResult.ErroInterno:
+                case IniciaFirmwareSistemaResult.ErroBT:
+                case IniciaFirmwareSistemaResult.ErroInstalandoFirmware:
+                case IniciaFirmwareSistemaResult.ErroExecutarSistema:
                     await mensagem.Close();
 
                     await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowOk(strings.GetString("conectar_ErroGenerico"));
@@ -426,7 +426,7 @@ namespace Raven.ScannerDiesel.Core.Util
         {
             SettingsService settingsService = Aplicativo.Instance.GetService<SettingsService>();
 
-            if (settingsService.App == AppScope.Scanner_Diesel && codigoSistemaSelecionado == null && FirmwareVersion.HardwareLegado)
+            if (settingsService.App == TipoApp.ScannerDiesel && codigoSistemaSelecionado == null && FirmwareVersion.HardwareLegado)
             {
                 // Keeps the connecting dialog visible for 3 s before it closes and the hardware
                 // error appears.

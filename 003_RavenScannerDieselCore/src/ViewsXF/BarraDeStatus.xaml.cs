@@ -1,5 +1,3 @@
-using Raven.ScannerDiesel.Core.Interfaces.Views;
-using Raven.ScannerDiesel.Core.Xaml.Attributes;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

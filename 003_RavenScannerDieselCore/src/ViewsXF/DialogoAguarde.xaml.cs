@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Raven.ScannerDiesel.Core.Views;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF

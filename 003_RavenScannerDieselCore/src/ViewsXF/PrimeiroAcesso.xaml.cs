@@ -1,8 +1,3 @@
-using ExtendedXpoProvider.Core.Views;
-using Raven.ScannerDiesel.Core.ViewModels;
-using Raven.ScannerDiesel.Core.Xaml.CrossPlatformAdapters;
-using Raven.ScannerDiesel.Core.XFCore.Views;
-using Raven.ScannerDiesel.XFCore.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,6 @@
 using System.Dynamic;
 using DevExpress.Xpo.Metadata;
 using Raven.ScannerDiesel.Core.Model;
-using Raven.ScannerDiesel.Core.Utils;
-using Raven.ScannerDiesel.Core.XF;
 using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF

@@ -1,6 +1,3 @@
-using Raven.ScannerDiesel.Core.ModelsXF;
-using Raven.ScannerDiesel.Core.ViewModelsXF;
-using Raven.ScannerDiesel.XF.Mvvm;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using NLog;
-using NLog.Fluent;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF

@@ -5,6 +5,7 @@ namespace Raven.ScannerDiesel.Core.Model.Osciloscopio
     /// </summary>
     public enum AutoSetTipo
     {
+        Nenhum = 0,
         Generico = 1,
         Pinca = 2,
         TesteCompressao = 3

@@ -5,6 +5,7 @@ using Raven.ScannerDiesel.Core.Model.Conectar;
 
 namespace Raven.ScannerDiesel.Core.Model.TelasPersonalizadasAjustes
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Initial requirement check for one reading, holding a status string key that is OK or NOK.
     /// </summary>

@@ -9,8 +9,6 @@ using System.Timers;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
-using Raven.ScannerDiesel.Core.Services.Bluetooth.ArquivosProtocolo;
-using Raven.ScannerDiesel.Core.Services.Bluetooth.Comandos.Dados;
 using Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao;
 using Xamarin.Forms;
 
@@ -106,7 +104,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao
 		{
             Aplicativo.GetService<BluetoothEventsService>().ModoOperacaoChanged -= BluetoothEvents_ModoOperacaoChanged;
             if (IrParaInformacoes)
-                return Aplicativo.GetPresenter<Configuracoes.InformacoesSistemaPresenter>().Show(CanVoltarMenu: true);
+                return Aplicativo.GetPresenter<Configuracoes.InformacoesSistemaPresenter>().Show(VoltarParaMenu: true);
 
             return Aplicativo.GetPresenter<MenuAtualizacaoLiberacaoPresenter>().Show();
 

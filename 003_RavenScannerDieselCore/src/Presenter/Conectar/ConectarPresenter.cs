@@ -1,6 +1,5 @@
 using NLog;
 using Raven.ScannerDiesel.Core.DebugMode;
-using Raven.ScannerDiesel.Core.Extensions;
 using Raven.ScannerDiesel.Core.Helpers;
 using Raven.ScannerDiesel.Core.Kernel;
 using Raven.ScannerDiesel.Core.Model;

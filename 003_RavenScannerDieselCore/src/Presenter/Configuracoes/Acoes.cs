@@ -247,13 +247,13 @@ namespace Raven.ScannerDiesel.Core.Presenter.Configuracoes
                     // On legacy hardware any result other than Erro ends the test with a hardware
                     // error; the second argument is "10" followed by the bootloader version as two
                     // hex digits.
-                    if (result != AutoTesteResult.Erro && FirmwareVersion.HardwareLegado)
+                    if (result != AutoTesteResult.ErroBT && FirmwareVersion.HardwareLegado)
                     {
                         await Aplicativo.GetPresenter<DialogoConfirmarPresenter>().ShowOk(strings.GetString("autoTeste_erroHardware", "10" + ((int)bt.VersaoFirmware.Bootloader).ToHexString(2)));
                         return;
                     }
 
-                    if (Aplicativo.GetService<SettingsService>().App == AppType.DieselV2)
+                    if (Aplicativo.GetService<SettingsService>().App == TipoApp.Scanner3)
                     {
                         // Same tipo/codigo pair that gets its own sync and battery messages below;
                         // for DieselV2 it is turned into a pass before the result is checked.
@@ -321,7 +321,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Configuracoes
 
                     // Only the plain Erro result breaks out to the generic connection message; any
                     // other unhandled result loops and runs the self-test again.
-                    if (result == AutoTesteResult.Erro)
+                    if (result == AutoTesteResult.ErroBT)
                     {
                         break;
                     }

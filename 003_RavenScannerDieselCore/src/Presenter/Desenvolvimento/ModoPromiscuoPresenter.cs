@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Desenvolvimento
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     public class ModoPromiscuoPresenter : BaseXFPresenter<IModoPromiscuoView>
     {
         private static readonly NLog.Logger logger = NLog.LogManager.GetLogger(typeof(ModoPromiscuoPresenter).FullName);

@@ -1,12 +1,10 @@
 #region Imports
 
-using Raven.ScannerDiesel.Core.Interface.Osciloscopio;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;
 using Raven.ScannerDiesel.Core.Helpers;
 using Raven.ScannerDiesel.Core.Model;
 using System.Threading.Tasks;
-using Raven.ScannerDiesel.Core.Resx;
 
 #endregion
 

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using NLog;
-using Raven.ScannerDiesel.Core.ViewModel;
 using Plugin;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;

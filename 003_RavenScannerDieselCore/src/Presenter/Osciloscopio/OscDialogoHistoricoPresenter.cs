@@ -5,7 +5,6 @@ using NLog;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;
-using Raven.ScannerDiesel.Core.ViewsXF.Scanner;
 using Raven.ScannerDiesel.Core.Services;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio

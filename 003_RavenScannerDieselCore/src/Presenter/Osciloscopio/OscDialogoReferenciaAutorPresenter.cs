@@ -6,7 +6,6 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
 
     using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;
     using Raven.ScannerDiesel.Core.Services;
-    using Raven.ScannerDiesel.Core.Model.Veiculos;
     using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 
     /// <summary>

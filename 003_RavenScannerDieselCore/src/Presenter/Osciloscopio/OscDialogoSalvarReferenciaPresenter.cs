@@ -3,7 +3,6 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
     using DevExpress.Xpo;
     using DevExpress.Data.Filtering;
 
-    using Raven.ScannerDiesel.Dados.Icones;
     using Raven.ScannerDiesel.Core.Model.Osciloscopio;
     using Raven.ScannerDiesel.Core.Services;
     using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;

@@ -1,5 +1,6 @@
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
+using Java.Nio;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio;
 using System;
 using System.IO;

@@ -1,5 +1,6 @@
 using System;
 using Android.Graphics;
+using Java.Nio;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
@@ -13,6 +14,7 @@ using System.Threading.Tasks;
 using System.IO;
 
 using File = System.IO.File;
+using Referencia = Raven.ScannerDiesel.Core.Model.Osciloscopio.Referencia;
 using System.Collections.ObjectModel;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
@@ -999,7 +1001,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
                 IStringsService StringService = Aplicativo.GetService<IStringsService>();
 
                 this.dlgOscAutoSet = Aplicativo.GetPresenter<OscDialogoAutoSetPresenter>();
-                await dlgOscAutoSet.Show(requerRun: true);
+                await dlgOscAutoSet.Show(WaitForClose: true);
 
                 AutoSetTipo tipo = this.dlgOscAutoSet.Tipo;
 

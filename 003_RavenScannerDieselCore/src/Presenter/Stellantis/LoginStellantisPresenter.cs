@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.Services.Protocolo;
 using Raven.ScannerDiesel.Core.ViewsXF.Stellantis;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Stellantis

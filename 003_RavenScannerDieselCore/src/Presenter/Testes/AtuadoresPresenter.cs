@@ -58,7 +58,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
 
                 // The engine state is read only when switching an actuator on whose mode requires
                 // the engine on or off; switching off, or a Normal mode actuator, skips the check.
-                if (atuadorAtivo == null && atuador.Modo != ModoAtuador.Normal)
+                if (atuadorAtivo == null && atuador.Modo != ModoAtuador.TantoFaz)
                 {
                     bool motorLigado = false;
                     bool doneLeitura = false;

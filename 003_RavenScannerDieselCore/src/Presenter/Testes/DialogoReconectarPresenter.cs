@@ -1,5 +1,3 @@
-using DLToolkit.Forms.Controls;
-using iTextSharp.text;
 using Java.Nio;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;

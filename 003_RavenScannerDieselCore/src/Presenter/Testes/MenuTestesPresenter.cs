@@ -1,13 +1,11 @@
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
-using Raven.ScannerDiesel.Core.Presenter.Testes.Atuadores;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado;
-using Raven.ScannerDiesel.Core.Presenter.Testes.CodigoECU;
-using Raven.ScannerDiesel.Core.Presenter.Testes.Falhas;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
 using Raven.ScannerDiesel.Core.ViewsXF.Testes;
 using Raven.ScannerDiesel.DebugMode;
+using Raven.ScannerDiesel.Dados;
 using System;
 using System.Diagnostics;
 using System.Text;
@@ -279,7 +277,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
         #endregion
 
         // detecta evento de desconexão pelo firmware
-        private void OnURCDesconectou(global::Raven.ScannerDiesel.Core.Services.ComandosBluetooth Comando, string ComandoStr, string Argumentos, Core.Util.ByteBuffer Dados)
+        private void OnURCDesconectou(global::Raven.ScannerDiesel.Core.Services.ComandosBluetooth Comando, string ComandoStr, string Argumentos, Java.Nio.ByteBuffer Dados)
         {
             // atenção: apesar de a URC chamar se BtDesconectou, foi necessário incluir a string Desconectou (sem o BT)
             // para tratar o retorno do Simulador ELM (usado pela equipe de desenvolvimento)

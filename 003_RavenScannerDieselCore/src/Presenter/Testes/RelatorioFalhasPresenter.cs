@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Raven.ScannerDiesel.Core.Dados;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Dados;
-using Raven.ScannerDiesel.Core.Relatorios;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
 using Raven.ScannerDiesel.Core.ViewsXF.Testes;

@@ -7,7 +7,6 @@ using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Dados;
-using Raven.ScannerDiesel.System;
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,10 +1,6 @@
 using Android.Content;
 using Android.OS;
-using Android.Util;
-using Java.Security;
 using Java.Util;
-using Javax.Crypto;
-using Javax.Crypto.Spec;
 using Scanner3.Droid;
 
 namespace Scanner3.Droid

@@ -406,7 +406,9 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
         ErroHardwareNaoInstalado = 4,
         ErroLicenca = 5,
         OsciloscopioInicializado = 6,
-        NaoSuportado = 7
+        NaoSuportado = 7,
+        OsciloscopioInicializadoComPonteiro = 8,
+        OsciloscopioInicializadoSemPonteiro = 9
     }
 
     public enum OscStopResult
@@ -465,7 +467,8 @@ namespace Raven.ScannerDiesel.Core.Services
                 "Ping_Normal",
                 "Ping_Boot",
                 "Ping_Main",
-                "Ping_Sist"
+                "Ping_Sist",
+                "Ping_OCS"
             }
         )]
         Ping = 1,

@@ -1,17 +1,17 @@
 using Raven.ScannerDiesel.Core.Kernel;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter;
-using Raven.ScannerDiesel.Models;
-using Raven.ScannerDiesel.Plataform;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Java.Nio;
 
 namespace Raven.ScannerDiesel.Core.Services.Bluetooth
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Collects freeze-frame readings for one fault. The completion source finishes only once, so
     /// each instance serves a single Executar call.
@@ -39,8 +39,8 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
         {
             this.bt = bt;
             this.falha = falha;
-            bt.AddHandler(Bluetooth.ComandosBluetooth.Ajuste, OnAjuste);
-            bt.AddHandler(Bluetooth.ComandosBluetooth.AjusteIniciar, OnAjusteIniciar);
+            bt.AddHandler(ComandosBluetooth.Ajuste, OnAjuste);
+            bt.AddHandler(ComandosBluetooth.AjusteIniciar, OnAjusteIniciar);
 
             timer.Elapsed += Timer_Elapsed;
         }
@@ -83,11 +83,11 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
 
         public void Dispose()
         {
-            bt.RemoveHandler(Bluetooth.ComandosBluetooth.Ajuste, OnAjuste);
-            bt.RemoveHandler(Bluetooth.ComandosBluetooth.AjusteIniciar, OnAjusteIniciar);
+            bt.RemoveHandler(ComandosBluetooth.Ajuste, OnAjuste);
+            bt.RemoveHandler(ComandosBluetooth.AjusteIniciar, OnAjusteIniciar);
         }
 
-        private void OnAjuste(Bluetooth.ComandosBluetooth Comando, string ComandoStr, string Argumentos, ByteBuffer Dados)
+        private void OnAjuste(ComandosBluetooth Comando, string ComandoStr, string Argumentos, ByteBuffer Dados)
         {
             if (Argumentos.StartsWith("EnviarFalhaFreezeFrame"))
             {
@@ -170,7 +170,7 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
             }
         }
 
-        private void OnAjusteIniciar(Bluetooth.ComandosBluetooth Comando, string ComandoStr, string Argumentos, ByteBuffer Dados)
+        private void OnAjusteIniciar(ComandosBluetooth Comando, string ComandoStr, string Argumentos, ByteBuffer Dados)
         {
             timer.Start();
         }

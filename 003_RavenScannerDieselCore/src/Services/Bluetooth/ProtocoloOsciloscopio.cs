@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Java.Nio;
-using Raven.ScannerDiesel.Core.Textos;
 
 namespace Raven.ScannerDiesel.Core.Services.Bluetooth
 {

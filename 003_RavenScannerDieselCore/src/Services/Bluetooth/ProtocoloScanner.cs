@@ -300,17 +300,17 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
     public ConectarResult ParseConectarCommand(string a, Result<FuncoesSuportadas> funcoes)
     {
       // Success replies look like "OK_abcde", where each character turns on one function when it
-      // is '1'. "OK_10100" adds Osciloscopio and LogDados. The flags are ORed into funcoes.Value,
+      // is '1'. "OK_10100" adds Leitura and Atuador. The flags are ORed into funcoes.Value,
       // so bits set earlier are kept. Fewer than five flag characters make the indexing throw.
       // "Erro_01" to "Erro_05" map to specific results, and anything else gives ErroBT.
       string[] args = a.Split('_');
       if (args[0] == "OK")
       {
-        funcoes.Value |= (args[1][0] == '1' ? FuncoesSuportadas.Osciloscopio : 0);
-        funcoes.Value |= (args[1][1] == '1' ? FuncoesSuportadas.Firewall : 0);
-        funcoes.Value |= (args[1][2] == '1' ? FuncoesSuportadas.LogDados : 0);
-        funcoes.Value |= (args[1][3] == '1' ? FuncoesSuportadas.WiFi : 0);
-        funcoes.Value |= (args[1][4] == '1' ? FuncoesSuportadas.Metrica : 0);
+        funcoes.Value |= (args[1][0] == '1' ? FuncoesSuportadas.Leitura : 0);
+        funcoes.Value |= (args[1][1] == '1' ? FuncoesSuportadas.CodigoECU : 0);
+        funcoes.Value |= (args[1][2] == '1' ? FuncoesSuportadas.Atuador : 0);
+        funcoes.Value |= (args[1][3] == '1' ? FuncoesSuportadas.Avancado : 0);
+        funcoes.Value |= (args[1][4] == '1' ? FuncoesSuportadas.Falha : 0);
         return ConectarResult.Ok;
       }
       else if (args[0] == "Erro")
@@ -2122,11 +2122,11 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
         string[] args = a.Split('_');
         if (args[0] == "ON")
         {
-          funcoes.Value |= (args[1][0] == '1' ? FuncoesSuportadas.Osciloscopio : 0);
-          funcoes.Value |= (args[1][1] == '1' ? FuncoesSuportadas.Firewall : 0);
-          funcoes.Value |= (args[1][2] == '1' ? FuncoesSuportadas.LogDados : 0);
-          funcoes.Value |= (args[1][3] == '1' ? FuncoesSuportadas.WiFi : 0);
-          funcoes.Value |= (args[1][4] == '1' ? FuncoesSuportadas.Metrica : 0);
+          funcoes.Value |= (args[1][0] == '1' ? FuncoesSuportadas.Leitura : 0);
+          funcoes.Value |= (args[1][1] == '1' ? FuncoesSuportadas.CodigoECU : 0);
+          funcoes.Value |= (args[1][2] == '1' ? FuncoesSuportadas.Atuador : 0);
+          funcoes.Value |= (args[1][3] == '1' ? FuncoesSuportadas.Avancado : 0);
+          funcoes.Value |= (args[1][4] == '1' ? FuncoesSuportadas.Falha : 0);
           ret = PromiscuoConectarResult.PromiscuoOn;
           btService.SistemaConectado = true;
         }

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Raven.ScannerDiesel.Core.Extensions;
 using System;
 using System.Linq;
 using System.Text;

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using Raven.ScannerDiesel.Core.ScannerDevice;
-using Raven.ScannerDiesel.Core.Services.Local;
 
 namespace Raven.ScannerDiesel.Core.Services.Resources
 {

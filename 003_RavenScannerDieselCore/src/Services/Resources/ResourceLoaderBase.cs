@@ -1,7 +1,5 @@
 using LiteDB;
 using Raven.ScannerDiesel.Core.Services.Resources;
-using Raven.ScannerDiesel.Models;
-using Raven.ScannerDiesel.Plataform;
 using System;
 using System.Collections.Generic;
 using System.IO;

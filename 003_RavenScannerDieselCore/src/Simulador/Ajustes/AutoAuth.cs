@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AltBlueProto.Com;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes {
     /// <summary>

@@ -4,6 +4,7 @@ using Raven.ScannerDiesel.Core.Kernel;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Feeds a live chart with generated waveforms over two screens, the second opened by
     /// "_Continuar".

@@ -4,6 +4,7 @@ using Raven.ScannerDiesel.Core.Kernel;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Streams readings with changing ids through a state-change screen, to test many readings
     /// arriving quickly.

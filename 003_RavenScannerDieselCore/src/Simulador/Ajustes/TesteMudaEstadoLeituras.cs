@@ -3,6 +3,7 @@ using Raven.ScannerDiesel.Core.Kernel;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Shows a state-change screen with a fixed set of readings; each state change goes through a
     /// message box before it is confirmed.

@@ -1,10 +1,9 @@
-using AjusteBase;
-using Raven.ScannerDiesel.Core.Component.Linguagem.Diagnostico;
 using Raven.ScannerDiesel.Core.Kernel;
 using System;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     [AjusteDebug("Teste tabela ajuste")]
     public class TesteTabelaAjuste:AjusteSimulacao
     {

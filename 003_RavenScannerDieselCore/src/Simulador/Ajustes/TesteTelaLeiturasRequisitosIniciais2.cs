@@ -2,6 +2,7 @@ using System.Timers;
 using Raven.ScannerDiesel.Core.Kernel;
 
 namespace Raven.ScannerDiesel.Core.Simulador.Ajustes {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     /// <summary>
     /// Tela de teste, verifica o envio das leituras requisitos iniciais no loop.
     /// </summary>

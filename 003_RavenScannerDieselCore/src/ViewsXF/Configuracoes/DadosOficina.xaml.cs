@@ -1,6 +1,3 @@
-using Raven.ScannerDiesel.Core.Interfaces;
-using Raven.ScannerDiesel.Core.ViewModel.Configuracoes;
-using Raven.ScannerDiesel.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

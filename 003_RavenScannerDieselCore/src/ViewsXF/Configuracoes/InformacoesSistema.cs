@@ -1,5 +1,4 @@
 #pragma warning disable CS0105
-using Raven.ScannerDiesel.Core.CrossCutting;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Xaml;

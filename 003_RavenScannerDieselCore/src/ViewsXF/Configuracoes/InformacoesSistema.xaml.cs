@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Raven.ScannerDiesel.Core.Localization;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes {
     [ViewMapping(typeof(IInformacoesSistemaView))]

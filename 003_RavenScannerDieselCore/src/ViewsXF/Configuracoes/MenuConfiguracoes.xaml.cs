@@ -1,5 +1,4 @@
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
-using Raven.ScannerDiesel.Core.ResourcesTranslate;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

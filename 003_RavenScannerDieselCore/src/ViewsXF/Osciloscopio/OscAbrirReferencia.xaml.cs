@@ -1,4 +1,3 @@
-using Raven.ScannerDiesel.Core.ViewModel.Osciloscopio;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Effects;
 using Raven.ScannerDiesel.Dados.Osciloscopio;

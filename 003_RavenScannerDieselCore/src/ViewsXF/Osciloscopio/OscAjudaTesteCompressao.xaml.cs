@@ -1,5 +1,3 @@
-using Raven.ScannerDiesel.Core.Utils;
-using Raven.ScannerDiesel.Core.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

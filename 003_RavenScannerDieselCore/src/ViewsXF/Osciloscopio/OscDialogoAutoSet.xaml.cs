@@ -1,5 +1,3 @@
-using Raven.ScannerDiesel.Core.Interfaces;
-using Raven.ScannerDiesel.Core.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,5 @@
 using Xamarin.Forms;
-using Raven.ScannerDiesel.Core.Views.Base;
-using Raven.ScannerDiesel.Core.Models.Base;
 using Xamarin.Forms.Xaml;
-using Raven.ScannerDiesel.Core.Utils;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.ViewModels.Osciloscopio;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
 using Raven.ScannerDiesel.Core.Xaml.ValueConverters;

@@ -2,8 +2,6 @@ using System;
 using DevExpress.Xpo;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Raven.ScannerDiesel.Core.ViewsModels.Osciloscopio;
-using Raven.ScannerDiesel.Core.CategoryModels;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
 using Raven.ScannerDiesel.Core.Xaml.ValueConverters;

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Core.Presenter.Osciloscopio;
-using Raven.ScannerDiesel.Core.Base.Presenter;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;

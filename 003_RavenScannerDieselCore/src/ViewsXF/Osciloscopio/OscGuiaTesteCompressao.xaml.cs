@@ -1,12 +1,3 @@
-using Raven.ScannerDiesel.Core.Globais;
-using Raven.ScannerDiesel.Core.Presenters;
-using Raven.ScannerDiesel.Core.Presenters.Osciloscopio;
-using Raven.ScannerDiesel.Core.Utils;
-using Raven.ScannerDiesel.Core.ViewsXF.FuncoesEspeciais;
-using Raven.ScannerDiesel.Core.ViewsXF.Geral;
-using Raven.ScannerDiesel.Core.ViewsXF.Graficos;
-using Raven.ScannerDiesel.Core.ViewsXF.Graficos.PlotGraphs;
-using Raven.ScannerDiesel.Core.ViewsXF.MsgBox;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;

@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls;
-using Raven.ScannerDiesel.XF;
 using DevExpress.Xpo;
-using Raven.ScannerDiesel.Core.ViewsXF.Complementos;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {

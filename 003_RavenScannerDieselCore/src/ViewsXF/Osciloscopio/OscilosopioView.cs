@@ -1,4 +1,3 @@
-using Raven.ScannerDiesel.Core.Controladores.Testes.Leituras;
 using Raven.ScannerDiesel.Core.ViewsXF;
 
 

@@ -1,5 +1,4 @@
 using Raven.ScannerDiesel.Core.Presenter.Testes;
-using Raven.ScannerDiesel.Core.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using Raven.ScannerDiesel.Core.Xaml.Controls;
-using Raven.Xaml.Extensions;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -24,7 +24,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
             null,
             AllowedCharsPropertyChanged);
         public static readonly BindableProperty UppercaseProperty = BindableProperty.Create(
-            name: nameof(Uppercase),
+            propertyName: nameof(Uppercase),
             returnType: typeof(bool),
             declaringType: typeof(MaskedTextBox),
             defaultValue: false,

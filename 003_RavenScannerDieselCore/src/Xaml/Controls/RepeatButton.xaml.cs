@@ -1,6 +1,5 @@
 using System.Timers;
 using System.Windows.Input;
-using Raven.ScannerDiesel.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Logger = NLog.Logger;

@@ -113,7 +113,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
         {
             using (SKPaint paint = new SKPaint())
             {
-                SKMatrix shaderMatrix = SKMatrix.MakeIdentity();
+                SKMatrix shaderMatrix = SKMatrix.CreateIdentity();
 
                 // Clamp stretches the bitmap to the surface on that axis, while Repeat or Mirror
                 // keeps its own size. For example, a 400-wide surface and a 100-wide bitmap give

@@ -5,15 +5,11 @@ using System.Text;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado;
 using Raven.ScannerDiesel.Core.Model;
-using Raven.ScannerDiesel.Core.Properties;
 using System.Threading.Tasks;
 using Raven.ScannerDiesel.Core.Services.Bluetooth;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.ViewsXF.Home;
 using Raven.ScannerDiesel.Core.Kernel;
-using Raven.ScannerDiesel.Core.Presenter.Testes.Sistemas;
 using Raven.ScannerDiesel.Dados;
-using Raven.ScannerDiesel.Core.Event;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado
 {

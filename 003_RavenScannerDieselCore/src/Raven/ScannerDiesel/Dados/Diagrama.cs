@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 namespace Raven.ScannerDiesel.Dados
 {
     public class Diagrama : DevExpress.Xpo.XPBaseObject, IPrimaryKey

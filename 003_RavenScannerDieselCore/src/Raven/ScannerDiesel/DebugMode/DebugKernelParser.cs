@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 
 namespace Raven.ScannerDiesel.DebugMode
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     public static class DebugKernelParser
     {
         /// <summary>

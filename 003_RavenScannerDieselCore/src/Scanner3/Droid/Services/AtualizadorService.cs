@@ -11,7 +11,6 @@ using Raven;
 using Raven.ScannerDiesel;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Extensions;
 
 namespace Scanner3.Droid.Services
 {

@@ -2,6 +2,7 @@ using Android.Content;
 using Android.OS;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Model;
+using Raven.ScannerDiesel.Core.Services;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +14,7 @@ namespace Scanner3.Droid.Services
     /// Keeps a list of recently chosen vehicles in a private preferences file, stored as one Base64
     /// string of binary records under a single key.
     /// </summary>
-    public abstract class BaseItensRecentes
+    public abstract class BaseItensRecentes : IItensRecentes
     {
         private const String Sistemas = "Sistemas";
         private ISharedPreferences preferences;

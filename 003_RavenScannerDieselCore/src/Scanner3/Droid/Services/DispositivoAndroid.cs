@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Net;
 using AndroidX.Core.Content;
 using Raven.ScannerDiesel.Core;
-using Raven.ScannerDiesel.Core.EventArgs;
 using Raven.ScannerDiesel.Core.Services;
 
 namespace Scanner3.Droid.Services

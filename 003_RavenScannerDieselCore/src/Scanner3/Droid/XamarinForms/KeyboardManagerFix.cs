@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 using NLog;
-using TorriTix.UI.XamarinForms.Controls;
 using Android.Graphics;
 
 namespace Scanner3.Droid.XamarinForms

@@ -11,10 +11,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Raven.ScannerDiesel.Core;
-using Raven.ScannerDiesel.Core.Utils;
 using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls;
 using System.Collections.ObjectModel;
-using Raven.ScannerDiesel.Core.Resources;
 using Xamarin.Forms.Internals;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls {

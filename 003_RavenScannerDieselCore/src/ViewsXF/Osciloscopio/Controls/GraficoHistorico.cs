@@ -1,5 +1,4 @@
 using System;
-using Raven.ScannerDiesel.Core.ViewsXF.Utils;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;

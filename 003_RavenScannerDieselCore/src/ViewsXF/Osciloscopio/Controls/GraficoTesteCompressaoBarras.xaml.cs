@@ -1,4 +1,3 @@
-using Raven.ScannerDiesel.Core.Osciloscopio;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;

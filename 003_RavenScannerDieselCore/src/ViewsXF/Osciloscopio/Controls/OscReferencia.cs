@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
-using Raven.ScannerDiesel.Core.Plataforma;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 {

@@ -1,10 +1,8 @@
-using Raven.ScannerDiesel.Core.Interface.Osciloscopio;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Raven.ScannerDiesel.Core.ViewsXF.Utils;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls {
   /// <summary>

@@ -1,6 +1,6 @@
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.Telas {
-	using Aplicativos;
 	using Kernel;
+	using Java.Nio;
 	using Model;
 	using Services;
 	using System;

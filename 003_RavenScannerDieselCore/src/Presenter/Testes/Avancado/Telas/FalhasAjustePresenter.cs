@@ -1,5 +1,4 @@
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.Telas {
-	using Aplicativos;
 	using Model;
 	using Services;
 	using System;

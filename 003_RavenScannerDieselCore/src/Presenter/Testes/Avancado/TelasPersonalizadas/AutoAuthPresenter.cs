@@ -83,7 +83,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
             }
 
             var result = await firewall.Login(ecuPKIUUID, ecuSN, vin, ecuCANID, sgwSN, ecuPolicyType);
-            if (result == FirewallResult.OK)
+            if (result == FirewallResult.Ok)
             {
                 await this.Aplicativo.GetPresenter<MessagePresenter>().ShowAguarde();
             }

@@ -7,12 +7,12 @@ using Raven.ScannerDiesel.Core.Kernel;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Model.TelasPersonalizadasAjustes;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.Services.ColetorHelp;
 using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.TelasPersonalizadas;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	/// <summary>
 	/// Binds this screen to the adjustment commands tagged with this prefix; outgoing commands
 	/// reuse it with "_Cancelar" or "_Continuar" appended.

@@ -12,6 +12,7 @@ using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.TelasPersonalizadas;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	[ComandoAjuste(ComandoLeiturasRequisitosIniciais)]
 	public class LeiturasRequisitosIniciaisPresenter : TelaBasePresenter<ILeiturasRequisitosIniciaisView>
 	{

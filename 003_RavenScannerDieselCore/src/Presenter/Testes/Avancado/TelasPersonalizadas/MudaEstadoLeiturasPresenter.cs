@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	[ComandoAjuste(ComandoMudaEstadoLeituras)]
 	public class MudaEstadoLeiturasPresenter : TelaBasePresenter<IMudaEstadoLeiturasView>
 	{

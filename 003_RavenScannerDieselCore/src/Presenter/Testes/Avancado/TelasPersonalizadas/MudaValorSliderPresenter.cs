@@ -11,6 +11,7 @@ using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.TelasPersonalizadas;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	/// <summary>
 	/// Screen driven by the scan tool: an "Ini_" message configures and shows it, "Lt_" messages
 	/// update live readings, and "Set_OK" confirms that a requested value was applied.
@@ -212,7 +213,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 			dialogoConfirmarCancelar = Aplicativo.GetPresenter<DialogoConfirmarPresenter>();
 			var resposta = await dialogoConfirmarCancelar.ShowYesNo(servicoStrings.GetString(msgCancelar));
 
-			if (resposta == RespostaDialogoConfirmacao.Yes)
+			if (resposta == RespostaDialogoConfirmacao.Sim)
 			{
 				EnviarComando($"{ComandoMudaValorSlider}_Cancelar");
 				ExibirTelaAguarde();

@@ -11,6 +11,7 @@ using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.TelasPersonalizadas;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	/// <summary>
 	/// Builds a table from messages: "Cfg" sets the column headers, each "Lt_" adds one cell, and
 	/// "Fim" draws the table and shows it.
@@ -89,7 +90,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 			dialogoConfirmarCancelar = Aplicativo.GetPresenter<DialogoConfirmarPresenter>();
 			var resposta = await dialogoConfirmarCancelar.ShowYesNo(servicoStrings.GetString(msgCancelar));
 
-			if (resposta == RespostaDialogoConfirmacao.Yes)
+			if (resposta == RespostaDialogoConfirmacao.Sim)
 			{
 				EnviarComando($"{ComandoTabelaAjuste}_Cancelar");
 				ExibirTelaAguarde();

@@ -9,6 +9,7 @@ using System.Text;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+	using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 	/// <summary>
 	/// Keypad for entering a code: "Cfg" sets the length and alphabet and shows the keypad, and
 	/// "Ini_" pre-fills the code.
@@ -92,7 +93,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 			dialogoConfirmarCancelar = Aplicativo.GetPresenter<DialogoConfirmarPresenter>();
 			var resposta = await dialogoConfirmarCancelar.ShowYesNo(servicoStrings.GetString(msgCancelar));
 
-			if (resposta == RespostaDialogoConfirmacao.Yes)
+			if (resposta == RespostaDialogoConfirmacao.Sim)
 			{
 				EnviarComando($"{ComandoTecladoConfiguravel}_Cancelar");
 				ExibirTelaAguarde();

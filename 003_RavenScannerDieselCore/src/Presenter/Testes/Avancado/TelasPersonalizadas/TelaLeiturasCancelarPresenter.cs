@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.ObjectModel;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.Presenter.ExibirDados;
 using Raven.ScannerDiesel.Core.ViewsXF;
-using Raven.ScannerDiesel.Core.ViewsXF.ExibirDados;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Kernel;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado;
@@ -13,6 +11,7 @@ using Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.TelasPersonalizadas;
 
 namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 {
+    using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
     [ComandoAjuste("[TelaLeiturasCancelar]")]
     public class TelaLeiturasCancelarPresenter : TelaBasePresenter<ITelaLeiturasCancelarView>, ICancelarCanExecuteHandler
     {

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Raven.ScannerDiesel.Activities;
 using System;
 
 namespace Raven.ScannerDiesel.Dados.Osciloscopio

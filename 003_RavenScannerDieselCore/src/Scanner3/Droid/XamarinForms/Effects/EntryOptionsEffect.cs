@@ -1,5 +1,4 @@
 using Android.Text;
-using Android.Text.Method;
 using Android.Widget;
 using NLog;
 using Raven.ScannerDiesel.Core.Xaml.Controls;

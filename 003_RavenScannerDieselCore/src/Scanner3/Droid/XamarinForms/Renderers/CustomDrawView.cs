@@ -8,7 +8,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Views.Animations;
 using Object = Java.Lang.Object;
 
 namespace Scanner3.Droid.XamarinForms.Renderers

@@ -1,12 +1,9 @@
 using Android;
 using Android.App;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
-using DLToolkit.Forms.Controls;
 using NLog;
-using TorriTix.UI.XamarinForms.Controls;
 using Scanner3.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

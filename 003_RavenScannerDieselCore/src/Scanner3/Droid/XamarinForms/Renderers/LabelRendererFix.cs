@@ -6,16 +6,11 @@ using Android.Views;
 using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics.Drawables;
-using Android.Views.InputMethods;
 using Android.Net;
-using Android.Provider;
 using Android.Database;
 using Xamarin.Forms;
 using Android.Graphics;
-using Android.Util;
-using Android.Telephony;
 using Android.Text;
-using Android.Media;
 
 namespace Scanner3.Droid.XamarinForms.Renderers
 {

@@ -8,7 +8,6 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Raven.ScannerDiesel.Core.Xaml;
 using System.Text;
-using Android.Hardware;
 using Android.App;
 using Raven.ScannerDiesel.Core.Services;
 

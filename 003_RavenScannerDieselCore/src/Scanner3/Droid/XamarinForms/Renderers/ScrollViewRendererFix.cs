@@ -1,4 +1,3 @@
-using Android.Animation;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;

@@ -1,10 +1,5 @@
-using Raven.ScannerDiesel.Core.ExceptionsExtensions;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.Telas;
-using Raven.ScannerDiesel.Core.ServicesInterface.TestesAvancado;
-using Raven.ScannerDiesel.Core.Utils;
-using Raven.ScannerDiesel.Core.ViewInterface.Testes.Avancado.Telas;
-using Raven.ScannerDiesel.Core.ViewsXF.Base;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
 using Xamarin.Forms.Xaml;
 

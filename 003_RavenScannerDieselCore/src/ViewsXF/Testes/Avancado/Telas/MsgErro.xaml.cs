@@ -2,7 +2,6 @@
 
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.Telas;
-using Raven.ScannerDiesel.Core.ViewsXF.Presenter;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,4 @@
 using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.Telas;
-using Raven.ScannerDiesel.Core.Presenter.Testes.Gerais;
-using Raven.ScannerDiesel.Core.Presenter.ModuloPrincipal.TelaGerarDocumentos;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao
+{
+    public interface ISincronizacaoScannerView : IXFView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Conectar
+{
+    public interface IDialogoMensagemConectandoView : IXFDialogView
+    {
+    }
+}

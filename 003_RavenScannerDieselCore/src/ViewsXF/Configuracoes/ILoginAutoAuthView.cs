@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
+{
+    public interface ILoginAutoAuthView : IXFView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Desenvolvimento
+{
+    public interface IModoPromiscuoView : IXFView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF
+{
+    /// <summary>
+    /// Status bar.
+    /// </summary>
+    public interface IBarraDeStatusView : IXFView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF
+{
+    /// <summary>
+    /// Confirmation dialog.
+    /// </summary>
+    public interface IDialogoConfirmarView : IXFDialogView
+    {
+    }
+}

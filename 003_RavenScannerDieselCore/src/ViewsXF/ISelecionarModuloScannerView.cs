@@ -1,0 +1,9 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF
+{
+    /// <summary>
+    /// Scanner module selection screen.
+    /// </summary>
+    public interface ISelecionarModuloScannerView : IXFView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF
+{
+    public interface ISelecionarNomeModeloView : IXFView
+    {
+    }
+}

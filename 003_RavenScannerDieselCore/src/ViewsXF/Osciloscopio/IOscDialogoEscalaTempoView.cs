@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
+{
+    public interface IOscDialogoEscalaTempoView : IXFDialogView
+    {
+    }
+}

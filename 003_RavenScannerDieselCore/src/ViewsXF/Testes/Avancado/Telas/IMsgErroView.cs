@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Avancado.Telas
+{
+    public interface IMsgErroView : IXFSubView
+    {
+    }
+}

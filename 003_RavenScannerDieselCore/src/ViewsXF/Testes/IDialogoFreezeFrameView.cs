@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Testes
+{
+    public interface IDialogoFreezeFrameView : IXFDialogView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
+{
+    public interface IDialogoGraficoLeituraView : IXFDialogView
+    {
+    }
+}

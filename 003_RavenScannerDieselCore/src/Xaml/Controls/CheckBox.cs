@@ -1,0 +1,36 @@
+using Xamarin.Forms;
+
+namespace Raven.ScannerDiesel.Core.Xaml.Controls
+{
+    /// <summary>
+    /// Caixa de marcação com texto; o estilo (CheckBoxes.xaml) desenha a caixa e um toque inverte
+    /// IsChecked.
+    /// </summary>
+    public class CheckBox : TemplatedView
+    {
+        public static readonly BindableProperty IsCheckedProperty =
+            BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(CheckBox), false, BindingMode.TwoWay);
+
+        public static readonly BindableProperty TextProperty =
+            BindableProperty.Create(nameof(Text), typeof(string), typeof(CheckBox), null);
+
+        public CheckBox()
+        {
+            var toque = new TapGestureRecognizer();
+            toque.Tapped += (s, e) => IsChecked = !IsChecked;
+            GestureRecognizers.Add(toque);
+        }
+
+        public bool IsChecked
+        {
+            get { return (bool)GetValue(IsCheckedProperty); }
+            set { SetValue(IsCheckedProperty, value); }
+        }
+
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
+    }
+}
