@@ -143,7 +143,7 @@ namespace AndroidHost
 
         static void Invoke(object target, string method, params object[] args)
         {
-            var m = target.GetType().GetMethods().First(x => x.Name == method);
+            var m = target.GetType().GetInterface("IPressedEventInvoker").GetMethods().First(x => x.Name == method);
             var argType = m.GetParameters()[0].ParameterType;
             m.Invoke(target, new[] { Activator.CreateInstance(argType, args) });
         }

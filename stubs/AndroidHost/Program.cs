@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using Android.OS;
 using Android.Runtime;
+using Raven.ScannerDiesel.Core.ViewsXF;
 using Scanner3.Droid;
 using Xamarin.Forms;
 
@@ -20,6 +21,9 @@ namespace AndroidHost
         public bool Finished => Activity.IsFinishing || Looper.HasQuit;
         public Page Page => Application.Current?.MainPage;
 
+        /// <summary>Called when the app is about to replace what it shows (the screen is drawn once more before).</summary>
+        public event Action ViewChanging;
+
         /// <summary>
         /// Prepares the main looper on this thread, creates the application and the activity and runs
         /// them to resumed (with createOnly, the activity is only created: the app is loaded, not started).
@@ -31,6 +35,8 @@ namespace AndroidHost
             new Scanner3.Droid.AppContext(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
             Activity = new MainActivity();
             Activity.PerformCreate(null);
+            if (Page is IMainView mainView)
+                mainView.CurrentViewChanging += (s, e) => ViewChanging?.Invoke();
             if (createOnly) return;
             Activity.PerformStart();
             Activity.PerformResume();
@@ -95,7 +101,6 @@ namespace AndroidHost
         static int Main(string[] args)
         {
             var host = new Host();
-            host.Start();
             string shown = null;
             void Show()
             {
@@ -103,6 +108,8 @@ namespace AndroidHost
                 if (text != shown)
                     Console.Write(shown = text);
             }
+            host.ViewChanging += Show;
+            host.Start();
 
             // Commands are read on their own thread, so the app keeps running while none is typed.
             var input = new BlockingCollection<string>();

@@ -63,10 +63,12 @@ namespace Tests.Android
         public void StartWithoutExpansionFiles_ShowsRefusalAndShutsDown()
         {
             host = new Host();
+            var telas = new System.Collections.Generic.List<string>();
+            host.ViewChanging += () => telas.Add(PageText.Render(host.Page));
             host.Start();
 
-            Assert.True(Mostra("SplashScreen"));
             Assert.True(Mostra("expansion_titulo"));
+            Assert.Contains(telas, t => t.Contains("view: SplashScreen"));
             Assert.True(Mostra("expansion_erroLicenca"));
             Assert.False(host.Finished);
 

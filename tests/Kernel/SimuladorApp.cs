@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Simulador;
+using Raven.ScannerDiesel.Core.ViewsXF;
 using Raven.ScannerDiesel.Dados;
 
 namespace Tests.Kernel
@@ -16,7 +17,7 @@ namespace Tests.Kernel
     {
         public SimuladorBluetooth Bluetooth { get; }
 
-        public SimuladorApp() : base(null)
+        public SimuladorApp(IMainView View = null) : base(View)
         {
             Bluetooth = new SimuladorBluetooth(this);
             SetService<BluetoothService>(Bluetooth);
@@ -31,9 +32,9 @@ namespace Tests.Kernel
         /// <summary>
         /// Opens the link and waits for the scanner check (ping, version, serial, licences).
         /// </summary>
-        public static async Task<SimuladorApp> ConectarAsync()
+        public static async Task<SimuladorApp> ConectarAsync(IMainView View = null)
         {
-            var app = new SimuladorApp();
+            var app = new SimuladorApp(View);
             app.Bluetooth.Start(null);
             await Aguardar(() => app.Bluetooth.ModoOperacao == ModoOperacao.Normal);
             return app;

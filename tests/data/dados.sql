@@ -1,7 +1,8 @@
 -- Sample vehicle database (dados.db3) for tests and tries: the global tables as the ORM maps the persistent
 -- classes of Raven.ScannerDiesel.Dados (table = class or [Persistent] name, column = property name, reference =
 -- key of the referenced row, many-to-many = table named after the association with one key column per side).
-CREATE TABLE "Montadora" ("Oid" INTEGER PRIMARY KEY AUTOINCREMENT, "Nome" nvarchar(100) NULL, "Logo" nvarchar(100) NULL);
+CREATE TABLE "Montadora" ("Oid" INTEGER PRIMARY KEY AUTOINCREMENT, "Nome" nvarchar(100) NULL, "Logo" nvarchar(100) NULL, "Tipo" integer NOT NULL DEFAULT 0,
+  "Estadual" nvarchar(2) NULL);
 CREATE TABLE "Modelo" ("Oid" INTEGER PRIMARY KEY AUTOINCREMENT, "NomeGenerico" nvarchar(50) NULL, "Nome" nvarchar(50) NULL,
   "AnoInicial" integer NOT NULL DEFAULT 0, "AnoFinal" integer NOT NULL DEFAULT 0, "Conector" nvarchar(20) NULL,
   "Motor" nvarchar(50) NULL, "LocalConector" nvarchar(100) NULL, "Montadora" integer NULL);
@@ -23,7 +24,7 @@ CREATE TABLE "Modelo_Diagramas" ("OID" INTEGER PRIMARY KEY AUTOINCREMENT, "Diagr
 CREATE TABLE "Modelo_Conectores" ("OID" INTEGER PRIMARY KEY AUTOINCREMENT, "Conectores" integer, "Modelos" integer);
 CREATE TABLE "Grupos_Sistemas" ("OID" INTEGER PRIMARY KEY AUTOINCREMENT, "Grupos" integer, "Sistemas" integer);
 
-INSERT INTO "Montadora" VALUES (1, 'Fiat', 'fiat'), (2, 'Volkswagen', 'volkswagen'), (3, 'Genérico OBD', 'generico_obd');
+INSERT INTO "Montadora" VALUES (1, 'Fiat', 'fiat', 0, NULL), (2, 'Volkswagen', 'volkswagen', 4, NULL), (3, 'Genérico OBD', 'generico_obd', 0, NULL);
 INSERT INTO "TipoSistema" VALUES (1, 'Injeção Eletrônica', 1), (2, 'Freios ABS', 0);
 INSERT INTO "Modelo" VALUES
   (1, 'Palio', 'Palio', 2008, 2015, 'OBD2', '1.4 8V Flex', 'Sob o painel', 1),

@@ -26,17 +26,15 @@ namespace Raven.ScannerDiesel.Core
         }
 
         /// <summary>
-        /// Splash, passos da plataforma, banco de dados, barra de status e a primeira tela:
-        /// PrimeiroAcesso enquanto nenhum scanner foi pareado, senão o menu principal.
+        /// Splash e passos da plataforma (false encerra a inicialização), depois as telas.
         /// </summary>
         private async Task InicializarAsync()
         {
             try
             {
                 await GetPresenter<SplashScreenPresenter>().Show();
-                if (!await InitializeAsync())
-                    return;
-                await IniciarTelas();
+                if (await InitializeAsync())
+                    await IniciarTelas();
             }
             catch (Exception e)
             {
@@ -45,31 +43,25 @@ namespace Raven.ScannerDiesel.Core
         }
 
         /// <summary>
-        /// Os passos que seguem os da plataforma: banco de dados, barra de status e a primeira tela.
+        /// Banco de dados, barra de status e a primeira tela: PrimeiroAcesso enquanto nenhum
+        /// scanner foi pareado, senão o menu principal com o Bluetooth ligado ao scanner salvo.
         /// </summary>
-        internal async Task IniciarTelas()
+        private async Task IniciarTelas()
         {
-            try
-            {
-                Database = InitializeDatabase();
-                MainView.SetStatusBarView(GetPresenter<BarraDeStatusPresenter>().View);
+            Database = InitializeDatabase();
+            MainView.SetStatusBarView(GetPresenter<BarraDeStatusPresenter>().View);
 
-                var settings = GetService<SettingsService>();
-                if (settings.SerialScanner == 0)
-                {
-                    MainView.ExibirBarraDeStatus = false;
-                    await GetPresenter<PrimeiroAcessoPresenter>().Show();
-                }
-                else
-                {
-                    await GetPresenter<MenuPrincipalPresenter>().Show();
-                    MainView.ExibirBarraDeStatus = true;
-                    GetService<BluetoothService>().Start(settings.BluetoothAddress);
-                }
-            }
-            catch (Exception e)
+            var settings = GetService<SettingsService>();
+            if (settings.SerialScanner == 0)
             {
-                NotificarErro(e, "Erro na inicialização");
+                MainView.ExibirBarraDeStatus = false;
+                await GetPresenter<PrimeiroAcessoPresenter>().Show();
+            }
+            else
+            {
+                await GetPresenter<MenuPrincipalPresenter>().Show();
+                MainView.ExibirBarraDeStatus = true;
+                GetService<BluetoothService>().Start(settings.BluetoothAddress);
             }
         }
 

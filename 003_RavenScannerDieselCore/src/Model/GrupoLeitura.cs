@@ -20,5 +20,13 @@ namespace Raven.ScannerDiesel.Core.Model
         {
             this.Grupo = Grupo;
         }
+
+        /// <summary>
+        /// An empty group, filled as its readings arrive.
+        /// </summary>
+        public GrupoLeitura(string Grupo)
+        {
+            this.Grupo = Grupo;
+        }
     }
 }

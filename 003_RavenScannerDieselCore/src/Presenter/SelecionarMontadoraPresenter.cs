@@ -207,9 +207,11 @@ namespace Raven.ScannerDiesel.Core.Presenter
         }
 
 
-        public Task Show()
+        public async Task Show()
         {
-            return ShowView();
+            await InicializarDadosAsync();
+            ItensRecentes = Aplicativo.GetService<ISistemasRecentesService>().CarregarLista();
+            await ShowView();
         }
 
         /// <summary>
@@ -236,6 +238,8 @@ namespace Raven.ScannerDiesel.Core.Presenter
             // Sets the full list directly, without running the filter switch, whatever
             // FiltroSelecionado holds.
             Montadoras = TodasMontadoras;
+            FiltrosDisponiveis = FiltroTipoSistema.Todos | (MontadorasOtto.Any() ? FiltroTipoSistema.Otto : 0)
+                | (MontadorasDieselLeve.Any() ? FiltroTipoSistema.Diesel : 0) | (MontadorasDieselPesado.Any() ? FiltroTipoSistema.DieselPesado : 0);
         }
     }
 }

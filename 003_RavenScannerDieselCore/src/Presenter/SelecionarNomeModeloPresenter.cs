@@ -72,6 +72,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                     .Select(g => new Modelo()
                     {
                         NomeGenerico = g.Key,
+                        TipoSistema = g.First().TipoSistema,
                         AnoInicial = g.Min(a => a.AnoInicial),
                         AnoFinal = g.Max(a => a.AnoFinal)
                     })
@@ -83,7 +84,8 @@ namespace Raven.ScannerDiesel.Core.Presenter
                     .ToList();
             });
 
-            Modelos = modelos;
+            Modelos = Montadora.ListaModelos.Where(m => Filtros.FiltrarTipoSistema(tipoSistema, m.TipoSistema)).Select(m => m.NomeGenerico).Distinct().OrderBy(m => m).ToList();
+            Anos = modelos;
 
             await ShowView();
         }

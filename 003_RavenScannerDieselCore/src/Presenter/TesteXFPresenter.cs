@@ -40,8 +40,8 @@ namespace Raven.ScannerDiesel.Core.Presenter
             Result<string> response = new Result<string>();
             Result<string> sessionId = new Result<string>();
             var result = await api.ADInitiate(idToken, "CLIENT_ID_PLACEHOLDER", "txxccdddy123456", "VIN_PLACEHOLDER", response, sessionId);
-            // The session id is kept only on Success. Otherwise the previous value stays.
-            if (result == AutoAuthADInitiateResponse.Success)
+            // The session id is kept only on Sucesso. Otherwise the previous value stays.
+            if (result == AutoAuthADInitiateResponse.Sucesso)
                 this.sessionId = sessionId.Value;
         }
 
@@ -58,9 +58,9 @@ namespace Raven.ScannerDiesel.Core.Presenter
             api.Staging = true;
             Result<string> idToken = new Result<string>();
             var result = await api.Login(Login, Password, idToken);
-            // The token is kept only on LoginCompleted. Logout and the AD calls use the last
+            // The token is kept only on Sucesso. Logout and the AD calls use the last
             // stored token, which is null before any successful login.
-            if (result == AutoAuthLoginResponse.LoginCompleted)
+            if (result == AutoAuthLoginResponse.Sucesso)
             {
                 this.idToken = idToken.Value;
             }

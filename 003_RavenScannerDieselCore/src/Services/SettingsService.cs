@@ -429,6 +429,15 @@ namespace Raven.ScannerDiesel.Core.Services
             set { this.SaveStringSetting(EstadoOficinaKey, value); }
         }
 
+        /// <summary>
+        /// The state whose own makers are listed (Montadora.Estadual); none set lists the makers
+        /// that every state has.
+        /// </summary>
+        public string Estado
+        {
+            get { return this.LoadStringSetting("Estado", null); }
+        }
+
         public string TelefoneOficina
         {
             get { return this.LoadStringSetting(TelefoneOficinaKey, "(00) 0000-0000"); }

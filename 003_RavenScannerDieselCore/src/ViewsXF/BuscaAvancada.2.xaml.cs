@@ -8,6 +8,10 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
 {
     public partial class BuscaAvancada : XFViewBase, IBuscaAvancadaView
     {
+        private XFViewBase root;
+        private Controles.Tab tabTodos, tabOtto, tabDieselLeve, tabDieselPesado;
+        private Controles.ListViewEx lstMontadoras, lstModelos, lstAnos, lstTipos;
+
         /// <summary>
         /// Every list shares the same layout, so only the bound property names and column index
         /// differ.
@@ -67,13 +71,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
 
             var abas = new RelativeLayout { WidthRequest = 50, Margin = new Thickness(0, 10) };
             ConfigurarAba(tabTodos, FiltroTipoSistema.Todos, "filtro_todos", hasFlag);
-            abas.Children.Add(tabTodos);
+            abas.Children.Add(tabTodos, (Constraint)null);
             ConfigurarAba(tabOtto, FiltroTipoSistema.Otto, "filtro_otto", hasFlag);
-            abas.Children.Add(tabOtto);
+            abas.Children.Add(tabOtto, (Constraint)null);
             ConfigurarAba(tabDieselLeve, FiltroTipoSistema.Diesel, "filtro_dieselLeve", hasFlag);
-            abas.Children.Add(tabDieselLeve);
+            abas.Children.Add(tabDieselLeve, (Constraint)null);
             ConfigurarAba(tabDieselPesado, FiltroTipoSistema.DieselPesado, "filtro_dieselPesado", hasFlag);
-            abas.Children.Add(tabDieselPesado);
+            abas.Children.Add(tabDieselPesado, (Constraint)null);
             colunas.Children.Add(abas);
 
             colunas.Children.Add(CriarColuna(1, "buscaAvancada_montadora", lstMontadoras, "MontadoraSelecionada", "Montadoras"));
@@ -89,13 +93,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             lstModelos.ItemTemplate = modeloModelos;
 
             colunas.Children.Add(CriarColuna(3, "buscaAvancada_ano", lstAnos, "AnoSelecionado", "Anos"));
-            var carregadorAnos = new dk { root = this };
+            var carregadorAnos = new AnoTemplateLoader { root = this };
             var modeloAnos = new DataTemplate(carregadorAnos.LoadDataTemplate);
             carregadorAnos.parentValues = Ancestrais(modeloAnos, lstAnos, colunas, grade, viewBox);
             lstAnos.ItemTemplate = modeloAnos;
 
             colunas.Children.Add(CriarColuna(4, "buscaAvancada_tipo", lstTipos, "TipoSelecionado", "Tipos"));
-            var carregadorTipos = new dl { root = this };
+            var carregadorTipos = new TipoTemplateLoader { root = this };
             var modeloTipos = new DataTemplate(carregadorTipos.LoadDataTemplate);
             carregadorTipos.parentValues = Ancestrais(modeloTipos, lstTipos, colunas, grade, viewBox);
             lstTipos.ItemTemplate = modeloTipos;

@@ -1,4 +1,3 @@
-using Raven.ScannerDiesel.Core.XPO;
 using Raven.ScannerDiesel.Core.Xaml.Effects;
 using Raven.ScannerDiesel.Dados;
 using Xamarin.Forms;
@@ -6,8 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IBuscaAvancadaView))]
     public partial class BuscaAvancada : XFViewBase, IBuscaAvancadaView
     {
         private object CriarCelulaMontadora()

@@ -6,8 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
-    [ViewMapping(typeof(IBuscaAvancadaView))]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BuscaAvancada : XFViewBase, IBuscaAvancadaView
     {
         private IValueConverter FindConverter(string key)
@@ -66,7 +64,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             }
         }
 
-        private sealed partial class ThirdTemplateLoader
+        private sealed partial class AnoTemplateLoader
         {
             internal object[] parentValues;
             internal BuscaAvancada root;

@@ -1,15 +1,11 @@
 using Raven.ScannerDiesel.Core.Xaml.Effects;
-using Raven.ScannerDiesel.Core.XF;
 using Raven.ScannerDiesel.Dados;
-using Raven.ScannerDiesel.System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IBuscaAvancadaView))]
     public partial class BuscaAvancada : XFViewBase, IBuscaAvancadaView
     {
         private DataTemplate CriarTemplateSistema()

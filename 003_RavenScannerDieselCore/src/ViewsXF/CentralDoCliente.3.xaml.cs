@@ -7,7 +7,6 @@ using Xamarin.Forms;
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
     [ViewMapping(typeof(ICentralDoClienteView))]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CentralDoCliente : XFViewBase, ICentralDoClienteView
     {
         // Item template of the invoice list (items are Model.CentralDoCliente.Fatura).

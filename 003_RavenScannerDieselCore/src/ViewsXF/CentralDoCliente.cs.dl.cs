@@ -1,5 +1,5 @@
 namespace Raven.ScannerDiesel.Core.ViewsXF {
-    public partial class CentralDoCliente : global::Raven.ScannerDiesel.Core.XFViewBase, global::Raven.ScannerDiesel.Core.ViewsXF.ICentralDoClienteView {
+    public partial class CentralDoCliente : global::Raven.ScannerDiesel.Core.ViewsXF.XFViewBase, global::Raven.ScannerDiesel.Core.ViewsXF.ICentralDoClienteView {
         
         private sealed partial class dn {
             

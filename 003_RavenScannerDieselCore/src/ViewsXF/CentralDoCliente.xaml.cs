@@ -5,6 +5,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
 {
     public partial class CentralDoCliente : XFViewBase, ICentralDoClienteView
     {
+        public CentralDoCliente()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(listaHabilitacoes, new DataTemplate(new dn().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(listaFaturas, new DataTemplate(new dp { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+        }
+
         /// <summary>
         /// Routes the interface's BindingContext to the page's own bindable BindingContext.
         /// </summary>

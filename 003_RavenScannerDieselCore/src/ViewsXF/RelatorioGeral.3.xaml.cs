@@ -1,21 +1,12 @@
 using Raven.ScannerDiesel.Core.Xaml.Controls;
-using Raven.ScannerDiesel.Services.UI;
-using Raven.ScannerDiesel.ViewMapping;
 using System.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IRelatorioGeralView))]
     public partial class RelatorioGeral : XFViewBase, IRelatorioGeralView
     {
-        public RelatorioGeral() : base()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateFalhaItemTemplate()
         {
             // The factory runs for each row, so every row gets its own labels and bindings.

@@ -5,9 +5,6 @@ using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
-    [ViewMapping(typeof(IRelatorioGeralView))]
-
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RelatorioGeral : XFViewBase, IRelatorioGeralView
     {
         private void InitComponents()

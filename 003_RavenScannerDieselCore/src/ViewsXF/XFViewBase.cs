@@ -28,4 +28,28 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
     public class XFDialogBase : XFViewBase, IXFDialogView
     {
     }
+
+    /// <summary>
+    /// View do presenter TPresenter (o seu BindingContext).
+    /// </summary>
+    public class XFViewBase<TPresenter> : XFViewBase where TPresenter : class
+    {
+        public new TPresenter BindingContext
+        {
+            get => base.BindingContext as TPresenter;
+            set => base.BindingContext = value;
+        }
+    }
+
+    /// <summary>
+    /// Diálogo do presenter TPresenter (o seu BindingContext).
+    /// </summary>
+    public class XFDialogBase<TPresenter> : XFDialogBase where TPresenter : class
+    {
+        public new TPresenter BindingContext
+        {
+            get => base.BindingContext as TPresenter;
+            set => base.BindingContext = value;
+        }
+    }
 }

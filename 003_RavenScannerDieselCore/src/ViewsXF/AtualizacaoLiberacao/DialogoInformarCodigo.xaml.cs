@@ -20,7 +20,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao
         /// Forwards to the Forms BindingContext so a presenter assigned through IXFView feeds the
         /// XAML bindings for Mask, Codigo and the keypad commands.
         /// </summary>
-        global::System.Object Raven.ScannerDiesel.Core.ViewsXF.IXFView.BindingContext
+        global::System.Object Raven.ScannerDiesel.Core.IXFView.BindingContext
         {
             get => BindingContext;
             set => BindingContext = value;

@@ -1,6 +1,6 @@
 namespace Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao {
     [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [Raven.ScannerDiesel.Core.ViewsXF.ViewMapping(typeof(Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao.IAtualizacaoOnlineView))]
+    [Raven.ScannerDiesel.Core.ViewMapping(typeof(Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao.IAtualizacaoOnlineView))]
     public partial class AtualizacaoOnline : Raven.ScannerDiesel.Core.ViewsXF.XFViewBase, Raven.ScannerDiesel.Core.ViewsXF.AtualizacaoLiberacao.IAtualizacaoOnlineView, IXFView {
         public AtualizacaoOnline() {
             // Loads the XAML layout; without this call the page has no controls.

@@ -10,8 +10,6 @@ using static OxyPlot.Annotations.TextualAnnotation;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IInformacoesSistemaView))]
     public partial class InformacoesSistema : XFViewBase, IInformacoesSistemaView
     {
         /// <summary>

@@ -10,8 +10,6 @@ using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
 {
-	[ViewMapping(typeof(IInformacoesSistemaView))]
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class InformacoesSistema : XFViewBase, IInformacoesSistemaView
 	{
 		private DataTemplate CriarTemplateLiberacao()

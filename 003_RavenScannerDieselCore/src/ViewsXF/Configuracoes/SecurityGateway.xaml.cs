@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
-using static Raven.ScannerDiesel.Core.NLogger;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
 {

@@ -19,7 +19,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes
 		/// Routes IXFView.BindingContext to the inherited Forms property, so XAML bindings see
 		/// whatever is assigned through the interface.
 		/// </summary>
-		object Raven.ScannerDiesel.Core.ViewsXF.IXFView.BindingContext {
+		object Raven.ScannerDiesel.Core.IXFView.BindingContext {
 			get { return this.BindingContext;}
 			set { this.BindingContext = value;}
 		}

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Raven.ScannerDiesel.Core.Presenter.Testes;
-using XFDropDown;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Testes
 {

@@ -2,8 +2,8 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes {
     using global::Xamarin.Forms.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(global::Raven.ScannerDiesel.Core.ViewsXF.IRelatorioFalhasView))]
-    public partial class RelatorioFalhas : global::Raven.ScannerDiesel.Core.ViewsXF.XFViewBase, global::Raven.ScannerDiesel.Core.ViewsXF.IRelatorioFalhasView {
+    [ViewMapping(typeof(global::Raven.ScannerDiesel.Core.ViewsXF.Testes.IRelatorioFalhasView))]
+    public partial class RelatorioFalhas : global::Raven.ScannerDiesel.Core.ViewsXF.XFViewBase, global::Raven.ScannerDiesel.Core.ViewsXF.Testes.IRelatorioFalhasView {
         
         public RelatorioFalhas() {
             this.InitializeComponent();

@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.Xaml.Controls
@@ -17,9 +18,20 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
         public CheckBox()
         {
             var toque = new TapGestureRecognizer();
-            toque.Tapped += (s, e) => IsChecked = !IsChecked;
+            toque.Tapped += (s, e) =>
+            {
+                var args = new CheckedChangingEventArgs(!IsChecked);
+                CheckedChanging?.Invoke(this, args);
+                if (!args.CancelChange)
+                    IsChecked = args.Value;
+            };
             GestureRecognizers.Add(toque);
         }
+
+        /// <summary>
+        /// Raised by a tap before IsChecked changes.
+        /// </summary>
+        public event EventHandler<CheckedChangingEventArgs> CheckedChanging;
 
         public bool IsChecked
         {

@@ -10,6 +10,14 @@ namespace Raven.ScannerDiesel.Dados
         int _AnoFinal;
         string _Conector, _Motor, _LocalConector;
         Montadora montadora;
+        int? _TipoSistema;
+
+        /// <summary>
+        /// A summary row outside any session (SelecionarNomeModeloPresenter).
+        /// </summary>
+        public Modelo() : base(null)
+        {
+        }
 
         public Modelo(DevExpress.Xpo.Session session) : base(session)
         {
@@ -89,6 +97,16 @@ namespace Raven.ScannerDiesel.Dados
         {
             // A null Nome or Motor concatenates as empty, leaving a leading or trailing space.
             get => Nome + " " + Motor;
+        }
+
+        /// <summary>
+        /// Engine type: the maker's, unless set on a summary row.
+        /// </summary>
+        [DevExpress.Xpo.NonPersistent]
+        public int TipoSistema
+        {
+            get => _TipoSistema ?? (Montadora != null ? Montadora.Tipo : default);
+            set => _TipoSistema = value;
         }
 
         /// <summary>

@@ -8,6 +8,8 @@ namespace Raven.ScannerDiesel.Dados
         int _Oid;
         string _Nome;
         string _Logo;
+        int _Tipo;
+        string _Estadual;
 
         public Montadora(Session session) : base(session)
         {
@@ -34,6 +36,28 @@ namespace Raven.ScannerDiesel.Dados
             get => _Logo;
             set => SetPropertyValue(nameof(Logo), ref _Logo, value);
         }
+
+        /// <summary>
+        /// Engine type, one of the TipoSistema constants.
+        /// </summary>
+        public int Tipo
+        {
+            get => _Tipo;
+            set => SetPropertyValue(nameof(Tipo), ref _Tipo, value);
+        }
+
+        /// <summary>
+        /// State of a maker listed only there (SettingsService.Estado); null for every state.
+        /// </summary>
+        [Size(2)]
+        public string Estadual
+        {
+            get => _Estadual;
+            set => SetPropertyValue(nameof(Estadual), ref _Estadual, value);
+        }
+
+        [NonPersistent]
+        public System.Collections.Generic.List<Modelo> ListaModelos => System.Linq.Enumerable.ToList(Modelos);
 
         /// <summary>
         /// Collection end of the one-to-many whose reference end is Modelo.Montadora.

@@ -4,6 +4,11 @@ namespace Raven.ScannerDiesel.Dados
 {
     public class TipoSistema : XPBaseObject, IPrimaryKey
     {
+        /// <summary>
+        /// Engine types of a maker (Montadora.Tipo, Modelo.TipoSistema), grouped by the FiltroTipoSistema tabs.
+        /// </summary>
+        public const int Otto = 0, Diesel = 1, DieselLeve = 2, DieselNOx = 3, DieselPesado = 4;
+
         int _Oid;
         string _Nome;
         bool _Injecao;

@@ -83,6 +83,6 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
 		/// Forwards to the bindable BindingContext, so setting it through IXFView also raises the
 		/// change handled above.
 		/// </summary>
-		object IXFView.BindingContext { get => base.BindingContext; set => base.BindingContext = value; }
+		object IXFView.BindingContext { get => ((BindableObject)this).BindingContext; set => ((BindableObject)this).BindingContext = value; }
 	}
 }

@@ -1,13 +1,11 @@
 using NLog;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
-using Raven.ScannerDiesel.Core.Xaml.Converters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
 {
-    [XamlCompilation(XamlCompilationOptions.Compile), ViewMapping(typeof(ILeiturasView))]
     public partial class Leituras : LeiturasViewBase, ILeiturasView, IXFSubView, ISubView, IView, IXFView
     {
         /// <summary>
@@ -16,11 +14,10 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
         /// </summary>
         object IXFView.BindingContext
         {
-            get => base.BindingContext;
-            set => base.BindingContext = value;
+            get => ((BindableObject)this).BindingContext;
+            set => ((BindableObject)this).BindingContext = value;
         }
 
-        private static readonly Logger logger = LogManager.GetLogger(typeof(Leituras).FullName);
 
         private void __InitComponentRuntime()
         {

@@ -3,12 +3,9 @@ using NLog;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
-using Raven.ScannerDiesel.Core.Xaml.Menus;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using TesteInstronServiceAgent;
 using Xamarin.Forms;
-using AppShell = Raven.ScannerDiesel.Core.Xaml.AppShell;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
 {
@@ -16,8 +13,6 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
 
     public partial class Leituras : LeiturasViewBase, ILeiturasView
     {
-        public delegate void LeiturasVisiveisAlteradasDelegate(List<Leitura> Adicionadas, List<Leitura> Removidas);
-        public delegate bool SelecionarLeituraDelegate(Leitura Leitura, bool Selecionada);
 
         private DataTemplate CriarTemplateGrupo()
         {

@@ -18,8 +18,6 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
     [ViewMapping(typeof(ILeiturasView))]
     public partial class Leituras : LeiturasViewBase, ILeiturasView
     {
-        public delegate void LeiturasVisiveisAlteradasDelegate(List<Model.Leitura> leiturasAdicionadas, List<Model.Leitura> leiturasRemovidas);
-        public delegate bool SelecionarLeituraDelegate(Model.Leitura leitura, bool selecionada);
 
         public event LeiturasVisiveisAlteradasDelegate LeiturasVisiveisAlteradas;
         public event SelecionarLeituraDelegate SelecionarLeitura;

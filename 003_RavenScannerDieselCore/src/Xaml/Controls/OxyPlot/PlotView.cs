@@ -175,7 +175,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls.OxyPlot
         ///   Gets the model.
         /// </summary>
         /// <value>The model.</value>
-        Model IView.ActualModel
+        global::OxyPlot.Model global::OxyPlot.IView.ActualModel
         {
             get
             {

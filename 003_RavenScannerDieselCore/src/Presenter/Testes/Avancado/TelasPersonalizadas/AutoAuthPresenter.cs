@@ -166,7 +166,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
             if (Argumentos.StartsWith("L_"))
             {
                 firewall = FirewallHandler.CreateFirewall();
-                isAutoAuth = firewall is AutoAuth;
+                isAutoAuth = firewall is Services.Bluetooth.AutoAuth;
                 var sett = Aplicativo.GetService<SettingsService>();
                 if (Aplicativo.DebugMode)
                 {

@@ -13,6 +13,11 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
 	public abstract class TelaBasePresenter<TView> : BaseXFSubViewPresenter<TView>, IContinuarHandler, ICancelarHandler, ITelaBasePresenter
 		where TView : class, IXFSubView
 	{
+		/// <summary>
+		/// Separates the fields of a screen's message, as in "Ini_00EE_0001".
+		/// </summary>
+		protected const char SEPARADOR_ARGUMENTOS = '_';
+
 		public abstract void ProcessarComando(string Comando, string Argumentos);
 
 		protected override ISubViewHost Host

@@ -1,0 +1,29 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF
+{
+    /// <summary>
+    /// Row template loaders of the maker, model and system columns (InitializeComponent in BuscaAvancada.2).
+    /// </summary>
+    public partial class BuscaAvancada
+    {
+        private sealed class di
+        {
+            internal object[] parentValues;
+            internal BuscaAvancada root;
+            internal object LoadDataTemplate() => root.CriarCelulaMontadora();
+        }
+
+        private sealed class dj
+        {
+            internal object[] parentValues;
+            internal BuscaAvancada root;
+            internal object LoadDataTemplate() => root.CriarCelulaModelo();
+        }
+
+        private sealed class dm
+        {
+            internal object[] parentValues;
+            internal BuscaAvancada root;
+            internal object LoadDataTemplate() => root.CriarTemplateSistema().CreateContent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
+{
+    /// <summary>
+    /// Item factories of the licence and block lists that InitializeComponent (InformacoesSistema.2) names.
+    /// </summary>
+    public partial class InformacoesSistema
+    {
+        private object CriarItemLiberacao() => CriarTemplateLiberacao().CreateContent();
+
+        private object CriarItemBloco() => new fh { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private sealed partial class fh
+        {
+            internal object[] parentValues;
+        }
+    }
+}
