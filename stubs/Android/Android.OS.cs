@@ -84,10 +84,11 @@ namespace Android.OS
             return condition();
         }
 
-        /// <summary>Runs what is queued now and what it posts, until the queue stays empty for the given time.</summary>
-        public void RunPending(TimeSpan idle)
+        /// <summary>Runs what is queued and what it posts, until the queue stays empty for the idle time or the longest time is up.</summary>
+        public void RunPending(TimeSpan idle, TimeSpan longest)
         {
-            while (!quit && RunOne(idle)) { }
+            var end = DateTime.UtcNow + longest;
+            while (!quit && DateTime.UtcNow < end && RunOne(idle)) { }
         }
 
         bool RunOne(TimeSpan wait)

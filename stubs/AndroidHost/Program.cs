@@ -50,8 +50,8 @@ namespace AndroidHost
             Activity.PerformDestroy();
         }
 
-        /// <summary>Runs the app's work until it has been idle for the given time.</summary>
-        public void RunIdle(double seconds = 0.5) => Looper.RunPending(TimeSpan.FromSeconds(seconds));
+        /// <summary>Runs the app's work until it has been idle for the given time (animations run on: at most a second).</summary>
+        public void RunIdle(double seconds = 0.3) => Looper.RunPending(TimeSpan.FromSeconds(seconds), TimeSpan.FromSeconds(Math.Max(1, seconds)));
 
         public bool RunUntil(Func<bool> condition, TimeSpan? timeout = null) => Looper.RunUntil(condition, timeout ?? Espera);
 

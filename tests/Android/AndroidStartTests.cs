@@ -21,11 +21,15 @@ namespace Tests.Android
     /// </summary>
     public class AndroidStartTests : IDisposable
     {
-        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-android-" + Guid.NewGuid().ToString("N"));
+        // One data folder per test process, emptied before each test: the head keeps its database
+        // paths in static fields, as a process on the device does.
+        private static readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-android-" + Environment.ProcessId);
         private Host host;
 
         public AndroidStartTests()
         {
+            if (Directory.Exists(dados))
+                Directory.Delete(dados, true);
             Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
         }
 
@@ -33,7 +37,6 @@ namespace Tests.Android
         {
             if (host != null) Encerrar();
             Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
-            try { Directory.Delete(dados, true); } catch (IOException) { }
         }
 
         private void Encerrar()

@@ -75,16 +75,18 @@ namespace Tests.Framework
     }
 
     [Collection("Aplicativo")]
-    public class FrameworkTests
+    public class FrameworkTests : IDisposable
     {
         readonly RecordingMainView main = new RecordingMainView();
+        readonly IDisposable plataforma = TestPlatformServices.Install();
         readonly TestAplicativo app;
 
         public FrameworkTests()
         {
-            TestPlatformServices.Install();
             app = new TestAplicativo(main);
         }
+
+        public void Dispose() => plataforma.Dispose();
 
         [Fact]
         public async Task DialogoDevolveOResultadoDoFechamento()

@@ -38,28 +38,24 @@ namespace Tests.Framework
     [Collection("Aplicativo")]
     public class StartTests
     {
-        static async Task<MainView> Iniciar(int serial)
-        {
-            TestPlatformServices.Install();
-            TestSettings.Valores.Clear();
-            TestSettings.Valores["SerialScanner"] = serial;
-            TestAplicativo app = null;
-            var xf = new XFApp(v => app = new TestAplicativo(v));
-            var main = (MainView)xf.MainPage;
-            app.Initialize();
-            for (int i = 0; i < 200 && !(main.MainContent is PrimeiroAcesso); i++)
-                await Task.Delay(20);
-            return main;
-        }
-
         [Fact]
         public async Task SemScannerAbrePrimeiroAcessoComOsEstilosCarregados()
         {
-            var main = await Iniciar(0);
-            Assert.IsType<PrimeiroAcesso>(main.MainContent);
-            Assert.IsType<BarraDeStatus>(main.StatusBar);
-            Assert.False(main.ExibirBarraDeStatus);
-            Assert.True(Application.Current.Resources.TryGetValue("TitleLabel", out _));
+            using (TestPlatformServices.Install())
+            {
+                TestSettings.Valores.Clear();
+                TestAplicativo app = null;
+                var xf = new XFApp(v => app = new TestAplicativo(v));
+                var main = (MainView)xf.MainPage;
+                app.Initialize();
+                for (int i = 0; i < 200 && !(main.MainContent is PrimeiroAcesso); i++)
+                    await Task.Delay(20);
+
+                Assert.IsType<PrimeiroAcesso>(main.MainContent);
+                Assert.IsType<BarraDeStatus>(main.StatusBar);
+                Assert.False(main.ExibirBarraDeStatus);
+                Assert.True(Application.Current.Resources.TryGetValue("TitleLabel", out _));
+            }
         }
     }
 }

@@ -18,14 +18,31 @@ namespace Tests.Framework
 {
     class TestPlatformServices : IPlatformServices
     {
-        public static void Install()
+        /// <summary>
+        /// Installs these services for one test; Dispose puts back the ones installed before
+        /// (the Android stand-in's, whose main looper may have quit with its test).
+        /// </summary>
+        public static IDisposable Install()
         {
-            // Platform services installed by another test (the Android stand-in's Forms.Init) stay.
-            try { _ = Device.PlatformServices; }
-            catch (InvalidOperationException)
-            {
-                Device.PlatformServices = new TestPlatformServices();
+            IPlatformServices anteriores = null;
+            try { anteriores = Device.PlatformServices; }
+            catch (InvalidOperationException) { }
+            Device.PlatformServices = new TestPlatformServices();
+            Ticker.SetDefault(null);
+            if (DependencyService.Get<ISystemResourcesProvider>() == null)
                 DependencyService.Register<ISystemResourcesProvider, TestResources>();
+            return new Restauracao(anteriores);
+        }
+
+        class Restauracao : IDisposable
+        {
+            readonly IPlatformServices anteriores;
+            public Restauracao(IPlatformServices anteriores) { this.anteriores = anteriores; }
+            public void Dispose()
+            {
+                Device.PlatformServices = anteriores;
+                // The animation ticker is made again from the services put back.
+                Ticker.SetDefault(null);
             }
         }
 

@@ -18,7 +18,10 @@ namespace Tests.Screens
         private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-screens-" + Guid.NewGuid().ToString("N"));
         private readonly Host host = new Host();
 
-        public ScreensTests()
+        /// <summary>
+        /// Starts the app in the test's own thread (the host's main looper) and waits for MenuPrincipal.
+        /// </summary>
+        private void Iniciar()
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
             host.Start(createOnly: true);
@@ -31,7 +34,7 @@ namespace Tests.Screens
 
         public void Dispose()
         {
-            Aplicativo.Instance.GetService<BluetoothService>().StopAsync().Wait(5000);
+            Aplicativo.Instance?.GetService<BluetoothService>().StopAsync().Wait(5000);
             host.Looper.Quit();
             Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
             try { Directory.Delete(dados, true); } catch (IOException) { }
@@ -48,6 +51,7 @@ namespace Tests.Screens
         [Fact]
         public void Testar_ListsMakersFromTheDatabase_ThenModelsOfTheChosenOne()
         {
+            Iniciar();
             Tocar("menu_testar");
             Assert.True(Mostra("Fiat"), PageText.Render(host.Page));
             Assert.True(Mostra("Volkswagen"));

@@ -8,6 +8,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls {
     /// <summary>
     /// Drawing is left to CachedImageRenderer; this view only carries Source, Aspect and IsOpaque.
     /// </summary>
+    [Xamarin.Forms.RenderWith(typeof(Scanner3.Droid.XamarinForms.Renderers.CachedImageRenderer))]
     public class CachedImage : View {
 
         #region source

@@ -2,6 +2,7 @@ using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.Xaml.Controls
 {
+    [RenderWith(typeof(Scanner3.Droid.XamarinForms.Renderers.WPFHostRenderer))]
     public class WPFHost : View
     {
         public string WPFElementClassName
