@@ -44,7 +44,20 @@ namespace Android.Content
         public virtual Context ApplicationContext => Android.App.Application.Context ?? this;
         public virtual Java.IO.File CacheDir => Folder("cache");
         public virtual Java.IO.File ObbDir => Folder("obb");
-        public virtual Java.IO.File FilesDir => Folder("files");
+        /// <summary>
+        /// The files folder (.NET's personal folder) is fixed for the process, under the first data folder:
+        /// the head keeps paths under it in static fields.
+        /// </summary>
+        public virtual Java.IO.File FilesDir
+        {
+            get
+            {
+                filesFolder = filesFolder ?? Path.Combine(DataFolder, "files");
+                Directory.CreateDirectory(filesFolder);
+                return new Java.IO.File(filesFolder);
+            }
+        }
+        static string filesFolder;
         public virtual AssetManager Assets { get; } = new AssetManager();
         public virtual ContentResolver ContentResolver { get; } = new ContentResolver();
         public virtual PackageManager PackageManager { get; } = new PackageManager();

@@ -90,21 +90,38 @@ namespace AndroidHost
             {
                 var cell = cells[i];
                 var index = i;
-                Action tap = () =>
+                WalkCell(cell, () =>
                 {
                     list.SelectedItem = cell.BindingContext;
                     list.NotifyRowTapped(index, cell);
-                };
-                var before = items.Count;
-                if (cell is ViewCell vc && vc.View != null)
-                    Walk(vc.View, tap, items, names);
-                else if (cell is TextCell tc)
-                    items.Add(new PageItem { Kind = "item", Text = tc.Text, Element = tc, Tap = tap });
-                for (int k = before; k < items.Count; k++)
-                    if (items[k].Kind == "label" || items[k].Kind == "button") items[k].Kind = "item";
-                if (items.Count == before)
-                    items.Add(new PageItem { Kind = "item", Text = cell.BindingContext?.ToString(), Element = cell, Tap = tap });
+                }, items, names);
+                // A grouped list's cells are the group headers; each group's rows follow its header.
+                if (!list.IsGroupingEnabled) continue;
+                var group = cells.GetGroup(i);
+                for (int j = 0; j < group.Count; j++)
+                {
+                    var row = group[j];
+                    var inGroup = j;
+                    WalkCell(row, () =>
+                    {
+                        list.SelectedItem = row.BindingContext;
+                        list.NotifyRowTapped(index, inGroup, row);
+                    }, items, names);
+                }
             }
+        }
+
+        static void WalkCell(Cell cell, Action tap, List<PageItem> items, Dictionary<Element, string> names)
+        {
+            var before = items.Count;
+            if (cell is ViewCell vc && vc.View != null)
+                Walk(vc.View, tap, items, names);
+            else if (cell is TextCell tc)
+                items.Add(new PageItem { Kind = "item", Text = tc.Text, Element = tc, Tap = tap });
+            for (int k = before; k < items.Count; k++)
+                if (items[k].Kind == "label" || items[k].Kind == "button") items[k].Kind = "item";
+            if (items.Count == before)
+                items.Add(new PageItem { Kind = "item", Text = cell.BindingContext?.ToString(), Element = cell, Tap = tap });
         }
 
         /// <summary>x:Name fields of a XAML class name the elements they hold.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +16,10 @@ namespace Tests.Kernel
     /// The protocol's error replies and the loss of the link, against the simulator.
     /// </summary>
     [Collection("Aplicativo")]
-    public class ProtocoloErrosTests
+    public class ProtocoloErrosTests : IDisposable
     {
+        public void Dispose() => SimuladorApp.Parar();
+
         [Fact]
         public async Task ErrosDeSistemaEConexao()
         {

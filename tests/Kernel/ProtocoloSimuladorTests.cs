@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,8 +17,10 @@ namespace Tests.Kernel
     /// The diagnosis jobs through ProtocoloScanner against the project's scanner simulator.
     /// </summary>
     [Collection("Aplicativo")]
-    public class ProtocoloSimuladorTests
+    public class ProtocoloSimuladorTests : IDisposable
     {
+        public void Dispose() => SimuladorApp.Parar();
+
         static async Task<SimuladorApp> ConectarSistema(string Sistema, Result<FuncoesSuportadas> funcoes = null)
         {
             var app = await SimuladorApp.ConectarAsync();

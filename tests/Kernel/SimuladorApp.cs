@@ -15,12 +15,24 @@ namespace Tests.Kernel
     /// </summary>
     public class SimuladorApp : Aplicativo
     {
+        private static SimuladorApp atual;
+
         public SimuladorBluetooth Bluetooth { get; }
 
         public SimuladorApp(IMainView View = null) : base(View)
         {
             Bluetooth = new SimuladorBluetooth(this);
             SetService<BluetoothService>(Bluetooth);
+            atual = this;
+        }
+
+        /// <summary>
+        /// Closes the link of the last app, so its ping loop stops with the test.
+        /// </summary>
+        public static void Parar()
+        {
+            atual?.Bluetooth.StopAsync().Wait();
+            atual = null;
         }
 
         protected override string DebugKeyPath => null;

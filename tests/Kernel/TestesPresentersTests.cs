@@ -21,8 +21,10 @@ namespace Tests.Kernel
     /// hold their binding context.
     /// </summary>
     [Collection("Aplicativo")]
-    public class TestesPresentersTests
+    public class TestesPresentersTests : IDisposable
     {
+        public void Dispose() => SimuladorApp.Parar();
+
         static async Task<SimuladorApp> ConectarMarelli()
         {
             var app = await SimuladorApp.ConectarAsync(new MainViewVazia());

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
+using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Services;
 using Tests.Orm;
 using Xunit;
@@ -42,6 +43,12 @@ namespace Tests.Screens
 
         private bool Mostra(string texto) => host.RunUntil(() => PageText.Find(host.Page, texto) != null);
 
+        private void Ver(params string[] textos)
+        {
+            foreach (var texto in textos)
+                Assert.True(Mostra(texto), texto + " not shown in\n" + PageText.Render(host.Page));
+        }
+
         private void Tocar(params string[] chaves)
         {
             foreach (var chave in chaves)
@@ -49,16 +56,58 @@ namespace Tests.Screens
         }
 
         [Fact]
-        public void Testar_ListsMakersFromTheDatabase_ThenModelsOfTheChosenOne()
+        public void Testar_ListsMakersModelsAndSystemsFromTheDatabase_ThenOpensConectar()
         {
             Iniciar();
             Tocar("menu_testar");
-            Assert.True(Mostra("Fiat"), PageText.Render(host.Page));
-            Assert.True(Mostra("Volkswagen"));
+            Ver("Fiat", "Volkswagen");
             Tocar("Fiat", "continuar");
-            Assert.True(Mostra("Palio 1.4 8V Flex"));
-            Assert.True(Mostra("Siena 1.4 8V Flex"));
+            Ver("Palio 1.4 8V Flex", "Siena 1.4 8V Flex");
             Assert.Null(PageText.Find(host.Page, "Constellation 24.250 MWM 6 cil."));
+            // The row's selection as the list's binding writes it; Palio has one available system, chosen without the dialog.
+            var modelos = Aplicativo.Instance.GetPresenter<SelecionarModeloPresenter>();
+            host.Looper.Post(() => modelos.ModeloSelecionado = modelos.Modelos.Find(m => m.Nome == "Palio"));
+            host.RunIdle();
+            Tocar("continuar");
+            Ver(" Fiat - Palio 1.4 8V Flex - 08-15 - Fiat Marelli 7GF (Injeção Eletrônica)", "conectar_AguardandoConexao");
         }
+
+        [Fact]
+        public void MenuConfiguracoes_OpensEachOfItsScreens()
+        {
+            Iniciar();
+            Tocar("menu_configuracao");
+            Ver("menuConfiguracoes_titulo");
+            foreach (var (botao, titulo) in new[] { ("menuConfiguracoes_modulo", "moduloScanner_titulo"), ("menuConfiguracoes_dadosOficina", "dadosOficina_titulo") })
+            {
+                Tocar(botao);
+                Ver(titulo);
+                Tocar("voltar");
+                Ver("menuConfiguracoes_titulo");
+            }
+        }
+
+        [Fact]
+        public void Liberacao_OpensTheUnlockByPhoneScreen_AndBackToItsMenu()
+        {
+            Iniciar();
+            Tocar("menu_liberacao");
+            Ver("menuLiberacao_titulo");
+            Tocar("menuLiberacao_liberacaoTelefone");
+            Ver("liberacao_titulo", "____-____-____-____");
+            Tocar("voltar");
+            Ver("menuLiberacao_titulo");
+        }
+
+        [Fact]
+        public void CentralDoCliente_WithoutAccessToken_ShowsTheSyncError()
+        {
+            Iniciar();
+            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<CentralDoClientePresenter>().Show());
+            Ver("centralcliente_titulo", "centralcliente_status_ErroSincronizacao");
+            Tocar("voltar");
+            Ver("menu_testar");
+        }
+
     }
 }

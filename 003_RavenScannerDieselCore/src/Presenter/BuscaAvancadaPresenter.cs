@@ -123,7 +123,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public Montadora MontadoraSelecionada
         {
             get { return _MontadoraSelecionada; }
-            set { ChangeProperty(ref _MontadoraSelecionada, value); }
+            set { ChangeProperty(ref _MontadoraSelecionada, value); AtualizarModelos(); }
         }
 
         private List<string> _Modelos;
@@ -137,6 +137,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public string ModeloSelecionado
         {
             get { return _ModeloSelecionado; }
+            set { ChangeProperty(ref _ModeloSelecionado, value); AtualizarAnos(); }
         }
 
         private List<string> _Anos;
@@ -150,6 +151,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public string AnoSelecionado
         {
             get { return _AnoSelecionado; }
+            set { ChangeProperty(ref _AnoSelecionado, value); AtualizarTipos(); }
         }
 
         private List<TipoSistema> _Tipos;
@@ -163,6 +165,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public TipoSistema TipoSelecionado
         {
             get { return _TipoSelecionado; }
+            set { ChangeProperty(ref _TipoSelecionado, value); AtualizarSistemas(); }
         }
 
         private List<Sistema> _Sistemas;

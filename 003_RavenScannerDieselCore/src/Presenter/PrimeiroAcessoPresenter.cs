@@ -37,6 +37,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public PrimeiroAcessoPresenter(Aplicativo Aplicativo) : base(Aplicativo)
         {
             ContinuarCommand = new AsyncDelegateCommand(OnContinuar);
+            SimulacaoCommand = new AsyncDelegateCommand(OnSimulacao);
             CancelarCommand = new AsyncDelegateCommand(OnCancelar);
         }
 

@@ -11,6 +11,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
     {
         private readonly bool exibirBotoes;
         private ISubView viewAtual;
+        private TemplatedView botoesExtras;
 
         public event EventHandler<BeforeShowSubViewEventArgs> BeforeShowSubView;
 
@@ -38,12 +39,18 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             }
             viewAtual = View;
             ButtonsStackLayout.IsVisible = View == null || exibirBotoes;
+            if (botoesExtras != null)
+                ButtonsStackLayout.Children.Remove(botoesExtras);
+            botoesExtras = null;
             if (View is XFViewBase nova)
             {
                 nova.IsVisible = true;
                 if (nova.Parent is Layout<Xamarin.Forms.View> pai)
                     pai.Children.Remove(nova);
                 ContentGrid.Children.Add(nova);
+                // Os botões da sub view (recurso extraButtons) entram antes dos botões do host.
+                if (nova.Resources != null && nova.Resources.TryGetValue("extraButtons", out var botoes) && botoes is ControlTemplate modelo)
+                    ButtonsStackLayout.Children.Insert(0, botoesExtras = new TemplatedView { ControlTemplate = modelo, BindingContext = nova.BindingContext });
                 nova.RaiseAppearing();
             }
             return Task.CompletedTask;

@@ -15,6 +15,7 @@ using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Extensions;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
+using Plugin.FilePicker.Abstractions;
 
 namespace Scanner3.Droid.Services
 {

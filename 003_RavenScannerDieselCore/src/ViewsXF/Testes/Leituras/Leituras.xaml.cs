@@ -35,6 +35,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras
         public Leituras()
         {
             InitializeComponent();
+            Resources["extraButtons"] = new ControlTemplate(CriarBotoesLeituras);
 
             // Polls every 100 ms, so the 0.5 s and 2 s thresholds are met within about 100 ms.
             scrollTimer = new System.Timers.Timer(100);

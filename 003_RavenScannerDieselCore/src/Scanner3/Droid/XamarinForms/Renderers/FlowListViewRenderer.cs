@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using DLToolkit.Forms.Controls;
 using NLog;
 using Scanner3.Droid;
 using Xamarin.Forms;
