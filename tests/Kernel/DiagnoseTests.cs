@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
-using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
 using Raven.ScannerDiesel.Core.Services;
@@ -75,7 +74,8 @@ namespace Tests.Kernel
             foreach (var chave in chaves)
             {
                 Assert.Null(host.Tap(chave));
-                host.RunIdle(0.2);
+                // The app's reply to the touch runs before the next one.
+                host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
             }
         }
 
@@ -110,20 +110,126 @@ namespace Tests.Kernel
             Tocar("falhas_excluirFalhas");
             Sumir("U0426");
         }
-    
 
         [Fact]
-        public void Explorar()
+        public void Leituras_VisiveisMudamDeValor()
+        {
+            ConectarMarelli();
+            Tocar("menuTestes_leituras");
+            Ver("scanner_leituras_descricao_" + Dados.Instance.EnumLeituras["Lt_Rot_Motor"], "leituras_exibirFavoritas");
+            var presenter = Aplicativo.Instance.GetPresenter<LeiturasPresenter>();
+            var lista = (ListViewEx)presenter.View.GetType().GetField("lstLeituras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter.View);
+            ((IListViewEx)lista).SetRenderer(new PrimeirasLinhas(lista));
+
+            var rotacao = presenter.Leituras.SelectMany(g => g).Single(l => l.Identificador == Dados.Instance.EnumLeituras["Lt_Rot_Motor"]);
+            Assert.True(host.RunUntil(() => rotacao.Valor != null));
+            var primeiro = rotacao.Valor;
+            Assert.True(host.RunUntil(() => rotacao.Valor != primeiro));
+            Ver(rotacao.ValorFormatado);
+        }
+
+        /// <summary>
+        /// What the platform's list renderer reports: the rows on screen, here the first eight.
+        /// </summary>
+        private class PrimeirasLinhas : IListViewExRenderer
+        {
+            private readonly ListView lista;
+            public PrimeirasLinhas(ListView lista) { this.lista = lista; }
+            public IEnumerable<T> GetVisibleItems<T>() where T : class =>
+                ((IEnumerable)lista.ItemsSource).Cast<IEnumerable>().SelectMany(g => g.Cast<object>()).OfType<T>().Take(8);
+        }
+
+        [Fact]
+        public void CodigoECU_Identificacao()
+        {
+            ConectarEDC07();
+            Tocar("menuTestes_codigoECU");
+            TocarNaLinha("scanner_codigoECU_" + Dados.Instance.EnumCodigoECU["ECU_VIN"], "9532L82W5AR002335");
+        }
+
+        [Fact]
+        public void Atuador_LigadoEDesligado()
+        {
+            ConectarMarelli();
+            Tocar("menuTestes_atuadores");
+            var bomba = "scanner_atuador_descricao_" + Dados.Instance.EnumAtuadores["Atuador_Rele_BombComb"];
+            TocarNaLinha(bomba, "atuador_ativar");
+            TocarNaLinha(bomba, "atuador_desativar");
+            TocarNaLinha(bomba, "atuador_ativar");
+        }
+
+        private void IniciarAjuste(string nomeEnum) => IniciarAjuste(Dados.Instance.EnumAjustes[nomeEnum]);
+
+        private void IniciarAjuste(int id)
+        {
+            TocarNaLinha("scanner_ajustes_descricao_" + id, "avancado_iniciar");
+            Ver("IniciarAjuste");
+            Tocar("continuar");
+        }
+
+        private void Concluido(string texto)
+        {
+            TocarNaLinha(texto, "ok");
+            Ver("Avancado");
+            host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
+        }
+
+        [Fact]
+        public void Ajustes_ValorEstadoEMensagem()
         {
             ConectarEDC07();
             Tocar("menuTestes_avancado");
-            foreach (var passo in Environment.GetEnvironmentVariable("PASSOS").Split('|'))
-            {
-                var p = passo.Split('>');
-                if (p.Length > 1) TocarNaLinha(p[0], p[1]); else Tocar(p[0]);
-                host.RunIdle(0.5);
-                System.Console.WriteLine("> " + passo + "\n" + PageText.Render(host.Page));
-            }
+            var unidade = " scanner_unidades_14";
+
+            // Value change: one step down, the warning answered, and the scanner keeps the new value.
+            IniciarAjuste("Prog_VelocidadeMaxima");
+            Ver("150" + unidade);
+            Tocar("-");
+            Ver("149" + unidade);
+            Tocar("continuar");
+            TocarNaLinha("scanner_textos_" + Dados.Instance.EnumTextos["TXT_DesligueIgnicaoAtencao"], "continuar");
+            Concluido("avancado_programacaoConcluido");
+
+            // State change: disabled to enabled.
+            IniciarAjuste("Prog_HabDesLimRotMotor");
+            Ver("scanner_estados_" + Dados.Instance.EnumEstados["Estado_Desabilitado"]);
+            Tocar("+");
+            Ver("scanner_estados_" + Dados.Instance.EnumEstados["Estado_Habilitado"]);
+            Tocar("continuar");
+            Concluido("avancado_programacaoConcluido");
+
+            // Messages, then the readings the test sends.
+            IniciarAjuste("Teste_CorteRot1");
+            TocarNaLinha("scanner_textos_" + Dados.Instance.EnumTextos["TXT_LigueMotor"], "continuar");
+            Ver("LeiturasAjuste", "1282 scanner_unidades_" + Dados.Instance.EnumUnidades["Unit_mgc"]);
+            Tocar("continuar");
+            Concluido("avancado_testeConcluido");
+
+            // The scanner kept the value set above.
+            IniciarAjuste("Prog_VelocidadeMaxima");
+            Ver("149" + unidade);
+        }
+
+        [Fact]
+        public void Ajustes_BarraDeEsperaETelaPersonalizada()
+        {
+            ConectarMarelli();
+            Tocar("menuTestes_avancado");
+
+            // The wait bar runs its fourteen seconds to the end.
+            IniciarAjuste("Proc_ResetConfig");
+            Ver("BarraAguarde");
+            Assert.True(host.RunUntil(() => PageText.Find(host.Page, "avancado_procedimentoConcluido") != null, TimeSpan.FromSeconds(20)), PageText.Render(host.Page));
+            Concluido("avancado_procedimentoConcluido");
+
+            // The [EXEMPLO] screen, chosen by the tag of the scanner's message: its button, then continue.
+            // The [AjusteDebug] scripts follow the kernel's ids in name order: AutoAuth, Exemplo, ...
+            IniciarAjuste(Dados.Instance.EnumAjustes.Values.Max() + 2);
+            Ver("TelaExemplo", "255");
+            Tocar("ajuste_exemplo_botaoExemplo");
+            Ver("textos_desconhecido");
+            Tocar("continuar");
+            Concluido("avancado_testeConcluido");
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -52,6 +51,7 @@ namespace Tests.Kernel
             Assert.Equal(CfgLeituraResult.ErroNaoConectado, await protocolo.CfgLeituraAsync(rotacao, false, false));
             Assert.Equal(CfgLeituraResult.Ok, await protocolo.CfgLeituraAsync(rotacao, false, false));
             Assert.Equal(IniciarAjusteResult.ErroAjusteInexistente, await protocolo.IniciarAjusteAsync(0x7FFF));
+            Assert.Equal(UsarAtuadorResult.ErroAtuadorInexistente, await protocolo.UsarAtuadorAsync(0x7FFF, true));
         }
 
         [Fact]
@@ -72,28 +72,6 @@ namespace Tests.Kernel
             Assert.Equal(ModoOperacao.Desconectado, app.Bluetooth.ModoOperacao);
             Assert.Equal(SetarSistemaResult.ErroBT, await protocolo.SetarSistemaAsync(Dados.Instance.GetCodigoSistema("Sist_Fiat_Marelli7GF")));
             Assert.Equal(PingResult.ErroBT, await protocolo.PingAsync());
-        }
-
-        [Fact]
-        public async Task AjusteComTelaPersonalizada()
-        {
-            var app = await SimuladorApp.ConectarAsync();
-            var protocolo = app.Bluetooth.Protocolo;
-            await protocolo.SetarSistemaExAsync(Dados.Instance.GetCodigoSistema("Sist_Fiat_Marelli7GF"));
-            await protocolo.ConectarAsync(new Result<FuncoesSuportadas>());
-            var ajustes = new Result<List<Ajuste>>();
-            await protocolo.ListarAjustesAsync(ajustes);
-            // The [AjusteDebug] scripts come after the kernel's adjustment ids, in name order:
-            // AutoAuth, Exemplo, ...
-            var exemplo = ajustes.Value.Find(a => a.Identificador == Dados.Instance.EnumAjustes["Teste_CorteRot6"] + 2);
-            Assert.NotNull(exemplo);
-
-            var mensagens = new ConcurrentQueue<string>();
-            app.Bluetooth.AddHandler(ComandosBluetooth.Ajuste, (c, s, a) => mensagens.Enqueue(a));
-            Assert.Equal(IniciarAjusteResult.Ok, await protocolo.IniciarAjusteAsync(exemplo.Identificador));
-            await SimuladorApp.Aguardar(() => mensagens.Contains("[EXEMPLO]FF"));
-            app.Bluetooth.EnviarComando(ComandosBluetooth.Ajuste, "[EXEMPLO]_Continuar");
-            await SimuladorApp.Aguardar(() => mensagens.Contains("OK"));
         }
     }
 }

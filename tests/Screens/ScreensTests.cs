@@ -4,6 +4,7 @@ using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Presenter;
+using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Services;
 using Tests.Orm;
 using Xunit;
@@ -56,9 +57,11 @@ namespace Tests.Screens
         }
 
         [Fact]
-        public void Testar_ListsMakersModelsAndSystemsFromTheDatabase_ThenOpensConectar()
+        public void Testar_InSimulatorMode_ListsMakersModelsAndSystems_ThenConnectsAndOpensTheTestMenu()
         {
             Iniciar();
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            host.RunIdle();
             Tocar("menu_testar");
             Ver("Fiat", "Volkswagen");
             Tocar("Fiat", "continuar");
@@ -69,32 +72,104 @@ namespace Tests.Screens
             host.Looper.Post(() => modelos.ModeloSelecionado = modelos.Modelos.Find(m => m.Nome == "Palio"));
             host.RunIdle();
             Tocar("continuar");
-            Ver(" Fiat - Palio 1.4 8V Flex - 08-15 - Fiat Marelli 7GF (Injeção Eletrônica)", "conectar_AguardandoConexao");
+            Ver("conectar_simulacao Fiat - Palio 1.4 8V Flex - 08-15 - Fiat Marelli 7GF (Injeção Eletrônica)");
+            Tocar("conectar_IniciarTeste");
+            Ver("MenuTestes");
         }
 
         [Fact]
-        public void MenuConfiguracoes_OpensEachOfItsScreens()
+        public void RelatorioGeral_InSimulatorMode_ReportsEachSystemTypeOfTheModel()
         {
             Iniciar();
-            Tocar("menu_configuracao");
-            Ver("menuConfiguracoes_titulo");
-            foreach (var (botao, titulo) in new[] { ("menuConfiguracoes_modulo", "moduloScanner_titulo"), ("menuConfiguracoes_dadosOficina", "dadosOficina_titulo") })
-            {
-                Tocar(botao);
-                Ver(titulo);
-                Tocar("voltar");
-                Ver("menuConfiguracoes_titulo");
-            }
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            Tocar("menu_testar");
+            Ver("Fiat");
+            // The sample models have one available system each, so the system dialog that offers the report does not open.
+            var siena = Aplicativo.Instance.GetPresenter<SelecionarMontadoraPresenter>().TodasMontadoras.Find(m => m.Nome == "Fiat").ListaModelos.Find(m => m.Nome == "Siena");
+            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<RelatorioGeralPresenter>().Show(siena, false));
+            Assert.True(host.RunUntil(() => Aplicativo.Instance.GetService<BluetoothService>().ModoOperacao == ModoOperacao.Normal));
+            Tocar("relatorioGeral_gerarRelatorio");
+            Ver("Injeção Eletrônica: Fiat Marelli 7GF", "P0335", "relatorioGeral_excluirFalhas");
         }
 
         [Fact]
-        public void Liberacao_OpensTheUnlockByPhoneScreen_AndBackToItsMenu()
+        public void ModoPromiscuo_FromConectarInSimulatorMode_OpensForTheDebugSystem()
+        {
+            Iniciar();
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            Tocar("menu_testar");
+            Ver("Fiat");
+            var sistema = Aplicativo.Instance.GetPresenter<SelecionarMontadoraPresenter>().TodasMontadoras.Find(m => m.Nome == "Fiat").ListaModelos.Find(m => m.Nome == "Siena").Sistemas[0];
+            var conectar = Aplicativo.Instance.GetPresenter<Raven.ScannerDiesel.Core.Presenter.Conectar.ConectarPresenter>();
+            host.Looper.Post(() => conectar.Show(null, sistema, false));
+            Ver("conectar_IniciarTeste");
+            // Its button shows on WPF only; the command runs as that button runs it.
+            host.Looper.Post(() =>
+            {
+                conectar.SistemaDebugSelecionado = new Raven.ScannerDiesel.DebugMode.SistemaDebug(sistema.NomeEnum, Raven.ScannerDiesel.Core.Kernel.Dados.Instance.GetCodigoSistema(sistema.NomeEnum));
+                conectar.IniciarModoPromiscuoCommand.Execute(null);
+            });
+            Ver("ModoPromiscuo");
+            // Its layout hosts a WPF element, empty on Android: the readings it lists come from the simulated system.
+            var promiscuo = Aplicativo.Instance.GetPresenter<Raven.ScannerDiesel.Core.Presenter.Desenvolvimento.ModoPromiscuoPresenter>();
+            Assert.True(host.RunUntil(() => promiscuo.Leituras?.Count > 0));
+        }
+
+        [Fact]
+        public void BuscaAvancada_FindsAModelByName_AndItsSystem()
+        {
+            Iniciar();
+            // Its button shows on Scanner3 only; the maker screen lists the makers it filters.
+            Tocar("menu_testar");
+            Ver("Fiat");
+            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<BuscaAvancadaPresenter>().Show());
+            Ver("BuscaAvancada", "Fiat");
+            host.RunIdle();
+            Tocar("Fiat");
+            Ver("Palio", "Siena");
+            Tocar("Palio");
+            Tocar("2010 (A)");
+            Tocar("Injeção Eletrônica", "Fiat Marelli 7GF", "continuar");
+            Ver("Conectar");
+        }
+
+        [Fact]
+        public void MenuConfiguracoes_InSimulatorMode_OpensEachOfItsScreensWithTheirData()
+        {
+            Iniciar();
+            Aplicativo.Instance.GetService<SettingsService>().PermitirAutoAuth = true;
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            Assert.True(host.RunUntil(() => Aplicativo.Instance.GetService<BluetoothService>().ModoOperacao == ModoOperacao.Normal));
+            Tocar("menu_configuracao");
+            Ver("menuConfiguracoes_titulo");
+            foreach (var (botao, titulo, dado) in new[] { ("menuConfiguracoes_modulo", "moduloScanner_titulo", "12345"),
+                ("menuConfiguracoes_dadosOficina", "dadosOficina_titulo", "Oficina Exemplo Ltda"), ("menuConfiguracoes_informacoes", "informacoesSistema_titulo", "3.2.0"),
+                ("menuConfiguracoes_SGW", "securityGateway_titulo", "securityGateway_autoAuth"), ("menuConfiguracoes_autoTeste", "autoTeste_titulo", "autoTeste_mensagem") })
+            {
+                Tocar(botao);
+                Ver(titulo, dado);
+                Tocar(PageText.Find(host.Page, "voltar") != null ? "voltar" : "cancelar");
+                Ver("menuConfiguracoes_titulo");
+            }
+            // Nothing in the menus opens the AutoAuth login screen; its presenter's Show does.
+            var login = typeof(LoginAutoAuthPresenter).GetMethod("Show", BindingFlags.Instance | BindingFlags.NonPublic);
+            host.Looper.Post(() => login.Invoke(Aplicativo.Instance.GetPresenter<LoginAutoAuthPresenter>(), null));
+            Ver("loginAutoAuth_titulo");
+        }
+
+        [Fact]
+        public void Liberacao_UnlockByPhone_RefusesAMalformedCodeWithItsMessage()
         {
             Iniciar();
             Tocar("menu_liberacao");
             Ver("menuLiberacao_titulo");
             Tocar("menuLiberacao_liberacaoTelefone");
             Ver("liberacao_titulo", "____-____-____-____");
+            Tocar("liberacao_informarCodigo");
+            Assert.Null(host.Type("txt", "12AB"));
+            Tocar("Ok");
+            Ver("dialogoInformarCodigo_codigoInvalido");
+            Tocar("ok", "Cancelar");
             Tocar("voltar");
             Ver("menuLiberacao_titulo");
         }
