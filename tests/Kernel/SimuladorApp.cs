@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Services;
@@ -62,35 +61,5 @@ namespace Tests.Kernel
                 await Task.Delay(20);
             }
         }
-    }
-
-    /// <summary>
-    /// Settings kept in memory for the tests.
-    /// </summary>
-    [ServiceMapping(typeof(SettingsService))]
-    public class SettingsMemoria : SettingsService
-    {
-        private readonly Dictionary<string, object> valores = new Dictionary<string, object>();
-
-        private T Ler<T>(string key, T padrao) => valores.TryGetValue(key, out var v) ? (T)v : padrao;
-
-        public override TipoSO Sistema => TipoSO.Android;
-
-        protected override string LoadSecureStringSetting(string key, string padrao = null) => Ler(key, padrao);
-        protected override void SaveSecureStringSetting(string key, string valor) => valores[key] = valor;
-        protected override string LoadStringSetting(string key, string padrao = null) => Ler(key, padrao);
-        protected override void SaveStringSetting(string key, string valor) => valores[key] = valor;
-        protected override bool LoadBoolSetting(string key, bool padrao = false) => Ler(key, padrao);
-        protected override void SaveBoolSetting(string key, bool valor) => valores[key] = valor;
-        protected override Version LoadVersionSetting(string key, Version padrao = null) => Ler(key, padrao);
-        protected override void SaveVersionSetting(string key, Version valor) => valores[key] = valor;
-        protected override DateTime LoadDateTimeSetting(string key, DateTime padrao) => Ler(key, padrao);
-        protected override void SaveDateTimeSetting(string key, DateTime valor) => valores[key] = valor;
-        protected override int LoadIntSetting(string key, int padrao = 0) => Ler(key, padrao);
-        protected override void SaveIntSetting(string key, int valor) => valores[key] = valor;
-        protected override float LoadFloatSetting(string key, float padrao = 0) => Ler(key, padrao);
-        protected override void SaveFloatSetting(string key, float valor) => valores[key] = valor;
-        protected override Guid LoadGuidSetting(string key, Guid padrao) => Ler(key, padrao);
-        protected override void SaveGuidSetting(string key, Guid valor) => valores[key] = valor;
     }
 }

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.DebugMode;
 
@@ -174,9 +171,8 @@ namespace Raven.ScannerDiesel.Core.Kernel
         }
 
         /// <summary>
-        /// Builds the shipped table from the embedded enumeration file. Group keys follow the
-        /// group names: PRINCIPAL gives "leituras_grupoPrincipal", Programações gives
-        /// "ajuste_grupoProgramacoes".
+        /// Builds the shipped table from the embedded enumeration file, as debug mode builds one
+        /// from a loaded file.
         /// </summary>
         private static Dados Carregar()
         {
@@ -187,43 +183,7 @@ namespace Raven.ScannerDiesel.Core.Kernel
                     throw new InvalidDataException(string.Join(Environment.NewLine, parser.ErrosDeParse));
             }
 
-            var sonda = new Regex(".*?Tensao.*?(?:(?:Son.*?Lam)|(?:Lamb)).*?");
-            Func<Dictionary<int, string>, Dictionary<string, int>> inverter = d => d.ToDictionary(i => i.Value, i => i.Key);
-            return new Dados("scanner_",
-                             parser.Sistemas.ToDictionary(s => s.Nome, s => s.Codigo),
-                             parser.IDAjustes.ToArray(),
-                             parser.GrupoAjustes.Select(g => new Grupo(g.Ranges.ToArray(), "ajuste_grupo" + ChaveGrupo(g.Nome))).ToList(),
-                             parser.IDAtuadores.ToArray(),
-                             parser.IDCodigoECUMax,
-                             parser.IDEstadoMax,
-                             parser.IDLeituras.ToArray(),
-                             parser.GrupoLeituras.Select(g => new Grupo(g.Ranges.ToArray(), "leituras_grupo" + ChaveGrupo(g.Nome))).ToList(),
-                             parser.IDUnidadeMax,
-                             parser.IDUnidadeEstado,
-                             parser.IDUnidadeNibble,
-                             parser.IDUnidadeBinario,
-                             parser.IDUnidadeAsciiInicial,
-                             parser.IDUnidadeAsciiFinal,
-                             parser.IDUnidadeHoraMinSeg,
-                             parser.IDUnidadeDiaMesAno,
-                             parser.IDUnidadeDiaMesAno2,
-                             parser.IDUnidadeMilliVolts,
-                             parser.IDUnidadeVolts,
-                             inverter(parser.NomeEnumLeituras),
-                             inverter(parser.NomeEnumAtuadores),
-                             inverter(parser.NomeEnumAjustes),
-                             inverter(parser.NomeEnumUnidades),
-                             inverter(parser.NomeEnumCodigoECU),
-                             parser.NomeEnumCodigoECU.Where(c => c.Value.StartsWith("ECU_LOG_")).Select(c => c.Key).ToArray(),
-                             inverter(parser.NomeEnumEstados),
-                             inverter(parser.NomeEnumTextos),
-                             parser.NomeEnumLeituras.Where(l => sonda.IsMatch(l.Value)).Select(l => l.Key).ToArray());
-        }
-
-        private static string ChaveGrupo(string Nome)
-        {
-            var semAcento = new string(Nome.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray());
-            return semAcento.Substring(0, 1).ToUpperInvariant() + semAcento.Substring(1).ToLowerInvariant();
+            return DebugKernelParser.CriarDados(parser, "scanner_");
         }
     }
 }

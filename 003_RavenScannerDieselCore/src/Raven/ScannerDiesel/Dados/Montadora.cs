@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 
@@ -57,7 +59,7 @@ namespace Raven.ScannerDiesel.Dados
         }
 
         [NonPersistent]
-        public System.Collections.Generic.List<Modelo> ListaModelos => System.Linq.Enumerable.ToList(Modelos);
+        public List<Modelo> ListaModelos => Modelos.ToList();
 
         /// <summary>
         /// Collection end of the one-to-many whose reference end is Modelo.Montadora.

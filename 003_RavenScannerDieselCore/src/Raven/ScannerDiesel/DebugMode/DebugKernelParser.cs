@@ -84,7 +84,7 @@ namespace Raven.ScannerDiesel.DebugMode
             }
         }
 
-        private static Dados CriarDados(KernelParser parser, string prefixo)
+        internal static Dados CriarDados(KernelParser parser, string prefixo)
         {
             // This matches reading names that contain "Tensao" followed later by "Son…Lam" or
             // "Lamb", e.g. "Tensao_Sonda_Lambda". It is case-sensitive and unanchored, so the text
