@@ -91,6 +91,8 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => children[index];
+        public int IndexOfChild(View child) => children.IndexOf(child);
         public void AddView(View child) => children.Add(child);
+        public void RemoveAllViews() => children.Clear();
     }
 }

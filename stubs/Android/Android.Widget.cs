@@ -50,11 +50,19 @@ namespace Android.Widget
     public interface IListAdapter
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
+        /// <summary>The row's item (the element's own object here, with no Java wrapper).</summary>
+        object GetItem(int position);
+        View GetView(int position, View convertView, ViewGroup parent);
     }
 
+    /// <summary>
+    /// A list draws nothing here: the rows on screen, its children, are the <see cref="RowsOnScreen"/> rows from its first
+    /// visible position, laid out again (and reported to Scroll) after the adapter, its rows or the position change.
+    /// </summary>
     public class AbsListView : ViewGroup
     {
+        public const int RowsOnScreen = 10;
+
         public class ScrollEventArgs : EventArgs
         {
             public int FirstVisibleItem { get; set; }
@@ -65,9 +73,48 @@ namespace Android.Widget
         public AbsListView(Context context) : base(context) { }
         public event EventHandler<ScrollEventArgs> Scroll;
         public Android.Graphics.Color CacheColorHint { get; set; }
-        public IListAdapter Adapter { get; set; }
         public void SetSelector(int resID) { }
-        public int GetPositionForView(View view) => -1;
+
+        IListAdapter adapter;
+        public IListAdapter Adapter
+        {
+            get => adapter;
+            set { adapter = value; RequestLayout(); }
+        }
+
+        public int FirstVisiblePosition { get; private set; }
+
+        public void SetSelection(int position)
+        {
+            FirstVisiblePosition = position;
+            RequestLayout();
+        }
+
+        public int GetPositionForView(View view)
+        {
+            int index = IndexOfChild(view);
+            return index < 0 ? -1 : FirstVisiblePosition + index;
+        }
+
+        bool layoutRequested;
+        public void RequestLayout()
+        {
+            if (layoutRequested) return;
+            layoutRequested = true;
+            Android.OS.Looper.MainLooper.Post(LayoutChildren);
+        }
+
+        void LayoutChildren()
+        {
+            layoutRequested = false;
+            if (Handle == IntPtr.Zero) return;
+            int total = adapter?.Count ?? 0;
+            FirstVisiblePosition = Math.Max(0, Math.Min(FirstVisiblePosition, total - RowsOnScreen));
+            RemoveAllViews();
+            for (int position = FirstVisiblePosition; position < Math.Min(total, FirstVisiblePosition + RowsOnScreen); position++)
+                AddView(adapter.GetView(position, null, this));
+            Scroll?.Invoke(this, new ScrollEventArgs { FirstVisibleItem = FirstVisiblePosition, VisibleItemCount = ChildCount, TotalItemCount = total });
+        }
     }
 
     public class ListView : AbsListView

@@ -1,6 +1,9 @@
-// Stand-in for the Xamarin.Forms Android platform the app calls: Forms.Init installs plain .NET platform services; renderers compile but are not run.
+// Stand-in for the Xamarin.Forms Android platform the app calls: Forms.Init installs plain .NET platform services and reads the
+// registered renderers and effects; the page the activity shows gets them created and attached (native views draw nothing).
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -9,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
+using Android.Text;
 using Android.Views;
 using Xamarin.Forms.Internals;
 using AView = Android.Views.View;
@@ -19,7 +23,7 @@ namespace Xamarin.Forms
     {
         public static bool IsInitialized { get; private set; }
 
-        /// <summary>Installs the platform services Xamarin.Forms needs to build pages, styles and bindings.</summary>
+        /// <summary>Installs the platform services Xamarin.Forms needs to build pages, styles and bindings, and reads the renderers and effects the app registers.</summary>
         public static void Init(Context activity, Bundle bundle)
         {
             if (IsInitialized) return;
@@ -27,8 +31,23 @@ namespace Xamarin.Forms
             Device.Info = new Platform.Android.AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Tablet);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.ResourcesProvider>();
+            Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute), typeof(ExportCellAttribute) });
             IsInitialized = true;
         }
+    }
+
+    /// <summary>Registers the renderer of an element type.</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
+    }
+
+    /// <summary>Registers the renderer of a cell type.</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportCellAttribute : HandlerAttribute
+    {
+        public ExportCellAttribute(Type handler, Type target) : base(handler, target) { }
     }
 }
 
@@ -135,6 +154,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             FormsApplication = application;
             Application.Current = application;
+            application.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage)) Platform.SetPage(application.MainPage, this);
+            };
+            Platform.SetPage(application.MainPage, this);
         }
 
         protected override void OnStart()
@@ -173,12 +197,50 @@ namespace Xamarin.Forms.Platform.Android
     {
         VisualElement Element { get; }
         AView View { get; }
+        void SetElement(VisualElement element);
     }
 
+    /// <summary>
+    /// Creates the renderers of the page the activity shows: for each element, the renderer registered for its type (a plain
+    /// one when none is), set to its element; views added to the page later get theirs, views removed give theirs up.
+    /// </summary>
     public static class Platform
     {
-        /// <summary>Nothing is rendered here, so no element has a renderer.</summary>
-        public static IVisualElementRenderer GetRenderer(Element bindable) => null;
+        static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+        public static IVisualElementRenderer GetRenderer(Element bindable) => (IVisualElementRenderer)bindable?.GetValue(RendererProperty);
+
+        internal static void SetRenderer(Element bindable, IVisualElementRenderer renderer) => bindable.SetValue(RendererProperty, renderer);
+
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var type = Registrar.Registered.GetHandlerTypeForObject(element);
+            var renderer = type != null && typeof(IVisualElementRenderer).IsAssignableFrom(type)
+                ? (IVisualElementRenderer)Activator.CreateInstance(type, context)
+                : new DefaultRenderer(context);
+            renderer.SetElement(element);
+            foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>())
+                ((ViewGroup)renderer.View).AddView(GetRenderer(child)?.View ?? CreateRendererWithContext(child, context).View);
+            return renderer;
+        }
+
+        internal static void SetPage(Page page, Context context)
+        {
+            if (page == null || GetRenderer(page) != null) return;
+            CreateRendererWithContext(page, context);
+            page.DescendantAdded += (s, e) =>
+            {
+                if (e.Element is VisualElement view && GetRenderer(view) == null)
+                    (GetRenderer(view.Parent)?.View as ViewGroup)?.AddView(CreateRendererWithContext(view, context).View);
+            };
+            page.DescendantRemoved += (s, e) => GetRenderer(e.Element)?.View.Dispose();
+        }
+    }
+
+    /// <summary>The renderer of an element whose type has none registered: a container for its children and effects.</summary>
+    class DefaultRenderer : VisualElementRenderer<VisualElement>
+    {
+        public DefaultRenderer(Context context) : base(context) { }
     }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
@@ -195,26 +257,60 @@ namespace Xamarin.Forms.Platform.Android
 
     public abstract class PlatformEffect : PlatformEffect<ViewGroup, AView> { }
 
-    /// <summary>Renderer base: the element and native control are kept; nothing draws them here.</summary>
-    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
+    /// <summary>Renderer base: keeps the element, follows its property changes and focus requests, and attaches its platform effects.</summary>
+    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context) { }
 
         public TElement Element { get; private set; }
         VisualElement IVisualElementRenderer.Element => Element;
         AView IVisualElementRenderer.View => this;
+        void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
         public void SetElement(TElement element)
         {
             var old = Element;
-            if (old != null) old.PropertyChanged -= OnElementPropertyChanged;
+            Release();
             Element = element;
-            if (element != null) element.PropertyChanged += OnElementPropertyChanged;
+            if (element != null)
+            {
+                Platform.SetRenderer(element, this);
+                element.PropertyChanged += OnElementPropertyChanged;
+                element.FocusChangeRequested += OnFocusChangeRequested;
+            }
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
+            if (element != null)
+                ((IElementController)element).EffectControlProvider = this;
         }
+
+        void IEffectControlProvider.RegisterEffect(Effect effect)
+        {
+            if (effect is PlatformEffect platformEffect)
+                OnRegisterEffect(platformEffect);
+        }
+
+        protected virtual void OnRegisterEffect(PlatformEffect effect) => effect.SetContainer(this);
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+        protected virtual void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e) { }
+
+        /// <summary>Lets the element go: its effects are detached.</summary>
+        void Release()
+        {
+            if (Element == null) return;
+            Element.PropertyChanged -= OnElementPropertyChanged;
+            Element.FocusChangeRequested -= OnFocusChangeRequested;
+            ((IElementController)Element).EffectControlProvider = null;
+            Platform.SetRenderer(Element, null);
+            Element = null;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) Release();
+            base.Dispose(disposing);
+        }
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
@@ -233,7 +329,18 @@ namespace Xamarin.Forms.Platform.Android
                 SetNativeControl(CreateNativeControl());
         }
 
-        protected virtual void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e) { }
+        protected override void OnRegisterEffect(PlatformEffect effect)
+        {
+            base.OnRegisterEffect(effect);
+            effect.SetControl(Control);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) Control?.Dispose();
+            base.Dispose(disposing);
+        }
+
     }
 
     public class EntryRenderer : ViewRenderer<Entry, global::Android.Widget.EditText>
@@ -248,21 +355,82 @@ namespace Xamarin.Forms.Platform.Android
         protected override global::Android.Widget.TextView CreateNativeControl() => new global::Android.Widget.TextView(Context);
     }
 
+    /// <summary>The native list holds an adapter over the element's rows.</summary>
     public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
     {
         public ListViewRenderer(Context context) : base(context) { }
         protected override global::Android.Widget.ListView CreateNativeControl() => new global::Android.Widget.ListView(Context);
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null)
+                Control.Adapter = new ListViewAdapter(Context, e.NewElement, Control);
+        }
     }
 
-    public class ScrollViewRenderer : global::Android.Widget.ScrollView
+    /// <summary>
+    /// The rows of a list as the native list sees them: a grouped list's header, then its rows, for each group. A row's view
+    /// is made by the renderer registered for its cell.
+    /// </summary>
+    class ListViewAdapter : Java.Lang.Object, global::Android.Widget.IListAdapter
+    {
+        readonly Context context;
+        readonly ListView element;
+
+        public ListViewAdapter(Context context, ListView element, global::Android.Widget.AbsListView list)
+        {
+            this.context = context;
+            this.element = element;
+            var items = ((ITemplatedItemsView<Cell>)element).TemplatedItems;
+            items.CollectionChanged += (s, e) => list.RequestLayout();
+            ((ITemplatedItemsList<Cell>)items).GroupedCollectionChanged += (s, e) => list.RequestLayout();
+        }
+
+        List<Cell> Cells()
+        {
+            var items = ((ITemplatedItemsView<Cell>)element).TemplatedItems;
+            var cells = new List<Cell>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                cells.Add(items[i]);
+                if (element.IsGroupingEnabled) cells.AddRange(items.GetGroup(i));
+            }
+            return cells;
+        }
+
+        public int Count => Cells().Count;
+        public object GetItem(int position) => Cells()[position].BindingContext;
+
+        public AView GetView(int position, AView convertView, ViewGroup parent)
+        {
+            var cell = Cells()[position];
+            var renderer = Registrar.Registered.GetHandlerForObject<CellRenderer>(cell) ?? new CellRenderer();
+            return renderer.GetCell(cell, convertView, parent, context);
+        }
+    }
+
+    public class ScrollViewRenderer : VisualElementRenderer<ScrollView>
     {
         public ScrollViewRenderer(Context context) : base(context) { }
     }
 
-    public class CellRenderer
+    public class CellRenderer : IRegisterable
     {
+        public AView GetCell(Cell item, AView convertView, ViewGroup parent, Context context) => GetCellCore(item, convertView, parent, context);
+
         protected virtual AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context) => new ViewGroup(context);
     }
 
-    public class ViewCellRenderer : CellRenderer { }
+    /// <summary>A row of a ViewCell holds the renderer of the cell's view.</summary>
+    public class ViewCellRenderer : CellRenderer
+    {
+        protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context)
+        {
+            var row = new ViewGroup(context);
+            var view = ((ViewCell)item).View;
+            row.AddView(Platform.GetRenderer(view)?.View ?? Platform.CreateRendererWithContext(view, context).View);
+            return row;
+        }
+    }
 }

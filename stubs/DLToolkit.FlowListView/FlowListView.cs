@@ -42,7 +42,7 @@ namespace DLToolkit.Forms.Controls
         ViewCell CriarLinha()
         {
             var grade = new Grid();
-            var celula = new ViewCell { View = grade };
+            var celula = new FlowListViewInternalCell { View = grade };
             celula.BindingContextChanged += (s, e) => PreencherLinha(grade, celula.BindingContext as List<object>);
             return celula;
         }
@@ -72,4 +72,7 @@ namespace DLToolkit.Forms.Controls
             FlowItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item));
         }
     }
+
+    /// <summary>The cell of one row of a FlowListView.</summary>
+    public class FlowListViewInternalCell : ViewCell { }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,9 +8,10 @@ using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Simulador;
-using Raven.ScannerDiesel.Core.Xaml.Controls;
+using Scanner3.Droid.XamarinForms.Renderers;
 using Tests.Orm;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 
@@ -118,25 +117,21 @@ namespace Tests.Kernel
             Tocar("menuTestes_leituras");
             Ver("scanner_leituras_descricao_" + Dados.Instance.EnumLeituras["Lt_Rot_Motor"], "leituras_exibirFavoritas");
             var presenter = Aplicativo.Instance.GetPresenter<LeiturasPresenter>();
-            var lista = (ListViewEx)presenter.View.GetType().GetField("lstLeituras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter.View);
-            ((IListViewEx)lista).SetRenderer(new PrimeirasLinhas(lista));
 
+            // The list's renderer reports the rows on screen; the readings among them are asked for.
             var rotacao = presenter.Leituras.SelectMany(g => g).Single(l => l.Identificador == Dados.Instance.EnumLeituras["Lt_Rot_Motor"]);
             Assert.True(host.RunUntil(() => rotacao.Valor != null));
             var primeiro = rotacao.Valor;
             Assert.True(host.RunUntil(() => rotacao.Valor != primeiro));
             Ver(rotacao.ValorFormatado);
-        }
 
-        /// <summary>
-        /// What the platform's list renderer reports: the rows on screen, here the first eight.
-        /// </summary>
-        private class PrimeirasLinhas : IListViewExRenderer
-        {
-            private readonly ListView lista;
-            public PrimeirasLinhas(ListView lista) { this.lista = lista; }
-            public IEnumerable<T> GetVisibleItems<T>() where T : class =>
-                ((IEnumerable)lista.ItemsSource).Cast<IEnumerable>().SelectMany(g => g.Cast<object>()).OfType<T>().Take(8);
+            // Scrolled to the last reading, that one is asked for too.
+            var ultima = presenter.Leituras.Last().Last();
+            Assert.Null(ultima.Valor);
+            var lista = (ListView)presenter.View.GetType().GetField("lstLeituras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter.View);
+            var nativa = ((ListViewExRenderer)Platform.GetRenderer(lista)).Control;
+            host.Looper.Post(() => nativa.SetSelection(nativa.Adapter.Count - 1));
+            Assert.True(host.RunUntil(() => ultima.Valor != null));
         }
 
         [Fact]
@@ -205,9 +200,11 @@ namespace Tests.Kernel
             Tocar("continuar");
             Concluido("avancado_testeConcluido");
 
-            // The scanner kept the value set above.
+            // The scanner kept the value set above; cancelled, the adjustment closes.
             IniciarAjuste("Prog_VelocidadeMaxima");
             Ver("149" + unidade);
+            Tocar("cancelar", "sim");
+            Sumir("EfetuarAjuste");
         }
 
         [Fact]

@@ -143,7 +143,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado
 			dialogoConfirmarCancelar = Aplicativo.GetPresenter<DialogoConfirmarPresenter>();
 
 			var resposta = await dialogoConfirmarCancelar.ShowYesNo(strings.GetString(msg));
-			if (resposta == ViewsXF.RespostaDialogoConfirmacao.Continuar)
+			if (resposta == ViewsXF.RespostaDialogoConfirmacao.Sim)
 			{
 				// This only sets the flag. The polling loop in ExecutarAjuste sends the cancel to
 				// the device.

@@ -10,6 +10,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static Raven.ScannerDiesel.Core.Xaml.Effects.EntryOptionsEffect;
 
+[assembly: ExportEffect(typeof(Scanner3.Droid.XamarinForms.Effects.EntryOptionsEffect), Raven.ScannerDiesel.Core.Xaml.Effects.EffectIDs.EntryOptionsEffect)]
+
 namespace Scanner3.Droid.XamarinForms.Effects
 {
     /// <summary>

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportEffect(typeof(Scanner3.Droid.XamarinForms.Effects.ListItemBackgroundEffect), Raven.ScannerDiesel.Core.Xaml.Effects.EffectIDs.ListItemBackgroundEffect)]
+
 namespace Scanner3.Droid.XamarinForms.Effects
 {
     /// <summary>

@@ -9,6 +9,9 @@ using System.Linq;
 using Xamarin.Forms.Platform.Android;
 using RoutingEffects = Raven.ScannerDiesel.Core.Xaml.Effects;
 
+[assembly: Xamarin.Forms.ResolutionGroupName( EffectIDs.ResolutionGroupName )]
+[assembly: Xamarin.Forms.ExportEffect( typeof( Scanner3.Droid.XamarinForms.Effects.PressedEventEffect ), EffectIDs.PressedEventEffect )]
+
 namespace Scanner3.Droid.XamarinForms.Effects {
 
 	[Preserve( AllMembers = true )]

@@ -13,6 +13,8 @@ using Android.Widget;
 using Raven.ScannerDiesel.Core;
 using FormsEntryRenderer = Xamarin.Forms.Platform.Android.EntryRenderer;
 
+[assembly: ExportRenderer(typeof(Entry), typeof(Scanner3.Droid.XamarinForms.Renderers.EntryRendererFix))]
+
 namespace Scanner3.Droid.XamarinForms.Renderers
 {
     /// <summary>

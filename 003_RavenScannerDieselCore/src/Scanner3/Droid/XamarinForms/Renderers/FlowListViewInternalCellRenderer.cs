@@ -1,6 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportCell(typeof(DLToolkit.Forms.Controls.FlowListViewInternalCell), typeof(Scanner3.Droid.XamarinForms.Renderers.FlowListViewInternalCellRenderer))]
+
 namespace Scanner3.Droid.XamarinForms.Renderers
 {
     /// <summary>

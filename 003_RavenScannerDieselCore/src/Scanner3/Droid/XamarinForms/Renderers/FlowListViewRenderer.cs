@@ -9,6 +9,8 @@ using Scanner3.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(FlowListView), typeof(Scanner3.Droid.XamarinForms.Renderers.FlowListViewRenderer))]
+
 namespace Scanner3.Droid.XamarinForms.Renderers
 {
     public class FlowListViewRenderer : ListViewRenderer

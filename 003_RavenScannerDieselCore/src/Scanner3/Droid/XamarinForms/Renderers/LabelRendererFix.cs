@@ -12,6 +12,8 @@ using Xamarin.Forms;
 using Android.Graphics;
 using Android.Text;
 
+[assembly: ExportRenderer(typeof(Label), typeof(Scanner3.Droid.XamarinForms.Renderers.LabelRendererFix))]
+
 namespace Scanner3.Droid.XamarinForms.Renderers
 {
     /// <summary>

@@ -10,6 +10,8 @@ using Raven.ScannerDiesel.Core.Xaml.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer( typeof( ListViewEx ), typeof( Scanner3.Droid.XamarinForms.Renderers.ListViewExRenderer ) )]
+
 namespace Scanner3.Droid.XamarinForms.Renderers {
 	public class ListViewExRenderer : ListViewRenderer, IListViewExRenderer {
 		public ListViewExRenderer( Context context ) : base( new ContextThemeWrapper( context, Resource.Style.BaseListView ) ) {

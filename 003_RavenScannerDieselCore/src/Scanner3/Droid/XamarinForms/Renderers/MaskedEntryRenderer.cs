@@ -7,6 +7,8 @@ using Scanner3.Droid.XamarinForms.Renderers.Mask;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MaskedEntry), typeof(Scanner3.Droid.XamarinForms.Renderers.MaskedEntryRenderer))]
+
 namespace Scanner3.Droid.XamarinForms.Renderers
 {
     public class MaskedEntryRenderer : EntryRendererFix {

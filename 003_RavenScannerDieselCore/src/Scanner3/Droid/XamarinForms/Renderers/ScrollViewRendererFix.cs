@@ -11,6 +11,8 @@ using AScrollView = Android.Widget.ScrollView;
 using AView = Android.Views.View;
 using ALayoutDirection = Android.Views.LayoutDirection;
 
+[assembly: ExportRenderer( typeof( Xamarin.Forms.ScrollView ), typeof( Scanner3.Droid.XamarinForms.Renderers.ScrollViewRendererFix ) )]
+
 namespace Scanner3.Droid.XamarinForms.Renderers {
 	/// <summary>
 	/// Keeps all members when the linker trims unused code.

@@ -4,6 +4,8 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportCell( typeof( ViewCell ), typeof( Scanner3.Droid.XamarinForms.Renderers.ViewCellRendererEx ) )]
+
 namespace Scanner3.Droid.XamarinForms.Renderers {
 
 	public class ViewCellRendererEx : ViewCellRenderer {
