@@ -150,11 +150,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Leituras
         private async void View_LeiturasVisiveisAlteradas(List<Leitura> Adicionadas, List<Leitura> Removidas)
         {
             var protocolo = Aplicativo.GetService<BluetoothService>().Protocolo;
-            foreach (var leitura in Removidas.Where(l => !selecionadas.Contains(l)))
-            {
-                if (await protocolo.CfgLeituraAsync(leitura.Identificador, false, false) == CfgLeituraResult.Ok)
-                    ativas.Remove(leitura);
-            }
+            await DesativarAsync(Removidas);
             foreach (var leitura in Adicionadas.Where(l => !ativas.Contains(l)))
             {
                 if (await protocolo.CfgLeituraAsync(leitura.Identificador, true, false) == CfgLeituraResult.Ok)
@@ -187,11 +183,28 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Leituras
             return true;
         }
 
-        private Task OnLeiturasFavoritas()
+        /// <summary>
+        /// Switches off the readings given, except the selected ones.
+        /// </summary>
+        private async Task DesativarAsync(IEnumerable<Leitura> Leituras)
+        {
+            var protocolo = Aplicativo.GetService<BluetoothService>().Protocolo;
+            foreach (var leitura in Leituras.Where(l => !selecionadas.Contains(l)).ToList())
+            {
+                if (await protocolo.CfgLeituraAsync(leitura.Identificador, false, false) == CfgLeituraResult.Ok)
+                    ativas.Remove(leitura);
+            }
+        }
+
+        /// <summary>
+        /// The view reports every reading on screen in the new list as added, so those switched on
+        /// for the old list are switched off first.
+        /// </summary>
+        private async Task OnLeiturasFavoritas()
         {
             ExibindoLeiturasFavoritas = !ExibindoLeiturasFavoritas;
+            await DesativarAsync(ativas);
             Agrupar();
-            return Task.CompletedTask;
         }
 
         private Task OnVisualizarGraficos()
