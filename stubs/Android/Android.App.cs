@@ -79,7 +79,12 @@ namespace Android.App
             RunOnUiThread(() => OnActivityResult(requestCode, Result.Canceled, null));
         }
 
-        public virtual bool DispatchKeyEvent(Android.Views.KeyEvent e) => false;
+        /// <summary>The view of the window that has focus.</summary>
+        public Android.Views.View CurrentFocus => Android.Views.View.Focused;
+
+        /// <summary>A key-down goes to the view that has focus.</summary>
+        public virtual bool DispatchKeyEvent(Android.Views.KeyEvent e) =>
+            e.Action == Android.Views.KeyEventActions.Down && CurrentFocus?.OnKeyDown(e.KeyCode, e) == true;
 
         public virtual void OnBackPressed() { }
 

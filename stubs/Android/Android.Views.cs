@@ -10,7 +10,7 @@ namespace Android.Views
     public enum LayoutDirection { Ltr = 0, Rtl = 1 }
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
     public enum KeyEventActions { Down = 0, Up = 1 }
-    public enum Keycode { Del = 67, DpadLeft = 21, DpadRight = 22, Unknown = 0 }
+    public enum Keycode { Unknown = 0, Num0 = 7, DpadLeft = 21, DpadRight = 22, A = 29, Del = 67 }
     [Flags] public enum MetaKeyStates { None = 0 }
     [Flags] public enum KeyEventFlags { SoftKeyboard = 2, KeepTouchMode = 4 }
 
@@ -30,6 +30,7 @@ namespace Android.Views
         public float GetY() => Y;
     }
 
+    /// <summary>A key: the digit and letter keys carry their character (a letter's label is upper case, its character lower case).</summary>
     public class KeyEvent : Java.Lang.Object
     {
         public KeyEvent(long downTime, long eventTime, KeyEventActions action, Keycode code, int repeat, MetaKeyStates metaState, int deviceId, int scancode, KeyEventFlags flags)
@@ -40,10 +41,16 @@ namespace Android.Views
 
         public KeyEventActions Action { get; }
         public Keycode KeyCode { get; }
-        public char DisplayLabel { get; set; }
+
+        public char DisplayLabel =>
+            KeyCode >= Keycode.Num0 && KeyCode <= Keycode.Num0 + 9 ? (char)('0' + (KeyCode - Keycode.Num0))
+            : KeyCode >= Keycode.A && KeyCode <= Keycode.A + 25 ? (char)('A' + (KeyCode - Keycode.A))
+            : '\0';
+
+        public int UnicodeChar => char.ToLowerInvariant(DisplayLabel);
     }
 
-    /// <summary>Key map of the virtual keyboard: each character is a key whose label is the character.</summary>
+    /// <summary>Key map of the virtual keyboard: a digit or letter is its key (either case); other characters have none.</summary>
     public class KeyCharacterMap : Java.Lang.Object
     {
         public const int VirtualKeyboard = -1;
@@ -53,7 +60,12 @@ namespace Android.Views
         {
             var events = new List<KeyEvent>();
             foreach (var c in chars)
-                events.Add(new KeyEvent(0, 0, KeyEventActions.Down, (Keycode)c, 0, MetaKeyStates.None, VirtualKeyboard, 0, 0) { DisplayLabel = c });
+            {
+                var upper = char.ToUpperInvariant(c);
+                var code = upper >= '0' && upper <= '9' ? Keycode.Num0 + (upper - '0') : upper >= 'A' && upper <= 'Z' ? Keycode.A + (upper - 'A') : Keycode.Unknown;
+                if (code != Keycode.Unknown)
+                    events.Add(new KeyEvent(0, 0, KeyEventActions.Down, code, 0, MetaKeyStates.None, VirtualKeyboard, 0, 0));
+            }
             return events.ToArray();
         }
     }
@@ -67,22 +79,64 @@ namespace Android.Views
             public MotionEvent Event { get; }
         }
 
+        public class FocusChangeEventArgs : EventArgs
+        {
+            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
+            public bool HasFocus { get; }
+        }
+
         public View(Context context) { Context = context; }
 
         public Context Context { get; }
         public event EventHandler<TouchEventArgs> Touch;
+        public event EventHandler<FocusChangeEventArgs> FocusChange;
         public int MeasuredWidth { get; protected set; }
         public int MeasuredHeight { get; protected set; }
         public ViewStates Visibility { get; set; }
-        public bool IsFocused { get; private set; }
         public bool VerticalScrollBarEnabled { get; set; }
         public TextAlignment TextAlignment { get; set; }
 
         protected virtual void OnDraw(Android.Graphics.Canvas canvas) { }
         public void Invalidate() { }
         public void SetBackgroundResource(int resid) { }
-        public bool RequestFocus() { IsFocused = true; return true; }
-        public void ClearFocus() { IsFocused = false; }
+
+        /// <summary>The one view of the window that has focus (keys go to it); a disposed view gives it up.</summary>
+        internal static View Focused { get; private set; }
+        public bool IsFocused => Focused == this;
+
+        public bool RequestFocus()
+        {
+            if (Focused == this) return true;
+            var old = Focused;
+            Focused = this;
+            old?.FocusChange?.Invoke(old, new FocusChangeEventArgs(false));
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
+            return true;
+        }
+
+        public void ClearFocus()
+        {
+            if (Focused != this) return;
+            Focused = null;
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) ClearFocus();
+            base.Dispose(disposing);
+        }
+
+        /// <summary>A touch goes to the view's touch listeners, then, unless they handled it, to the view itself.</summary>
+        public bool DispatchTouchEvent(MotionEvent e)
+        {
+            var args = new TouchEventArgs(false, e);
+            Touch?.Invoke(this, args);
+            return args.Handled || OnTouchEvent(e);
+        }
+
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
     }
 
     public class ViewGroup : View

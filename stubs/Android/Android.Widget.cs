@@ -1,6 +1,7 @@
 // Stand-in for the Android.Widget types the app calls (widgets are not rendered here).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Text;
 using Android.Views;
@@ -18,10 +19,18 @@ namespace Android.Widget
         public void Show() => Console.WriteLine($"[toast] {text}");
     }
 
+    /// <summary>A text view tells its text watchers of every change of its text.</summary>
     public class TextView : View
     {
         public TextView(Context context) : base(context) { }
-        public string Text { get; set; } = "";
+
+        string text = "";
+        public string Text
+        {
+            get => text;
+            set => Replace(0, text.Length, value ?? "");
+        }
+
         public InputTypes InputType { get; set; }
         public bool ShowSoftInputOnFocus { get; set; }
         IInputFilter[] filters = new IInputFilter[0];
@@ -30,13 +39,63 @@ namespace Android.Widget
         public void SetFilters(IInputFilter[] filters) { this.filters = filters; }
         public void SetRawInputType(InputTypes type) { }
         public void AddTextChangedListener(ITextWatcher watcher) => watchers.Add(watcher);
+
+        /// <summary>Puts inserted in place of the text from start to end.</summary>
+        protected virtual void Replace(int start, int end, string inserted)
+        {
+            var before = new Java.Lang.String(text);
+            foreach (var watcher in watchers.ToList())
+                watcher.BeforeTextChanged(before, start, end - start, inserted.Length);
+            text = text.Substring(0, start) + inserted + text.Substring(end);
+            var after = new SpannableStringBuilder(text);
+            foreach (var watcher in watchers.ToList())
+                watcher.OnTextChanged(after, start, end - start, inserted.Length);
+            foreach (var watcher in watchers.ToList())
+                watcher.AfterTextChanged(after);
+        }
     }
 
+    /// <summary>
+    /// An edit text takes focus when touched; a key sent to it while focused types at the cursor (through its input
+    /// filters), Del removes the character before the cursor, DpadLeft and DpadRight move the cursor. A change of the text
+    /// leaves the cursor after what it put in.
+    /// </summary>
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { }
         public int SelectionStart { get; private set; }
-        public void SetSelection(int index) { SelectionStart = index; }
+        public void SetSelection(int index) { SelectionStart = Math.Max(0, Math.Min(index, Text.Length)); }
+
+        protected override void Replace(int start, int end, string inserted)
+        {
+            SelectionStart = start + inserted.Length;
+            base.Replace(start, end, inserted);
+        }
+
+        public override bool OnTouchEvent(MotionEvent e) => e.ActionMasked == MotionEventActions.Down && RequestFocus();
+
+        public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
+        {
+            int cursor = SelectionStart;
+            switch (keyCode)
+            {
+                case Keycode.Del:
+                    if (cursor > 0) Replace(cursor - 1, cursor, "");
+                    return true;
+                case Keycode.DpadLeft:
+                    SetSelection(cursor - 1);
+                    return true;
+                case Keycode.DpadRight:
+                    SetSelection(cursor + 1);
+                    return true;
+            }
+            if (e.UnicodeChar == 0) return false;
+            Java.Lang.ICharSequence typed = new SpannableStringBuilder(((char)e.UnicodeChar).ToString());
+            foreach (var filter in GetFilters())
+                typed = filter.FilterFormatted(typed, 0, typed.Length(), new SpannableStringBuilder(Text), cursor, cursor) ?? typed;
+            if (typed.Length() > 0) Replace(cursor, cursor, typed.ToString());
+            return true;
+        }
     }
 
     public class ImageView : View

@@ -321,7 +321,13 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual TNativeView CreateNativeControl() => default(TNativeView);
 
-        protected void SetNativeControl(TNativeView control) => Control = control;
+        /// <summary>The element's IsFocused follows the native view's focus.</summary>
+        protected void SetNativeControl(TNativeView control)
+        {
+            Control = control;
+            if (control != null)
+                control.FocusChange += (s, e) => ((IElementController)Element)?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.HasFocus);
+        }
 
         protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
         {
@@ -343,10 +349,24 @@ namespace Xamarin.Forms.Platform.Android
 
     }
 
-    public class EntryRenderer : ViewRenderer<Entry, global::Android.Widget.EditText>
+    /// <summary>The entry's text is the edit text's: what is typed there is written to the element.</summary>
+    public class EntryRenderer : ViewRenderer<Entry, global::Android.Widget.EditText>, ITextWatcher
     {
         public EntryRenderer(Context context) : base(context) { }
         protected override global::Android.Widget.EditText CreateNativeControl() => new global::Android.Widget.EditText(Context);
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement == null) return;
+            Control.Text = e.NewElement.Text ?? "";
+            Control.AddTextChangedListener(this);
+        }
+
+        void ITextWatcher.OnTextChanged(Java.Lang.ICharSequence s, int start, int before, int count) =>
+            ((IElementController)Element)?.SetValueFromRenderer(Entry.TextProperty, s.ToString());
+        void ITextWatcher.BeforeTextChanged(Java.Lang.ICharSequence s, int start, int count, int after) { }
+        void ITextWatcher.AfterTextChanged(IEditable s) { }
     }
 
     public class LabelRenderer : ViewRenderer<Label, global::Android.Widget.TextView>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 namespace AndroidHost
 {
@@ -72,7 +73,8 @@ namespace AndroidHost
                     return;
                 case InputView input when input is Entry || input is Editor:
                     var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
-                    items.Add(new PageItem { Kind = "entry", Text = input.Text ?? "", Name = name ?? placeholder, Element = input });
+                    var edit = (Platform.GetRenderer(input) as EntryRenderer)?.Control;
+                    items.Add(new PageItem { Kind = "entry", Text = input.Text ?? "", Name = name ?? placeholder, Element = input, Tap = edit != null ? () => Touch(edit) : (Action)null });
                     return;
                 case ListView list:
                     WalkList(list, items, names);
@@ -133,7 +135,7 @@ namespace AndroidHost
                         names[named] = field.Name;
         }
 
-        /// <summary>What a touch on the element does: a button's click, a touch effect's press and release, a tap gesture.</summary>
+        /// <summary>What a touch on the element does: a button's click, a touch effect's press and release, a tap gesture (an entry's is a touch on its edit text).</summary>
         static Action TapOf(Element element)
         {
             if (element is Button button)
@@ -158,7 +160,14 @@ namespace AndroidHost
             return null;
         }
 
-        static void Invoke(object target, string method, params object[] args)
+        /// <summary>A finger down and up on a native view.</summary>
+        static void Touch(Android.Views.View view)
+        {
+            view.DispatchTouchEvent(new Android.Views.MotionEvent { ActionMasked = Android.Views.MotionEventActions.Down });
+            view.DispatchTouchEvent(new Android.Views.MotionEvent { ActionMasked = Android.Views.MotionEventActions.Up });
+        }
+
+                static void Invoke(object target, string method, params object[] args)
         {
             var m = target.GetType().GetInterface("IPressedEventInvoker").GetMethods().First(x => x.Name == method);
             var argType = m.GetParameters()[0].ParameterType;

@@ -4,6 +4,7 @@ using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Presenter;
+using Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Services;
 using Tests.Orm;
@@ -158,7 +159,7 @@ namespace Tests.Screens
         }
 
         [Fact]
-        public void Liberacao_UnlockByPhone_RefusesAMalformedCodeWithItsMessage()
+        public void Liberacao_UnlockByPhone_RefusesAMalformedCodeTypedOnTheKeypad()
         {
             Iniciar();
             Tocar("menu_liberacao");
@@ -166,9 +167,12 @@ namespace Tests.Screens
             Tocar("menuLiberacao_liberacaoTelefone");
             Ver("liberacao_titulo", "____-____-____-____");
             Tocar("liberacao_informarCodigo");
-            Assert.Null(host.Type("txt", "12AB"));
+            // The keypad types into the entry it focuses; DEL takes back the last key.
+            Tocar("1", "2", "A", "C", "DEL", "B");
+            Ver("12AB");
             Tocar("Ok");
             Ver("dialogoInformarCodigo_codigoInvalido");
+            Assert.Equal("12AB", Aplicativo.Instance.GetPresenter<DialogoInformarCodigoPresenter>().Codigo);
             Tocar("ok", "Cancelar");
             Tocar("voltar");
             Ver("menuLiberacao_titulo");
