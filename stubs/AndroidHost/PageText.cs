@@ -143,6 +143,10 @@ namespace AndroidHost
             if (element is VisualElement ve)
             {
                 var invoker = ve.Effects.FirstOrDefault(e => e.GetType().GetInterface("IPressedEventInvoker") != null);
+                // Where the element is rendered, its platform touch effect carries the touch (a list row off screen has no renderer).
+                var native = Platform.GetRenderer(ve)?.View;
+                if (invoker != null && native != null)
+                    return () => Touch(native);
                 if (invoker != null)
                     return () =>
                     {
