@@ -7,8 +7,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls.Teclados
     {
         public TecladoTipo16()
         {
-            // Builds the keys; each binds KeyPressedCommand from the ancestor BaseTeclado's
-            // binding context.
+            // Builds the keys; each binds the KeyPressedCommand of its BaseTeclado ancestor.
             InitializeComponent();
         }
     }
