@@ -10,7 +10,7 @@ namespace Raven.ScannerDiesel.Core.Services
 	public class ApiAutoAuth : IService
 	{
 		private static readonly NLog.Logger logger = LogManager.GetLogger(typeof(ApiAutoAuth).FullName);
-		private const string apiUri = "https://www.diagnostics-portal.example/api/";
+		private string apiUri => app.GetService<SettingsService>().UrlApiDiagnostico;
 		private Aplicativo app;
 
 		public bool Staging { get; set; }
@@ -36,7 +36,7 @@ namespace Raven.ScannerDiesel.Core.Services
 				LastAutoAuthErrorResponse = null;
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/autoauth/login", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "autoauth/login", new
 					{
 						username = Usuario,
 						password = Senha,
@@ -86,7 +86,7 @@ namespace Raven.ScannerDiesel.Core.Services
 				LastAutoAuthErrorResponse = null;
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/autoauth/logout", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "autoauth/logout", new
 					{
 						IdToken = IdToken,
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
@@ -122,7 +122,7 @@ namespace Raven.ScannerDiesel.Core.Services
 				LastAutoAuthErrorResponse = null;
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/autoauth/ADinitiate", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "autoauth/ADinitiate", new
 					{
 						IdToken = IdToken,
 						ecuPolicyID = ecuPKIUUID,
@@ -165,7 +165,7 @@ namespace Raven.ScannerDiesel.Core.Services
 				LastAutoAuthErrorResponse = null;
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/autoauth/ADrequest", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "autoauth/ADrequest", new
 					{
 						IdToken = IdToken,
 						sessionID = sessionID,

@@ -14,7 +14,7 @@ namespace Raven.ScannerDiesel.Core.Services
     [ServiceMapping(typeof(ApiCentralClienteService))]
     public class ApiCentralClienteService : IService
     {
-        readonly string UrlApi = "https://www.clientportal.example/api/cliente";
+        string UrlApi => Aplicativo.Instance.GetService<SettingsService>().UrlApiCentralCliente;
 
         /// <summary>
         /// Returns null, not false, when the request, parsing or the "ok" field fails, so callers

@@ -11,7 +11,7 @@ namespace Raven.ScannerDiesel.Core.Services
     [ServiceMapping(typeof(ApiEstatisticasService))]
     public class ApiEstatisticasService : IService
     {
-        private const string UrlEstatisticas = "https://stats.telemetry-service.example/api/stats";
+        private string UrlEstatisticas => app.GetService<SettingsService>().UrlEstatisticas;
 
         // Fields
         private Aplicativo app;

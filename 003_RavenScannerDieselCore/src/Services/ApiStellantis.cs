@@ -54,7 +54,7 @@ namespace Raven.ScannerDiesel.Core.Services
 
 		private static readonly NLog.Logger logger = LogManager.GetLogger(typeof(ApiStellantis).FullName);
 
-		private const string apiUri = "https://www.diagnostics-portal.example/api/";
+		private string apiUri => app.GetService<SettingsService>().UrlApiDiagnostico;
 
 		private Aplicativo app;
 
@@ -149,7 +149,7 @@ namespace Raven.ScannerDiesel.Core.Services
 			{
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/stellantis/refresh", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "stellantis/refresh", new
 					{
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
 						ambienteDeTestes = AmbienteDeTestes,
@@ -178,7 +178,7 @@ namespace Raven.ScannerDiesel.Core.Services
 			{
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/stellantis/token", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "stellantis/token", new
 					{
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
 						ambienteDeTestes = AmbienteDeTestes,
@@ -210,7 +210,7 @@ namespace Raven.ScannerDiesel.Core.Services
 			{
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/stellantis/GetLevel3AuthDiagCert", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "stellantis/GetLevel3AuthDiagCert", new
 					{
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
 						ambienteDeTestes = AmbienteDeTestes,
@@ -245,7 +245,7 @@ namespace Raven.ScannerDiesel.Core.Services
 			{
 				using (WebClientEx client = new WebClientEx())
 				{
-					HttpResponse response = await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/stellantis/GetLevel3SignedChallenge", new
+					HttpResponse response = await client.PostAsJsonAsync(apiUri + "stellantis/GetLevel3SignedChallenge", new
 					{
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
 						ambienteDeTestes = AmbienteDeTestes,
@@ -277,7 +277,7 @@ namespace Raven.ScannerDiesel.Core.Services
 			{
 				using (WebClientEx client = new WebClientEx())
 				{
-					await client.PostAsJsonAsync("https://www.diagnostics-portal.example/api/stellantis/TrackResponse", new
+					await client.PostAsJsonAsync(apiUri + "stellantis/TrackResponse", new
 					{
 						serialScanner = Aplicativo.Instance.GetService<SettingsService>().SerialScanner,
 						ambienteDeTestes = AmbienteDeTestes,

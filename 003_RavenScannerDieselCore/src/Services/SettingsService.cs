@@ -22,6 +22,11 @@ namespace Raven.ScannerDiesel.Core.Services
         private const string VersaoLicencaAceita = "2";
 
         protected const string UpdateUrlKey = "UpdateUrl";
+        protected const string UrlBaseKey = "UrlBase";
+        protected const string UrlApiCentralClienteKey = "UrlApiCentralCliente";
+        protected const string UrlEstatisticasKey = "UrlEstatisticas";
+        protected const string UrlApiDiagnosticoKey = "UrlApiDiagnostico";
+        protected const string UrlLojaKey = "UrlLoja";
 
         /// <summary>
         /// These strings are the names under which values are persisted. Changing a string value
@@ -343,7 +348,19 @@ namespace Raven.ScannerDiesel.Core.Services
 
         public string ZipPassword => Encoding.ASCII.GetString(BluetoothService.Values.Skip(96).Take(32).ToArray());
 
-        public string UrlBase => "https://www.scanner-portal.example";
+        /// <summary>
+        /// Like UpdateUrl, each web back end's address is read from a stored value when there is
+        /// one, else the built-in address is used.
+        /// </summary>
+        public string UrlBase => LoadStringSetting(UrlBaseKey, "https://www.scanner-portal.example");
+
+        public string UrlApiCentralCliente => LoadStringSetting(UrlApiCentralClienteKey, "https://www.clientportal.example/api/cliente");
+
+        public string UrlEstatisticas => LoadStringSetting(UrlEstatisticasKey, "https://stats.telemetry-service.example/api/stats");
+
+        public string UrlApiDiagnostico => LoadStringSetting(UrlApiDiagnosticoKey, "https://www.diagnostics-portal.example/api/");
+
+        public string UrlLoja => LoadStringSetting(UrlLojaKey, "https://play.google.com/store/apps/details");
 
         public string ApiUrlBase => UrlBase + "/api";
 

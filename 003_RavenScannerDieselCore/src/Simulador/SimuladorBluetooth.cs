@@ -55,6 +55,8 @@ namespace Raven.ScannerDiesel.Core.Simulador
                     {"Listar_Atuadores", ListarAtuadoresHandler},
                     {"Licenca_DataCheck", LicencaDataCheckHandler},
                     {"Licenca_Update", LicencaUpdateHandler},
+                    {"RTC_Sinc_Start", RTCSincStartHandler},
+                    {"RTC_Sinc_Update", RTCSincUpdateHandler},
                     {"Arquivo_Interromper", ArquivoInterromperHandler},
                     {"Promiscuo_Conectar", PromiscuoConectarHandler},
                     {"Promiscuo_Set", PromiscuoSetHandler},                    
@@ -256,6 +258,22 @@ namespace Raven.ScannerDiesel.Core.Simulador
         private void LicencaUpdateHandler(string obj)
         {
             ComandoRecebido(BluetoothCommands.LicencaUpdate, "OK");
+        }
+
+        private uint sessaoRTC;
+
+        /// <summary>
+        /// Opens a clock synchronisation session and answers its number in hex; the update that
+        /// follows it is accepted.
+        /// </summary>
+        private void RTCSincStartHandler(string obj)
+        {
+            ComandoRecebido("RTC_Sinc_Start", (++sessaoRTC).ToString("X8"));
+        }
+
+        private void RTCSincUpdateHandler(string obj)
+        {
+            ComandoRecebido("RTC_Sinc_Update", "OK");
         }
 
         private void ArquivoInterromperHandler(string obj)

@@ -28,7 +28,7 @@ namespace Scanner3.Droid.Services
 			try {
 				// hl=en keeps the page in English so the "Current Version" label in the pattern
 				// matches.
-				var url = "https://play.google.com/store/apps/details?id=" + packageName + "&hl=en";
+				var url = Aplicativo.Instance.GetService<SettingsService>().UrlLoja + "?id=" + packageName + "&hl=en";
 				using (var request = new HttpRequestMessage(HttpMethod.Get, url)) {
 					using (var handler = new HttpClientHandler()) {
 						using (var client = new HttpClient(handler)) {
@@ -119,7 +119,7 @@ namespace Scanner3.Droid.Services
 			} catch (ActivityNotFoundException) {
 				// Reached when no store app handles the market scheme; the store page is opened
 				// instead.
-				Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse($@"https://play.google.com/store/apps/details?id={packageName}"));
+				Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse($@"{Aplicativo.Instance.GetService<SettingsService>().UrlLoja}?id={packageName}"));
 				global::Android.App.Application.Context.StartActivity(intent);
 			}
 		}
