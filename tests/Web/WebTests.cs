@@ -1,0 +1,196 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using Android.Content;
+using AndroidHost;
+using DevExpress.Xpo;
+using Raven.ScannerDiesel.Core;
+using Raven.ScannerDiesel.Core.Presenter;
+using Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao;
+using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
+using Raven.ScannerDiesel.Core.Services;
+using Raven.ScannerDiesel.Dados.Estatisticas;
+using Tests.Orm;
+using Xunit;
+using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
+
+namespace Tests.Web
+{
+    /// <summary>
+    /// The jobs that call the web back ends, as the program joins them: the real app on the host stand-in, started
+    /// behind the licence gate, with its address settings pointed at stubs/WebServer, run in its own process.
+    /// </summary>
+    public class WebTests : IDisposable
+    {
+        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-web-" + Guid.NewGuid().ToString("N"));
+        private readonly string versoes;
+        private readonly int porta;
+        private readonly StringBuilder saida = new StringBuilder();
+        private Process servidor;
+        private Host host;
+
+        public WebTests()
+        {
+            versoes = Directory.CreateDirectory(Path.Combine(dados, "versoes")).FullName;
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            porta = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+        }
+
+        public void Dispose()
+        {
+            if (host != null) Encerrar();
+            if (servidor != null) PararServidor();
+            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
+            try { Directory.Delete(dados, true); } catch (IOException) { }
+        }
+
+        private void IniciarServidor()
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "WebServer.dll"), porta.ToString(), versoes })
+                info.ArgumentList.Add(arg);
+            servidor = Process.Start(info);
+            servidor.OutputDataReceived += (s, e) => { lock (saida) saida.AppendLine(e.Data); };
+            servidor.BeginOutputReadLine();
+            Assert.True(SimuladorEspera(() => Recebido("[web] listening")));
+        }
+
+        private void PararServidor()
+        {
+            servidor.Kill(true);
+            servidor.WaitForExit();
+            servidor = null;
+        }
+
+        private bool Recebido(string texto) { lock (saida) return saida.ToString().Contains(texto); }
+
+        private static bool SimuladorEspera(Func<bool> condicao)
+        {
+            var limite = DateTime.Now.AddSeconds(15);
+            while (!condicao() && DateTime.Now < limite)
+                System.Threading.Thread.Sleep(50);
+            return condicao();
+        }
+
+        /// <summary>
+        /// Starts the app with a scanner configured and every web address set to the server's port (whether or not
+        /// the server runs), and waits for MenuPrincipal.
+        /// </summary>
+        private void Iniciar()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
+            host = new Host();
+            host.Start(createOnly: true);
+            SampleDatabase.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "data", "dados.db3"));
+            var url = $"http://127.0.0.1:{porta}";
+            host.Activity.GetSharedPreferences("RavenScannerDiesel.settings", FileCreationMode.Private).Edit()
+                .PutString("UrlBase", url).PutString("UrlApiCentralCliente", url + "/api/cliente").PutString("UrlEstatisticas", url + "/api/stats")
+                .PutString("UrlApiDiagnostico", url + "/api/").PutString("UpdateUrl", url + "/update/").PutString("UrlLoja", url + "/store/apps/details")
+                .Commit();
+            Aplicativo.Instance.GetService<SettingsService>().SerialScanner = 12345;
+            var iniciar = typeof(Aplicativo).GetMethod("IniciarTelas", BindingFlags.Instance | BindingFlags.NonPublic);
+            host.Looper.Post(() => iniciar.Invoke(Aplicativo.Instance, null));
+            Ver("menu_testar");
+        }
+
+        private void Encerrar()
+        {
+            Aplicativo.Instance.GetService<BluetoothService>().StopAsync().Wait(5000);
+            host.Looper.Quit();
+            host = null;
+        }
+
+        private void ModoSimulador()
+        {
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            Assert.True(host.RunUntil(() => Aplicativo.Instance.GetService<BluetoothService>().ModoOperacao == ModoOperacao.Normal));
+        }
+
+        private void Executar(Action acao)
+        {
+            host.Looper.Post(acao);
+            host.RunIdle();
+        }
+
+        private void Ver(params string[] textos)
+        {
+            foreach (var texto in textos)
+                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page));
+        }
+
+        private void Tocar(params string[] chaves)
+        {
+            foreach (var chave in chaves)
+            {
+                Assert.Null(host.Tap(chave));
+                host.RunIdle();
+            }
+        }
+
+        /// <summary>
+        /// Touches the first item named botao that follows the text (the button of that text's row).
+        /// </summary>
+        private void TocarNaLinha(string texto, string botao)
+        {
+            PageItem item = null;
+            Assert.True(host.RunUntil(() =>
+            {
+                var itens = PageText.Items(host.Page);
+                return itens.Any(i => i.Text == texto) && (item = itens.SkipWhile(i => i.Text != texto).FirstOrDefault(i => i.Text == botao && i.Tap != null)) != null;
+            }), $"{botao} after {texto} not shown in\n" + PageText.Render(host.Page));
+            item.Tap();
+            host.RunIdle();
+        }
+
+        /// <summary>The statistics upload that MenuPrincipal's appearance started, to its end.</summary>
+        private bool Estatisticas()
+        {
+            var envio = Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().AtualizarEstatisticasAsync();
+            Assert.True(host.RunUntil(() => envio.IsCompleted));
+            return envio.Result;
+        }
+
+        private int Registros<T>()
+        {
+            using (var unit = new UnitOfWork(Aplicativo.Instance.Database.UserDataLayer))
+                return new XPCollection<T>(unit).Count;
+        }
+
+        [Fact]
+        public void Estatisticas_ErroEUsoDoSimulador_ChegamAoServidorQuandoOMenuAparece_ESemServidorFicam()
+        {
+            // A system used in simulator mode (an adjustment run to its end) and an error the app records.
+            Iniciar();
+            ModoSimulador();
+            Tocar("menu_testar", "Volkswagen", "continuar", "Constellation 24.250 MWM 6 cil.", "continuar", "conectar_IniciarTeste", "menuTestes_avancado");
+            TocarNaLinha("scanner_ajustes_descricao_" + Dados.Instance.EnumAjustes["Prog_HabDesLimRotMotor"], "avancado_iniciar");
+            Tocar("continuar", "+", "continuar");
+            TocarNaLinha("avancado_programacaoConcluido", "ok");
+            Ver("Avancado");
+            Aplicativo.Instance.NotificarErro(null, "erro registrado no teste");
+            Encerrar();
+
+            // Server stopped: nothing is sent, the rows stay.
+            Iniciar();
+            Assert.False(Estatisticas());
+            Assert.NotEqual(0, Registros<ErroPrograma>());
+            Assert.NotEqual(0, Registros<UsoAjuste>());
+            Encerrar();
+
+            IniciarServidor();
+            Iniciar();
+            Assert.True(Estatisticas());
+            Assert.True(Recebido("erro registrado no teste"), saida.ToString());
+            Assert.True(Recebido("[stats] notificausoajuste: "), saida.ToString());
+            Assert.Equal(0, Registros<ErroPrograma>());
+            Assert.Equal(0, Registros<UsoAjuste>());
+        }
+    }
+}
