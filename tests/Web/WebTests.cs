@@ -122,7 +122,7 @@ namespace Tests.Web
         private void Ver(params string[] textos)
         {
             foreach (var texto in textos)
-                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page));
+                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page) + saida);
         }
 
         private void Tocar(params string[] chaves)
@@ -191,6 +191,102 @@ namespace Tests.Web
             Assert.True(Recebido("[stats] notificausoajuste: "), saida.ToString());
             Assert.Equal(0, Registros<ErroPrograma>());
             Assert.Equal(0, Registros<UsoAjuste>());
+        }
+
+        private static void Publicar(string pasta, Version versao) =>
+            File.WriteAllText(Path.Combine(pasta, versao + ".json"), $"{{\"android\":{{\"atualizacao\":{{\"versao\":\"{versao}\",\"data\":\"01/12/2026\"}}}}}}");
+
+        [Fact]
+        public void Atualizacao_ComVersaoNovaPublicada_MostraOAvisoEAtualizarAbreALoja_SemNovaNaoMostra()
+        {
+            var atual = typeof(Aplicativo).Assembly.GetName().Version;
+            Publicar(versoes, atual);
+            Publicar(versoes, new Version(atual.Major + 1, 0, 0));
+            IniciarServidor();
+            Iniciar();
+            Ver("menu_atualizacaoDisponivel");
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                Tocar("menu_atualizar");
+                Assert.True(host.RunUntil(() => log.ToString().Contains("start activity: android.intent.action.VIEW market://details?id=raven.scannerdiesel")), log.ToString());
+            }
+            finally { Console.SetOut(console); }
+            Encerrar();
+
+            File.Delete(Path.Combine(versoes, new Version(atual.Major + 1, 0, 0) + ".json"));
+            Iniciar();
+            var menu = Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>();
+            Assert.True(host.RunUntil(() => Recebido("GET /store/apps/details")));
+            host.RunIdle(1);
+            Assert.False(menu.AvisoAtualizacao);
+            Assert.Null(PageText.Find(host.Page, "menu_atualizacaoDisponivel"));
+        }
+
+        [Fact]
+        public void CentralDoCliente_EntraComSerialEToken_ListaHabilitacaoEFaturaEmAberto_ELiberacaoTemporariaRecusada()
+        {
+            IniciarServidor();
+            Iniciar();
+            Aplicativo.Instance.GetService<SettingsService>().TokenAcesso = "token-de-acesso";
+            ModoSimulador();
+            // The menu entry is hidden in this flavour; its command is what the button runs.
+            Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().CentralClienteCommand.Execute(null));
+            Ver("centralcliente_titulo", "centralcliente_status_ExibirDados");
+            Assert.True(Recebido("POST /api/cliente/login Serial=12345&Senha=token-de-acesso"), saida.ToString());
+            var central = Aplicativo.Instance.GetPresenter<CentralDoClientePresenter>();
+            Assert.False(Assert.Single(central.Habilitacoes).Ativo);
+            var fatura = Assert.Single(central.Faturas);
+            Assert.True(fatura.Serial == 12345 && fatura.Vencimento > DateTime.Today && !fatura.Boleto);
+            Assert.False(central.DadosCadastro.TemporarioAtivo);
+
+            Tocar("centralcliente_liberarTemporario");
+            Ver("centralcliente_liberacaotemporaria_confirmar");
+            Tocar("sim");
+            Assert.True(host.RunUntil(() => Recebido("POST /api/liberacao/liberacao")), saida.ToString());
+            Ver("centralcliente_status_ExibirDados");
+            Assert.True(Recebido("POST /api/cliente/liberartemporario") && Recebido("POST /api/liberacao/sinc"));
+            Assert.False(central.DadosCadastro.TemporarioAtivo);
+        }
+
+        [Fact]
+        public void SincronizacaoOnline_RecusadaPeloServidorDeLicencas_ComSuaMensagem()
+        {
+            IniciarServidor();
+            Iniciar();
+            ModoSimulador();
+            // Hidden in this flavour (its menu entry is Scanner3's); its screen and command are what the entry runs.
+            Executar(() => Aplicativo.Instance.GetPresenter<SincronizacaoScannerPresenter>().Show());
+            Tocar("sincronizacao_iniciar");
+            Ver("sincronizacao_erro");
+            Assert.True(Recebido("POST /api/liberacao/sinc Serial=12345&Sessao=1") && Recebido("POST /api/liberacao/liberacao Serial=12345"), saida.ToString());
+            Assert.Null(Aplicativo.Instance.GetService<SettingsService>().TokenAcesso);
+        }
+
+        [Fact]
+        public void SecurityGateway_LoginAutoAuthNaTelaENoLoginAutoAuth_Recusados()
+        {
+            IniciarServidor();
+            Iniciar();
+            var settings = Aplicativo.Instance.GetService<SettingsService>();
+            settings.PermitirAutoAuth = true;
+            settings.AutoAuth_Usuario = "oficina";
+            settings.AutoAuth_Senha = "senha";
+            Tocar("menu_configuracao", "menuConfiguracoes_SGW");
+            Ver("securityGateway_titulo");
+            Tocar("securityGateway_testar");
+            Ver("O Aplicativo não conseguiu efetuar o login do AutoAuth");
+            Assert.True(Recebido("POST /api/autoauth/login {\"username\":\"oficina\",\"password\":\"senha\""), saida.ToString());
+            Tocar("ok", "voltar");
+
+            // Nothing in the menus opens the AutoAuth login screen; its presenter's Show does.
+            var login = typeof(LoginAutoAuthPresenter).GetMethod("Show", BindingFlags.Instance | BindingFlags.NonPublic);
+            Executar(() => login.Invoke(Aplicativo.Instance.GetPresenter<LoginAutoAuthPresenter>(), null));
+            Ver("loginAutoAuth_titulo");
+            Tocar("loginAutoAuth_testar");
+            Ver("O Aplicativo não conseguiu efetuar o login do AutoAuth");
         }
     }
 }

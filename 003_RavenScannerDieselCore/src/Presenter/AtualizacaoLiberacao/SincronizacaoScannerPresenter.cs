@@ -200,7 +200,9 @@ namespace Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao
 
         private async Task ExecutarSinc()
         {
-            var cts = cancellationToken;
+            // A run started from another screen (the client portal's temporary release) has no
+            // token of its own: it gets one that is never cancelled.
+            var cts = cancellationToken ?? new CancellationTokenSource();
 
             var bt = Aplicativo.GetService<BluetoothService>();
             var api = Aplicativo.GetService<WebApiService>();
