@@ -217,6 +217,7 @@ namespace Tests.Web
             Encerrar();
 
             File.Delete(Path.Combine(versoes, new Version(atual.Major + 1, 0, 0) + ".json"));
+            lock (saida) saida.Clear();
             Iniciar();
             var menu = Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>();
             Assert.True(host.RunUntil(() => Recebido("GET /store/apps/details")));
