@@ -267,7 +267,7 @@ namespace Tests.Web
         }
 
         [Fact]
-        public void SecurityGateway_LoginAutoAuthNaTelaENoLoginAutoAuth_Recusados()
+        public void SecurityGateway_LoginAutoAuthNaTelaNoLoginAutoAuthENoFirewallDoSimulador_Recusados()
         {
             IniciarServidor();
             Iniciar();
@@ -288,6 +288,19 @@ namespace Tests.Web
             Ver("loginAutoAuth_titulo");
             Tocar("loginAutoAuth_testar");
             Ver("O Aplicativo não conseguiu efetuar o login do AutoAuth");
+            Tocar("ok", "voltar");
+
+            // The simulator's gateway exists in debug mode with simularSGW, which the key file at a fixed /sdcard path
+            // turns on; the test sets that mode on the core as reading the file would. Connecting then asks the
+            // AutoAuth firewall handler to sign in; debug mode shows the sign-in service's error.
+            typeof(Aplicativo).GetProperty("DebugKeyDoc").SetValue(Aplicativo.Instance, System.Xml.Linq.XDocument.Parse("<debug><options simularSGW=\"true\" /></debug>"));
+            typeof(Aplicativo).GetProperty("DebugMode").SetValue(Aplicativo.Instance, true);
+            ModoSimulador();
+            Tocar("menu_testar", "Fiat", "continuar", "Palio 1.4 8V Flex", "continuar", "conectar_IniciarTeste");
+            Ver("dialogoMensagemConectando_desbloqueandoFirewall", "{\n  \"errorCode\": 2\n}".Replace("\n", Environment.NewLine));
+            // Refused: the unlock is cancelled, which the simulator's gateway takes as the end of it.
+            Tocar("ok");
+            Ver("menuTestes_leituras");
         }
     }
 }
