@@ -59,7 +59,7 @@ namespace Tests.Web
             servidor = Process.Start(info);
             servidor.OutputDataReceived += (s, e) => { lock (saida) saida.AppendLine(e.Data); };
             servidor.BeginOutputReadLine();
-            Assert.True(SimuladorEspera(() => Recebido("[web] listening")));
+            Assert.True(Esperar(() => Recebido("[web] listening")));
         }
 
         private void PararServidor()
@@ -71,7 +71,7 @@ namespace Tests.Web
 
         private bool Recebido(string texto) { lock (saida) return saida.ToString().Contains(texto); }
 
-        private static bool SimuladorEspera(Func<bool> condicao)
+        private static bool Esperar(Func<bool> condicao)
         {
             var limite = DateTime.Now.AddSeconds(15);
             while (!condicao() && DateTime.Now < limite)
