@@ -26,10 +26,11 @@ CREATE TABLE "Grupos_Sistemas" ("OID" INTEGER PRIMARY KEY AUTOINCREMENT, "Grupos
 
 INSERT INTO "Montadora" VALUES (1, 'Fiat', 'fiat', 0, NULL), (2, 'Volkswagen', 'volkswagen', 4, NULL), (3, 'Genérico OBD', 'generico_obd', 0, NULL);
 INSERT INTO "TipoSistema" VALUES (1, 'Injeção Eletrônica', 1), (2, 'Freios ABS', 0);
+-- LocalConector: grid codes of where the connector is (ConectarPresenter: letters before J on the panel, J and after in the engine bay).
 INSERT INTO "Modelo" VALUES
-  (1, 'Palio', 'Palio', 2008, 2015, 'OBD2', '1.4 8V Flex', 'Sob o painel', 1),
-  (2, 'Siena', 'Siena', 2010, 2016, 'OBD2', '1.4 8V Flex', 'Sob o painel', 1),
-  (3, 'Constellation', 'Constellation 24.250', 2006, 2011, 'OBD2', 'MWM 6 cil.', 'Painel central', 2);
+  (1, 'Palio', 'Palio', 2008, 2015, 'OBD2', '1.4 8V Flex', 'B3', 1),
+  (2, 'Siena', 'Siena', 2010, 2016, 'OBD2', '1.4 8V Flex', 'B3', 1),
+  (3, 'Constellation', 'Constellation 24.250', 2006, 2011, 'OBD2', 'MWM 6 cil.', 'C2,K4', 2);
 -- NomeEnum maps a system to the kernel and simulator code (Kernel.Dados.GetCodigoSistema, src/Simulador).
 INSERT INTO "Sistema" VALUES
   (1, 'Fiat Marelli 7GF', 'Injeção flex', 'Sist_Fiat_Marelli7GF', NULL, 0, 'Sist_Fiat_Marelli7GF', 1, NULL, '2020-01-01 00:00:00', 1, 1),
