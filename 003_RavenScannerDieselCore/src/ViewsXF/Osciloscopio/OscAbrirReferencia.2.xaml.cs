@@ -1,7 +1,4 @@
 using DLToolkit.Forms.Controls;
-using Raven.ScannerDiesel.Core.Controller.Osciloscopio;
-using Raven.ScannerDiesel.Core.Controller.Service;
-using Raven.ScannerDiesel.Core.Dominio.Service;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Xaml.Effects;
@@ -10,8 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IOscAbrirReferenciaView))]
     public partial class OscAbrirReferencia : XFViewBase, IOscAbrirReferenciaView
     {
         private DataTemplate CriarTemplateReferenciaMarca()

@@ -1,19 +1,14 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.FilePicker.Abstractions;
-using Raven.ScannerDiesel.Dados.Osciloscopio.Sotti;
-using Raven.ScannerDiesel.Core.Communications;
-using Raven.ScannerDiesel.Core.AppServices;
 using Raven.ScannerDiesel.Core.Helpers;
 using Raven.ScannerDiesel.Core.Xaml.Effects;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IOscAbrirReferenciaView))]
     public partial class OscAbrirReferencia : XFViewBase, IOscAbrirReferenciaView
     {
-        private DataTemplate CriarTemplateReferencia()
+        private DataTemplate CriarTemplateReferenciaModelo()
         {
             return new DataTemplate(() =>
             {

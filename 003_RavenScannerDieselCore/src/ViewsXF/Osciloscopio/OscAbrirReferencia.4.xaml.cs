@@ -1,6 +1,4 @@
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
-using Raven.ScannerDiesel.Core.Services.Momentos;
-using Raven.ScannerDiesel.Core.ViewModels;
 using Raven.ScannerDiesel.Dados;
 using Xamarin.Forms;
 
@@ -11,14 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IOscAbrirReferenciaView))]
     public partial class OscAbrirReferencia : XFViewBase, IOscAbrirReferenciaView
     {
-        public OscAbrirReferencia()
-        {
-            InitializeComponent();
-        }
 
         private ViewCell CriarCelulaReferencia()
         {

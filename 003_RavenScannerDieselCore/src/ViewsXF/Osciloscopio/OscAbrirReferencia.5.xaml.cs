@@ -1,8 +1,5 @@
-using Raven.ScannerDiesel.Core.Presenters;
-using Raven.ScannerDiesel.Core.Model.ObjetosDependentes.Propriedade;
 using Raven.ScannerDiesel.Core.Utils;
 using Xamarin.Forms;
-using Raven.ScannerDiesel.Core.Behaviors;
 using DLToolkit.Forms.Controls;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Xamarin.Forms.Xaml;
@@ -24,6 +21,10 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
             // Builds the controls declared in the XAML; named elements stay null until this call
             // returns.
             InitializeComponent ();
+            lstMarca.ItemTemplate = CriarTemplateReferenciaMarca ();
+            lstModelo.ItemTemplate = CriarTemplateReferenciaModelo ();
+            lstDados.ItemTemplate = CriarTemplateReferencia ();
+            lstDadosOnline.ItemTemplate = new DataTemplate (CriarCelulaReferencia);
             
         }
        

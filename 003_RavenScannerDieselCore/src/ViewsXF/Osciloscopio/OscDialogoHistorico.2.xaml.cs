@@ -8,5 +8,10 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio {
         /// property.
         /// </summary>
         object IXFView.BindingContext { get => base.BindingContext; set => base.BindingContext = value; }
+
+        public void AtualizarSliderMaximo(double maximo)
+        {
+            sliderHistorico.Maximum = maximo;
+        }
     }
 }

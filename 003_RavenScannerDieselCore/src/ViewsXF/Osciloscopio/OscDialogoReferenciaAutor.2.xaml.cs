@@ -4,8 +4,16 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {
+    [ViewMapping(typeof(IOscDialogoReferenciaAutorView))]
     public partial class OscDialogoReferenciaAutor : XFDialogBase, IOscDialogoReferenciaAutorView
     {
+        private Label txtNome, txtEmpresa, txtSite, txtMarca, txtModelo, txtAno, txtDescricao, txtSensor, txtOutros;
+
+        public OscDialogoReferenciaAutor()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Explicit interface implementation that forwards to the element's own BindingContext, so
         /// code that only holds the IXFView sees the same binding source the XAML bindings use.

@@ -1,11 +1,8 @@
-using Scanner3.Core.Framework;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [ViewMapping(typeof(IOscGuiaTesteCompressaoView))]
     public partial class OscGuiaTesteCompressao : XFViewBase, IOscGuiaTesteCompressaoView, IXFView, IView
     {
         #region Properties

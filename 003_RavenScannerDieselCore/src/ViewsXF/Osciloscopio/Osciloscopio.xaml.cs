@@ -19,5 +19,15 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio
             get { return base.BindingContext; }
             set { base.BindingContext = value; }
         }
+
+        public Osciloscopio()
+        {
+            InitializeComponent();
+        }
+
+        public void AtualizarGrafico()
+        {
+            grafico.AtualizarGrafico();
+        }
     }
 }

@@ -1,7 +1,5 @@
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Util;
-using Scanner3.Core.Util.Osciloscopio;
-using Scanner3.Core.ViewModel.Osciloscopio;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;
@@ -490,13 +488,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
             }
         }
 
-        bool moverNavegacaoHorizontal = false;
-        private float PosicaoInicialNavegacaoHorizontalEmPixels;
-        private int PosicaoInicialNavegacaoHorizontalEmPontos;
 
-        bool moverNavegacaoPrincipalHorizontal = false;
-        private float PosicaoInicialNavegacaoPrincipalHorizontalEmPixels;
-        private int PosicaoInicialNavegacaoPrincipalHorizontalEmPontos;
 
         /// <summary>
         /// Método do click na tela, pra ajustar a posição do cursor trigger na tela com al para a posição X e Y [Grafico Principal]

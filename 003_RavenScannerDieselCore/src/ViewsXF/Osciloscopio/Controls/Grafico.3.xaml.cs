@@ -1,10 +1,6 @@
 using DevExpress.Xpo;
-using Raven.ScannerDiesel.Android;
-using Raven.ScannerDiesel.Core.Model.Diagnostico;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Util;
-using Raven.ScannerDiesel.Core.ViewsXF.Base;
-using Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Datas;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;
@@ -13,7 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Raven.ScannerDiesel.Core.Model.Osciloscopio.OsciloscopioUtil;
+using static Raven.ScannerDiesel.Core.OsciloscopioUtil;
 using Math = System.Math;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls

@@ -1,8 +1,4 @@
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
-using Raven.ScannerDiesel.Core.Resources;
-using Raven.ScannerDiesel.Core.Resources.Utils;
-using Raven.ScannerDiesel.Core.Xaml.Config;
-using Raven.ScannerDiesel.Core.Xaml.ViewModel.Partidas;
 using SkiaSharp;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

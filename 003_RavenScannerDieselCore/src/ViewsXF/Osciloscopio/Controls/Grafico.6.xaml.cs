@@ -1,6 +1,5 @@
 using OxyPlot;
 using OxyPlot.Series;
-using Raven.ScannerDiesel.Core.Helpers.FileImport;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
@@ -11,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 {
@@ -18,6 +18,9 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
     {
         private sealed partial class ff
         {
+            internal Grafico root;
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 // Builds one vertical ruler: two overlapping lines of which only one is visible,

@@ -1,12 +1,9 @@
 using System.Runtime.CompilerServices;
-using Raven.ScannerDiesel.Core.Interface.Osciloscopio;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
-using Raven.ScannerDiesel.Core.ViewsXF.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class Grafico : ContentView {
     /// <summary>
     /// Intentionally empty; calls with any DadosRegua have no effect on this view.

@@ -305,7 +305,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls {
         // TemaGraficoProperty
         public static readonly BindableProperty TemaGraficoProperty =
             BindableProperty.Create(nameof(TemaGrafico), typeof(int), typeof(Grafico),
-                (int)Enumeradores.TemaGrafico.Claro, defaultBindingMode: BindingMode.OneWay);
+                (int)TemaFundoGrafico.Branco, defaultBindingMode: BindingMode.OneWay);
 
         public int TemaGrafico {
             get => (int)GetValue(TemaGraficoProperty);

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OscCanal : ContentView
     {
         private SimpleButton btnCanal1EscalaTensao;
@@ -23,11 +22,6 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
         private SimpleButton btnCanal1Preset;
         private SimpleButton btnCanal2Preset;
         private SimpleButton btnCanal3Preset;
-
-        public OscCanal()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the layout in code: four rows of two 90-wide columns inside a 190-wide centred

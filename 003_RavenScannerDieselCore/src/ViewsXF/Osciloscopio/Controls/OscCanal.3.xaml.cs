@@ -4,11 +4,7 @@ using Xamarin.Forms.Xaml;
 
 using NLog;
 using Xamarin.Forms.Internals;
-using Raven.ScannerDiesel.Core.Business.Osciloscopio;
-using Raven.ScannerDiesel.Core.Model.Constants;
-using Raven.ScannerDiesel.Core.Work.Osciloscopio;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
-using Raven.Scanner.Core.Model.Osciloscopio.Canal1;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls {
     public partial class OscCanal : ContentView {
