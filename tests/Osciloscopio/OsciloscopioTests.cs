@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AndroidHost;
+using DevExpress.Xpo;
+using NLog.Targets;
+using Raven.ScannerDiesel.Core;
+using Raven.ScannerDiesel.Core.Presenter;
+using Raven.ScannerDiesel.Core.Presenter.Osciloscopio;
+using Raven.ScannerDiesel.Core.Services;
+using Raven.ScannerDiesel.Core.Simulador;
+using Tests.Orm;
+using Xunit;
+
+namespace Tests.Osciloscopio
+{
+    /// <summary>
+    /// The oscilloscope screens as the program joins them: the real app on the host stand-in, started behind the
+    /// licence gate, put in simulator mode by PrimeiroAcesso's simulator command, then MenuPrincipal's oscilloscope
+    /// command (its button is hidden in this app flavour) and the screens' own controls. The commands sent to the
+    /// scanner are read from the Bluetooth service's log.
+    /// </summary>
+    public class OsciloscopioTests : IDisposable
+    {
+        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-osc-" + Guid.NewGuid().ToString("N"));
+        private readonly Host host = new Host();
+        private readonly MemoryTarget log = new MemoryTarget { Layout = "${message}" };
+
+        public void Dispose()
+        {
+            Aplicativo.Instance?.GetService<BluetoothService>().StopAsync().Wait(5000);
+            host.Looper.Quit();
+            NLog.LogManager.Configuration = null;
+            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
+            try { Directory.Delete(dados, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// First access, the simulator button, then the oscilloscope command: the dedicated functions open.
+        /// </summary>
+        private void AbrirFuncoesDedicadas()
+        {
+            var configuracao = new NLog.Config.LoggingConfiguration();
+            configuracao.AddRuleForAllLevels(log, typeof(BluetoothService).FullName);
+            NLog.LogManager.Configuration = configuracao;
+            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
+            host.Start(createOnly: true);
+            SampleDatabase.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "data", "dados.db3"));
+            var iniciar = typeof(Aplicativo).GetMethod("IniciarTelas", BindingFlags.Instance | BindingFlags.NonPublic);
+            host.Looper.Post(() => iniciar.Invoke(Aplicativo.Instance, null));
+            Ver("primeiroAcesso_titulo");
+            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<PrimeiroAcessoPresenter>().SimulacaoCommand.Execute(null));
+            Ver("menu_testar");
+            Assert.IsType<SimuladorBluetooth>(Aplicativo.Instance.GetService<BluetoothService>());
+            Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
+            Ver("oscFuncoesDedicadas_titulo", "osc3Canais", "oscTesteCompressao");
+        }
+
+        /// <summary>
+        /// The 3-channel scope, once the settings it replays have been answered (the first one the simulator does
+        /// not answer, the trigger slope, is left waiting).
+        /// </summary>
+        private OsciloscopioPresenter AbrirOsciloscopio()
+        {
+            AbrirFuncoesDedicadas();
+            Tocar("osc3Canais");
+            Ver("oscRunStop", "oscSingle", "oscCanal1", "oscCanal2", "oscCanal3", "oscEscalaTempo", "oscTrigger", "oscSair");
+            Enviado("OSC_Trigger_MudaInclinacao");
+            return Aplicativo.Instance.GetPresenter<OsciloscopioPresenter>();
+        }
+
+        private void Executar(Action acao)
+        {
+            host.Looper.Post(acao);
+            host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
+        }
+
+        private void Ver(params string[] textos)
+        {
+            foreach (var texto in textos)
+                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page));
+        }
+
+        private void Sumir(string texto) =>
+            Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) == null), texto + " still shown in\n" + PageText.Render(host.Page));
+
+        private void Tocar(params string[] chaves)
+        {
+            foreach (var chave in chaves)
+            {
+                Assert.Null(host.Tap(chave));
+                host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
+            }
+        }
+
+        /// <summary>
+        /// Waits until the app has sent the command (its text up to the arguments given).
+        /// </summary>
+        private void Enviado(string comando) =>
+            Assert.True(host.RunUntil(() => log.Logs.Any(l => l.StartsWith("Enviando comando '" + comando))),
+                comando + " not sent; sent:\n" + string.Join("\n", log.Logs.Where(l => l.StartsWith("Enviando"))));
+
+        /// <summary>
+        /// Waits until the simulator has answered the command sent last with a config frame.
+        /// </summary>
+        private void Respondido(string comando)
+        {
+            Enviado(comando);
+            Assert.True(host.RunUntil(() =>
+            {
+                var logs = log.Logs.ToList();
+                var enviado = logs.FindLastIndex(l => l.StartsWith("Enviando comando '" + comando));
+                return logs.Skip(enviado + 1).Any(l => l.StartsWith("Comando recebido: 'OSC_Config'"));
+            }), comando + " not answered");
+        }
+
+        [Fact]
+        public void Osciloscopio_AbreComValoresDoSimulador_RunStopESair()
+        {
+            var osc = AbrirOsciloscopio();
+            // The simulator's config frame: 500 mV on each channel, time scale 3, trigger on channel 1, stopped.
+            Ver("CH1 500mV", "CH2 500mV", "CH3 500mV", "T 3", "TRIG CH1", "oscStop");
+
+            Tocar("oscRunStop");
+            Respondido("OSC_RunStop");
+            Ver("oscRun");
+            Assert.True(osc.DadosOsciloscopio.RunStop);
+
+            Tocar("oscSair");
+            Enviado("OSC_Stop");
+            Ver("menu_testar");
+            Sumir("oscRunStop");
+        }
+    }
+}
