@@ -113,6 +113,8 @@ namespace Tests.Osciloscopio
                 var enviado = logs.FindLastIndex(l => l.StartsWith("Enviando comando '" + comando));
                 return logs.Skip(enviado + 1).Any(l => l.StartsWith("Comando recebido: 'OSC_Config'"));
             }), comando + " not answered");
+            // The app polls for the reply every 100 ms.
+            host.RunUntil(() => false, TimeSpan.FromMilliseconds(500));
         }
 
         [Fact]
@@ -131,6 +133,43 @@ namespace Tests.Osciloscopio
             Enviado("OSC_Stop");
             Ver("menu_testar");
             Sumir("oscRunStop");
+        }
+    
+        [Fact]
+        public void Canal_EscalaAtenuacaoPresetPicoInverterMoverEAcoplamento()
+        {
+            var osc = AbrirOsciloscopio();
+            Tocar("oscCanal1", "oscCanalEscala");
+            Ver("oscEscalaTensao", "20V");
+            Tocar("1V");
+            Respondido("OSC_CH1_MudaEscala=07");
+            Tocar("sair");
+            Sumir("20V");
+
+            Tocar("oscAtenuacao_1x", "oscAtenuacao_10x");
+            Assert.Equal(10, osc.DadosCanal1.Atenuacao);
+            Tocar("sair");
+            Sumir("oscAtenuacao_1x");
+            Ver("oscAtenuacao_10x");
+
+            Tocar("oscPreset");
+            Ver("oscPreset_Bateria");
+            Tocar("oscPreset_Bateria", "oscPresetSelecionar");
+            Respondido("OSC_CH1_MudaEscala=09");
+            Respondido("OSC_Tempo_MudaEscala=0A");
+            Tocar("oscCanalDetectaPico");
+            Respondido("OSC_CH1_MudaDetecPico");
+
+            Tocar("oscCanalInverter");
+            Respondido("OSC_Trigger_Nivel");
+            Assert.True(osc.DadosCanal1.InverterOnOff);
+
+            Tocar("oscCanalMover");
+            Assert.True(osc.DadosCanal1.Mover);
+
+            // The simulator does not answer the coupling: the command is sent and waits.
+            Tocar("oscCanal1", "oscCanal1", "oscCanalAcoplamentoCC");
+            Enviado("OSC_CH1_MudaAcoplamento");
         }
     }
 }
