@@ -171,5 +171,32 @@ namespace Tests.Osciloscopio
             Tocar("oscCanal1", "oscCanal1", "oscCanalAcoplamentoCC");
             Enviado("OSC_CH1_MudaAcoplamento");
         }
+    
+        [Fact]
+        public void TempoETrigger_EscalaPosicaoNivelCanalModoEFiltro()
+        {
+            var osc = AbrirOsciloscopio();
+            Tocar("oscEscalaTempo");
+            Ver("10us", "5s");
+            Tocar("1ms");
+            Respondido("OSC_Tempo_MudaEscala=07");
+            Sumir("5s");
+
+            Tocar("oscTempoZerar");
+            Respondido("OSC_Tempo_Horizontal");
+
+            Tocar("oscTrigger");
+            Ver("oscTriggerNivel50", "oscTriggerOrigem");
+            Tocar("oscTriggerNivel50");
+            Respondido("OSC_Trigger_Nivel");
+            Tocar("oscTriggerOrigem");
+            Respondido("OSC_Trigger_Canal");
+            Tocar("oscTriggerModo");
+            Respondido("OSC_Trigger_MudaModo");
+
+            // The simulator does not answer the peak filter: the command is sent and waits.
+            Tocar("oscCanal1", "oscCanalFiltroPico");
+            Enviado("OSC_CH1_MudaFiltro");
+        }
     }
 }
