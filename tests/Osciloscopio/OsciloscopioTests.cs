@@ -198,5 +198,46 @@ namespace Tests.Osciloscopio
             Tocar("oscCanal1", "oscCanalFiltroPico");
             Enviado("OSC_CH1_MudaFiltro");
         }
+    
+        [Fact]
+        public void CursorMedidasReguaConfiguracoesEHistorico_AbremEVoltam()
+        {
+            var osc = AbrirOsciloscopio();
+            Tocar("oscCursor");
+            Ver("oscCursorOrigemTitulo");
+            Tocar("sair");
+            Sumir("oscCursorOrigemTitulo");
+
+            Tocar("oscCanal1", "oscCanalMedidas");
+            Ver("oscCanalMedidasRMS");
+            Tocar("sair");
+            Sumir("oscCanalMedidasRMS");
+
+            Tocar("oscRegua", "oscReguaVerticalPrincipal");
+            Assert.Equal(5, osc.ReguaItemsVertical.Count);
+            Tocar("oscReguaLimpar");
+            Assert.Empty(osc.ReguaItemsVertical);
+
+            Tocar("oscConfiguracoes");
+            Ver("oscTemaFundoPreto");
+            Tocar("oscTemaFundoPreto");
+            Ver("oscTemaFundoBranco");
+            Tocar("oscConfiguracoes");
+            Sumir("oscTemaFundoBranco");
+
+            // The simulator sends no samples, so no frame was recorded and the history has nothing to show.
+            Tocar("oscHistorico");
+            Assert.Equal(0, osc.DadosOsciloscopio.TotalHistorico);
+            Sumir("OscDialogoHistorico");
+            Ver("oscRunStop");
+
+            // Saved on exit, read back when the scope opens again.
+            Tocar("oscSair");
+            Ver("menu_testar");
+            Assert.Equal(2, Aplicativo.Instance.GetService<SettingsService>().TemaGrafico);
+            Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
+            Tocar("osc3Canais", "oscConfiguracoes");
+            Ver("oscTemaFundoBranco");
+        }
     }
 }
