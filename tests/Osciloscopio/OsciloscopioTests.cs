@@ -25,7 +25,7 @@ namespace Tests.Osciloscopio
     {
         private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-osc-" + Guid.NewGuid().ToString("N"));
         private readonly Host host = new Host();
-        private readonly MemoryTarget log = new MemoryTarget { Layout = "${message}" };
+        private readonly MemoryTarget log = new MemoryTarget { Layout = "${message} ${exception:format=tostring}" };
 
         public void Dispose()
         {
@@ -42,7 +42,7 @@ namespace Tests.Osciloscopio
         private void AbrirFuncoesDedicadas()
         {
             var configuracao = new NLog.Config.LoggingConfiguration();
-            configuracao.AddRuleForAllLevels(log, typeof(BluetoothService).FullName);
+            configuracao.AddRuleForAllLevels(log);
             NLog.LogManager.Configuration = configuracao;
             Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
             host.Start(createOnly: true);
@@ -238,6 +238,69 @@ namespace Tests.Osciloscopio
             Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
             Tocar("osc3Canais", "oscConfiguracoes");
             Ver("oscTemaFundoBranco");
+        }
+    
+        private int ReferenciasGravadas()
+        {
+            using (var sessao = new UnitOfWork(Aplicativo.Instance.Database.UserDataLayer))
+                return new XPQuery<Raven.ScannerDiesel.Dados.Osciloscopio.Referencia>(sessao).Count(r => r.Descricao == "Rotação");
+        }
+
+        /// <summary>
+        /// The reference browser, down to the saved reference's row.
+        /// </summary>
+        private void AbrirReferenciaGravada()
+        {
+            Tocar("oscReferenciaAbrir");
+            Ver("oscReferenciaLocal");
+            Tocar("oscReferenciaLocal", "Fiat", "oscReferenciaModelos", "Palio", "oscReferenciaDados", "Rotação");
+        }
+
+        [Fact]
+        public void Referencia_SalvaAbreComoTracoRemoveEExclui_AutorEPerfil()
+        {
+            var osc = AbrirOsciloscopio();
+            Tocar("oscReferencia", "oscReferenciaSalvar");
+            Ver("OscDialogoSalvarReferencia");
+            var salvar = Aplicativo.Instance.GetPresenter<OscDialogoSalvarReferenciaPresenter>();
+            Executar(() =>
+            {
+                salvar.CH1Selected = true;
+                salvar.Marca = "Fiat";
+                salvar.Modelo = "Palio";
+                salvar.Ano = "2010";
+                salvar.Descricao = "Rotação";
+            });
+            Tocar("salvar");
+            Sumir("OscDialogoSalvarReferencia");
+            Assert.Equal(1, ReferenciasGravadas());
+
+            AbrirReferenciaGravada();
+            Tocar("oscReferenciaAbrir");
+            Ver("oscRunStop", "oscReferenciaRef1");
+            Assert.True(osc.ExibirRef1);
+
+            Tocar("oscReferenciaAutor");
+            Ver("OscDialogoReferenciaAutor", "Rotação");
+            Tocar("voltar");
+            Sumir("OscDialogoReferenciaAutor");
+
+            Tocar("oscReferenciaRemover");
+            Sumir("oscReferenciaRef1");
+
+            AbrirReferenciaGravada();
+            Tocar("oscReferenciaExcluir", "sim");
+            Assert.Equal(0, ReferenciasGravadas());
+
+            // Online references and the online profile go through the web API's licence check, which reaches
+            // no server here.
+            Tocar("oscReferenciaOnline", "oscReferenciaBuscar");
+            Ver("oscReferenciaErroConexao");
+            Tocar("ok", "sair");
+            Tocar("oscPerfilOnline");
+            Ver("oscReferenciaErroConexao");
+            Tocar("ok");
+            Ver("oscRunStop");
         }
     }
 }

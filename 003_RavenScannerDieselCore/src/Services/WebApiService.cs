@@ -18,6 +18,7 @@ namespace Raven.ScannerDiesel.Core.Services
     /// write results into the Result&lt;T&gt; holders passed in; SyncAsync lets exceptions reach
     /// the caller.
     /// </summary>
+    [ServiceMapping(typeof(WebApiService))]
     public class WebApiService : IService
     {
         private static readonly Logger logger = LogManager.GetLogger(typeof(WebApiService).FullName);
