@@ -121,13 +121,15 @@ namespace Tests.Osciloscopio
         public void Osciloscopio_AbreComValoresDoSimulador_RunStopESair()
         {
             var osc = AbrirOsciloscopio();
-            // The simulator's config frame: 500 mV on each channel, time scale 3, trigger on channel 1, stopped.
-            Ver("CH1 500mV", "CH2 500mV", "CH3 500mV", "T 3", "TRIG CH1", "oscStop");
+            // The simulator's config frame: 500 mV on each channel, time scale 3, trigger on channel 1; it starts
+            // stopped, so the scope is set running.
+            Respondido("OSC_RunStop");
+            Ver("CH1 500mV", "CH2 500mV", "CH3 500mV", "T 3", "TRIG CH1", "oscRun");
 
             Tocar("oscRunStop");
             Respondido("OSC_RunStop");
-            Ver("oscRun");
-            Assert.True(osc.DadosOsciloscopio.RunStop);
+            Ver("oscStop");
+            Assert.False(osc.DadosOsciloscopio.RunStop);
 
             Tocar("oscSair");
             Enviado("OSC_Stop");
@@ -301,6 +303,37 @@ namespace Tests.Osciloscopio
             Ver("oscReferenciaErroConexao");
             Tocar("ok");
             Ver("oscRunStop");
+        }
+    
+        [Fact]
+        public void TesteCompressao_GuiaGuardaOsPassosEAbreOTeste()
+        {
+            AbrirFuncoesDedicadas();
+            Tocar("oscTesteCompressao", "oscGuiaTesteCompGuia");
+            Ver("oscGuiaTesteCompModo", "oscGuiaTesteCompTensaoBateria");
+            // The current mode's button is hidden (nothing sets ExibirBotaoTestePorCorrente); its command is what it
+            // would run.
+            var guia = Aplicativo.Instance.GetPresenter<OscGuiaTesteCompressaoPresenter>();
+            Executar(() => guia.TestePorCorrenteCommand.Execute(null));
+            Tocar("proximo", "proximo");
+            Ver("oscGuiaTesteCompPinca");
+            Tocar("80A", "proximo");
+            Ver("oscGuiaTesteCompCilindros");
+            Tocar("+", "proximo");
+            Ver("oscGuiaTesteCompEscalaCorrente");
+            Tocar("+", "proximo");
+
+            var settings = Aplicativo.Instance.GetService<SettingsService>();
+            Assert.Equal(2, settings.TesteCompressaoModo);
+            Assert.Equal(80, settings.TesteCompressaoModoAmp);
+            Assert.Equal(5, settings.TesteCompressaoQtdCilindro);
+            Assert.Equal(100, settings.TesteCompressaoEscalaCorrente);
+            Tocar("oscGuiaTesteCompIniciar");
+            Enviado("OSC_Start");
+            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscTesteCompressao")),
+                "OscTesteCompressao not shown in\n" + PageText.Render(host.Page));
+            // The simulator does not answer the autoset: the command is sent and waits.
+            Enviado("OSC_AutoSet=03");
         }
     }
 }

@@ -406,9 +406,7 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
         ErroHardwareNaoInstalado = 4,
         ErroLicenca = 5,
         OsciloscopioInicializado = 6,
-        NaoSuportado = 7,
-        OsciloscopioInicializadoComPonteiro = 8,
-        OsciloscopioInicializadoSemPonteiro = 9
+        NaoSuportado = 7
     }
 
     public enum OscStopResult

@@ -69,15 +69,14 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
                 else
                 {
                     // The status reply carries '~'-separated fields; field 1 is a hex byte whose
-                    // bit 0 tells whether the probe is present. A reply with fewer than two fields
+                    // bit 0 tells whether the scope is running. A reply with fewer than two fields
                     // or a non-hex field 1 throws here, inside the handler, and done stays false.
                     var v = a.Split('~');
                     var estatusByte = Convert.ToByte(v[1], 16);
-                    // Example: field "03" gives 0x03 & 0x01 = 1, so the result is
-                    // OsciloscopioInicializadoComPonteiro; "02" gives 0 and
-                    // OsciloscopioInicializadoSemPonteiro.
+                    // Example: field "03" gives 0x03 & 0x01 = 1, so the result is OkRun; "02"
+                    // gives 0 and OkStop.
                     var hasPonteiro = (estatusByte & 0x01) == 0x01;
-                    ret = hasPonteiro ? OscStartResult.OsciloscopioInicializadoComPonteiro : OscStartResult.OsciloscopioInicializadoSemPonteiro;
+                    ret = hasPonteiro ? OscStartResult.OkRun : OscStartResult.OkStop;
                     done = true;
                 }
             });
