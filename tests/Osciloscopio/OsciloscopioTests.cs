@@ -334,6 +334,27 @@ namespace Tests.Osciloscopio
                 "OscTesteCompressao not shown in\n" + PageText.Render(host.Page));
             // The simulator does not answer the autoset: the command is sent and waits.
             Enviado("OSC_AutoSet=03");
+            // Help is shown once a test has run (samples needed); its hidden button's command opens it.
+            Executar(() => Aplicativo.Instance.GetPresenter<OscTesteCompressaoPresenter>().AjudaCommand.Execute(null));
+            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscAjudaTesteCompressao")),
+                "OscAjudaTesteCompressao not shown in\n" + PageText.Render(host.Page));
+            Tocar("voltar");
+            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscTesteCompressao")),
+                "OscTesteCompressao not shown in\n" + PageText.Render(host.Page));
+        }
+    
+        /// <summary>
+        /// Commands the simulator does not answer: each is sent from its control and waits.
+        /// </summary>
+        [Theory]
+        [InlineData("OSC_Single", "oscSingle")]
+        [InlineData("OSC_AutoSet=01", "oscAutoSet", "oscAutoSetGenerico")]
+        [InlineData("OSC_Calibra0V", "oscConfiguracoes", "oscConfiguracoesAutoCalibracao", "oscAutoCalibracaoIniciar")]
+        public void ComandoSemRespostaDoSimulador_Enviado(string comando, params string[] toques)
+        {
+            AbrirOsciloscopio();
+            Tocar(toques);
+            Enviado(comando);
         }
     }
 }
