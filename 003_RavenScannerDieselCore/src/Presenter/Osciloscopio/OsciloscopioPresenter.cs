@@ -1,5 +1,4 @@
 using System;
-using Android.Graphics;
 using Java.Nio;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using OxyPlot;
-using OxyPlot.Annotations;
-using OxyPlot.Axes;
 
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;

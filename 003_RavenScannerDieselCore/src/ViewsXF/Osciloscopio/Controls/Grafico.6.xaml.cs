@@ -1,5 +1,3 @@
-using OxyPlot;
-using OxyPlot.Series;
 using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Xaml;
 using Raven.ScannerDiesel.Core.Xaml.Controls;
