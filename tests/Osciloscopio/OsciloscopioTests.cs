@@ -82,6 +82,13 @@ namespace Tests.Osciloscopio
                 Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page));
         }
 
+        /// <summary>
+        /// Waits until the app shows that screen or dialog (its class name).
+        /// </summary>
+        private void VerTela(string view) =>
+            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == view)),
+                view + " not shown in\n" + PageText.Render(host.Page));
+
         private void Sumir(string texto) =>
             Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) == null), texto + " still shown in\n" + PageText.Render(host.Page));
 
@@ -263,7 +270,7 @@ namespace Tests.Osciloscopio
         {
             var osc = AbrirOsciloscopio();
             Tocar("oscReferencia", "oscReferenciaSalvar");
-            Ver("OscDialogoSalvarReferencia");
+            VerTela("OscDialogoSalvarReferencia");
             var salvar = Aplicativo.Instance.GetPresenter<OscDialogoSalvarReferenciaPresenter>();
             Executar(() =>
             {
@@ -283,7 +290,8 @@ namespace Tests.Osciloscopio
             Assert.True(osc.ExibirRef1);
 
             Tocar("oscReferenciaAutor");
-            Ver("OscDialogoReferenciaAutor", "Rotação");
+            VerTela("OscDialogoReferenciaAutor");
+            Ver("Rotação");
             Tocar("voltar");
             Sumir("OscDialogoReferenciaAutor");
 
@@ -330,17 +338,14 @@ namespace Tests.Osciloscopio
             Assert.Equal(100, settings.TesteCompressaoEscalaCorrente);
             Tocar("oscGuiaTesteCompIniciar");
             Enviado("OSC_Start");
-            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscTesteCompressao")),
-                "OscTesteCompressao not shown in\n" + PageText.Render(host.Page));
+            VerTela("OscTesteCompressao");
             // The simulator does not answer the autoset: the command is sent and waits.
             Enviado("OSC_AutoSet=03");
             // Help is shown once a test has run (samples needed); its hidden button's command opens it.
             Executar(() => Aplicativo.Instance.GetPresenter<OscTesteCompressaoPresenter>().AjudaCommand.Execute(null));
-            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscAjudaTesteCompressao")),
-                "OscAjudaTesteCompressao not shown in\n" + PageText.Render(host.Page));
+            VerTela("OscAjudaTesteCompressao");
             Tocar("voltar");
-            Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == "OscTesteCompressao")),
-                "OscTesteCompressao not shown in\n" + PageText.Render(host.Page));
+            VerTela("OscTesteCompressao");
         }
     
         /// <summary>
