@@ -40,16 +40,7 @@ namespace Tests.Kernel
         /// </summary>
         private void Conectar(string montadora, string modelo, string titulo)
         {
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
-            host.Start(createOnly: true);
-            SampleDatabase.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "data", "dados.db3"));
-            var iniciar = typeof(Aplicativo).GetMethod("IniciarTelas", BindingFlags.Instance | BindingFlags.NonPublic);
-            host.Looper.Post(() => iniciar.Invoke(Aplicativo.Instance, null));
-            Ver("primeiroAcesso_titulo");
-            // The button is hidden (ExibirSimulacao stays false); its command is what it would run.
-            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<PrimeiroAcessoPresenter>().SimulacaoCommand.Execute(null));
-            Ver("menu_testar");
-            Assert.IsType<SimuladorBluetooth>(Aplicativo.Instance.GetService<BluetoothService>());
+            ModoSimulador.Iniciar(host, dados);
             Tocar("menu_testar", montadora, "continuar", modelo, "continuar", "conectar_IniciarTeste");
             Ver(titulo, "menuTestes_leituras", "menuTestes_falhas", "menuTestes_codigoECU", "menuTestes_avancado");
         }

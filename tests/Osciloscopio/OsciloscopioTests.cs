@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AndroidHost;
 using DevExpress.Xpo;
 using NLog.Targets;
@@ -9,8 +8,7 @@ using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
-using Raven.ScannerDiesel.Core.Simulador;
-using Tests.Orm;
+using Tests.Kernel;
 using Xunit;
 
 namespace Tests.Osciloscopio
@@ -44,15 +42,7 @@ namespace Tests.Osciloscopio
             var configuracao = new NLog.Config.LoggingConfiguration();
             configuracao.AddRuleForAllLevels(log);
             NLog.LogManager.Configuration = configuracao;
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", dados);
-            host.Start(createOnly: true);
-            SampleDatabase.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "data", "dados.db3"));
-            var iniciar = typeof(Aplicativo).GetMethod("IniciarTelas", BindingFlags.Instance | BindingFlags.NonPublic);
-            host.Looper.Post(() => iniciar.Invoke(Aplicativo.Instance, null));
-            Ver("primeiroAcesso_titulo");
-            host.Looper.Post(() => Aplicativo.Instance.GetPresenter<PrimeiroAcessoPresenter>().SimulacaoCommand.Execute(null));
-            Ver("menu_testar");
-            Assert.IsType<SimuladorBluetooth>(Aplicativo.Instance.GetService<BluetoothService>());
+            ModoSimulador.Iniciar(host, dados);
             Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
             Ver("oscFuncoesDedicadas_titulo", "osc3Canais", "oscTesteCompressao");
         }
