@@ -1,12 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
-using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Simulador;
 using Scanner3.Droid.XamarinForms.Renderers;
 using Tests.Orm;
@@ -21,25 +19,16 @@ namespace Tests.Kernel
     /// The diagnosis screens as the program joins them: the real app on the host stand-in, started behind the
     /// licence gate, put in simulator mode by PrimeiroAcesso's simulator command, then driven by taps.
     /// </summary>
-    public class DiagnoseTests : IDisposable
+    public class DiagnoseTests : TesteDeTela
     {
-        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-diagnose-" + Guid.NewGuid().ToString("N"));
-        private readonly Host host = new Host();
-
-        public void Dispose()
-        {
-            Aplicativo.Instance?.GetService<BluetoothService>().StopAsync().Wait(5000);
-            host.Looper.Quit();
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
-            try { Directory.Delete(dados, true); } catch (IOException) { }
-        }
+        public DiagnoseTests() : base("rsd-diagnose-") { }
 
         /// <summary>
         /// First access, the simulator button, then the vehicle chosen and connected: the test menu opens.
         /// </summary>
         private void Conectar(string montadora, string modelo, string titulo)
         {
-            ModoSimulador.Iniciar(host, dados);
+            IniciarNoSimulador();
             Tocar("menu_testar", montadora, "continuar", modelo, "continuar", "conectar_IniciarTeste");
             Ver(titulo, "menuTestes_leituras", "menuTestes_falhas", "menuTestes_codigoECU", "menuTestes_avancado");
         }
@@ -47,27 +36,6 @@ namespace Tests.Kernel
         private void ConectarMarelli() => Conectar("Fiat", "Palio 1.4 8V Flex", "Injeção Eletrônica - Fiat Marelli 7GF");
 
         private void ConectarEDC07() => Conectar("Volkswagen", "Constellation 24.250 MWM 6 cil.", "Injeção Eletrônica - VW EDC07 6 cil.");
-
-        private bool Mostra(string texto) => host.RunUntil(() => PageText.Find(host.Page, texto) != null);
-
-        private void Ver(params string[] textos)
-        {
-            foreach (var texto in textos)
-                Assert.True(Mostra(texto), texto + " not shown in\n" + PageText.Render(host.Page));
-        }
-
-        private void Sumir(string texto) =>
-            Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) == null), texto + " still shown in\n" + PageText.Render(host.Page));
-
-        private void Tocar(params string[] chaves)
-        {
-            foreach (var chave in chaves)
-            {
-                Assert.Null(host.Tap(chave));
-                // The app's reply to the touch runs before the next one.
-                host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
-            }
-        }
 
         /// <summary>
         /// Touches the first item named botao that follows the text (the button of that text's row).

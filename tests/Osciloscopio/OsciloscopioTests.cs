@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AndroidHost;
 using DevExpress.Xpo;
@@ -19,19 +18,20 @@ namespace Tests.Osciloscopio
     /// command (its button is hidden in this app flavour) and the screens' own controls. The commands sent to the
     /// scanner are read from the Bluetooth service's log.
     /// </summary>
-    public class OsciloscopioTests : IDisposable
+    public class OsciloscopioTests : TesteDeTela
     {
-        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-osc-" + Guid.NewGuid().ToString("N"));
-        private readonly Host host = new Host();
         private readonly MemoryTarget log = new MemoryTarget { Layout = "${message} ${exception:format=tostring}" };
 
-        public void Dispose()
+        public OsciloscopioTests() : base("rsd-osc-") { }
+
+        /// <summary>
+        /// The app stopped, then the log target dropped, before the data folder goes.
+        /// </summary>
+        public override void Dispose()
         {
-            Aplicativo.Instance?.GetService<BluetoothService>().StopAsync().Wait(5000);
-            host.Looper.Quit();
+            Encerrar();
             NLog.LogManager.Configuration = null;
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
-            try { Directory.Delete(dados, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Tests.Osciloscopio
             var configuracao = new NLog.Config.LoggingConfiguration();
             configuracao.AddRuleForAllLevels(log);
             NLog.LogManager.Configuration = configuracao;
-            ModoSimulador.Iniciar(host, dados);
+            IniciarNoSimulador();
             Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
             Ver("oscFuncoesDedicadas_titulo", "osc3Canais", "oscTesteCompressao");
         }
@@ -60,36 +60,12 @@ namespace Tests.Osciloscopio
             return Aplicativo.Instance.GetPresenter<OsciloscopioPresenter>();
         }
 
-        private void Executar(Action acao)
-        {
-            host.Looper.Post(acao);
-            host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
-        }
-
-        private void Ver(params string[] textos)
-        {
-            foreach (var texto in textos)
-                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page));
-        }
-
         /// <summary>
         /// Waits until the app shows that screen or dialog (its class name).
         /// </summary>
         private void VerTela(string view) =>
             Assert.True(host.RunUntil(() => PageText.Items(host.Page).Any(i => i.Kind == "view" && i.Text == view)),
                 view + " not shown in\n" + PageText.Render(host.Page));
-
-        private void Sumir(string texto) =>
-            Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) == null), texto + " still shown in\n" + PageText.Render(host.Page));
-
-        private void Tocar(params string[] chaves)
-        {
-            foreach (var chave in chaves)
-            {
-                Assert.Null(host.Tap(chave));
-                host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
-            }
-        }
 
         /// <summary>
         /// Waits until the app has sent the command (its text up to the arguments given).

@@ -7,6 +7,7 @@ using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Services;
+using Tests.Kernel;
 using Tests.Orm;
 using Xunit;
 
@@ -16,10 +17,14 @@ namespace Tests.Screens
     /// The screens as the program joins them: the real MainActivity, XFApp and AplicativoAndroid on the host
     /// stand-in, started behind the licence gate with a scanner configured and the sample vehicle database.
     /// </summary>
-    public class ScreensTests : IDisposable
+    public class ScreensTests : TesteDeTela
     {
-        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-screens-" + Guid.NewGuid().ToString("N"));
-        private readonly Host host = new Host();
+        public ScreensTests() : base("rsd-screens-") { }
+
+        /// <summary>
+        /// Touches follow each other with no wait between them.
+        /// </summary>
+        protected override void AguardarResposta() { }
 
         /// <summary>
         /// Starts the app in the test's own thread (the host's main looper) and waits for MenuPrincipal.
@@ -33,28 +38,6 @@ namespace Tests.Screens
             var iniciar = typeof(Aplicativo).GetMethod("IniciarTelas", BindingFlags.Instance | BindingFlags.NonPublic);
             host.Looper.Post(() => iniciar.Invoke(Aplicativo.Instance, null));
             Assert.True(Mostra("menu_testar"));
-        }
-
-        public void Dispose()
-        {
-            Aplicativo.Instance?.GetService<BluetoothService>().StopAsync().Wait(5000);
-            host.Looper.Quit();
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
-            try { Directory.Delete(dados, true); } catch (IOException) { }
-        }
-
-        private bool Mostra(string texto) => host.RunUntil(() => PageText.Find(host.Page, texto) != null);
-
-        private void Ver(params string[] textos)
-        {
-            foreach (var texto in textos)
-                Assert.True(Mostra(texto), texto + " not shown in\n" + PageText.Render(host.Page));
-        }
-
-        private void Tocar(params string[] chaves)
-        {
-            foreach (var chave in chaves)
-                Assert.Null(host.Tap(chave));
         }
 
         [Fact]

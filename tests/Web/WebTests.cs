@@ -15,6 +15,7 @@ using Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
 using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Dados.Estatisticas;
+using Tests.Kernel;
 using Tests.Orm;
 using Xunit;
 using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
@@ -25,17 +26,17 @@ namespace Tests.Web
     /// The jobs that call the web back ends, as the program joins them: the real app on the host stand-in, started
     /// behind the licence gate, with its address settings pointed at stubs/WebServer, run in its own process.
     /// </summary>
-    public class WebTests : IDisposable
+    public class WebTests : TesteDeTela
     {
-        private readonly string dados = Path.Combine(Path.GetTempPath(), "rsd-web-" + Guid.NewGuid().ToString("N"));
         private readonly string versoes;
         private readonly int porta;
         private readonly StringBuilder saida = new StringBuilder();
         private Process servidor;
-        private Host host;
 
-        public WebTests()
+        public WebTests() : base("rsd-web-")
         {
+            // Each start of the app gets its own host.
+            host = null;
             versoes = Directory.CreateDirectory(Path.Combine(dados, "versoes")).FullName;
             var livre = new TcpListener(IPAddress.Loopback, 0);
             livre.Start();
@@ -43,12 +44,14 @@ namespace Tests.Web
             livre.Stop();
         }
 
-        public void Dispose()
+        /// <summary>
+        /// The app and the server stopped, before the data folder goes.
+        /// </summary>
+        public override void Dispose()
         {
             if (host != null) Encerrar();
             if (servidor != null) PararServidor();
-            Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", null);
-            try { Directory.Delete(dados, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         private void IniciarServidor()
@@ -100,39 +103,18 @@ namespace Tests.Web
             Ver("menu_testar");
         }
 
-        private void Encerrar()
-        {
-            Aplicativo.Instance.GetService<BluetoothService>().StopAsync().Wait(5000);
-            host.Looper.Quit();
-            host = null;
-        }
-
         private void ModoSimulador()
         {
             host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
             Assert.True(host.RunUntil(() => Aplicativo.Instance.GetService<BluetoothService>().ModoOperacao == ModoOperacao.Normal));
         }
 
-        private void Executar(Action acao)
-        {
-            host.Looper.Post(acao);
-            host.RunIdle();
-        }
+        protected override void AguardarResposta() => host.RunIdle();
 
-        private void Ver(params string[] textos)
-        {
-            foreach (var texto in textos)
-                Assert.True(host.RunUntil(() => PageText.Find(host.Page, texto) != null), texto + " not shown in\n" + PageText.Render(host.Page) + saida);
-        }
-
-        private void Tocar(params string[] chaves)
-        {
-            foreach (var chave in chaves)
-            {
-                Assert.Null(host.Tap(chave));
-                host.RunIdle();
-            }
-        }
+        /// <summary>
+        /// A failed wait prints what the server wrote too.
+        /// </summary>
+        protected override string Detalhes() => saida.ToString();
 
         /// <summary>
         /// Touches the first item named botao that follows the text (the button of that text's row).
