@@ -249,6 +249,21 @@ namespace Tests.Web
         }
 
         [Fact]
+        public void Osciloscopio_ReferenciasEPerfilOnline_RecusadosPelaLicencaInativa()
+        {
+            IniciarServidor();
+            Iniciar();
+            ModoSimulador();
+            // Hidden in this flavour (ExibirOsciloscopio is Scanner3's); its command is what the button runs.
+            Executar(() => Aplicativo.Instance.GetPresenter<MenuPrincipalPresenter>().OsciloscopioCommand.Execute(null));
+            Tocar("osc3Canais", "oscReferencia", "oscReferenciaAbrir", "oscReferenciaOnline", "oscReferenciaBuscar");
+            Ver("oscLicencaInativa");
+            Tocar("ok", "sair", "oscPerfilOnline");
+            Ver("oscLicencaInativa");
+            Assert.True(Recebido("POST /api/osciloscopio/verificalicencaativa Serial=12345"), saida.ToString());
+        }
+
+        [Fact]
         public void SecurityGateway_LoginAutoAuthNaTelaNoLoginAutoAuthENoFirewallDoSimulador_Recusados()
         {
             IniciarServidor();
