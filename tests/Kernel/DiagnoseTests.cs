@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
+using Raven.ScannerDiesel.Core.Model;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Testes.Leituras;
 using Raven.ScannerDiesel.Core.Simulador;
+using Raven.ScannerDiesel.Core.Xaml.Controls;
 using Scanner3.Droid.XamarinForms.Renderers;
 using Tests.Orm;
 using Xamarin.Forms;
@@ -84,13 +87,30 @@ namespace Tests.Kernel
             Assert.True(host.RunUntil(() => rotacao.Valor != primeiro));
             Ver(rotacao.ValorFormatado);
 
-            // Scrolled to the last reading, that one is asked for too.
-            var ultima = presenter.Leituras.Last().Last();
+            // The last reading starred and the favourites shown: that one, off screen until then, is asked for, and
+            // the readings on screen before are switched off (the simulator refuses one request in eleven, as a
+            // communication error, so one of them may stay on).
+            var lista = (ListViewEx)presenter.View.GetType().GetField("lstLeituras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter.View);
+            var ativas = (HashSet<Leitura>)typeof(LeiturasPresenter).GetField("ativas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter);
+            var visiveis = lista.GetVisibleItems<Leitura>().ToList();
+            Assert.True(host.RunUntil(() => visiveis.All(ativas.Contains)));
+            var todas = presenter.Leituras.SelectMany(g => g).ToList();
+            var ultima = todas[todas.Count - 1];
             Assert.Null(ultima.Valor);
-            var lista = (ListView)presenter.View.GetType().GetField("lstLeituras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(presenter.View);
+            var estrela = ((Grid)PageText.Find(host.Page, "scanner_leituras_descricao_" + ultima.Identificador).Element.Parent).Children.OfType<Raven.ScannerDiesel.Core.Xaml.Controls.CheckBox>().Single(c => Grid.GetColumn(c) == 5);
+            Executar(() => estrela.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(estrela));
+            Assert.True(ultima.Favorita);
+            Tocar("leituras_exibirFavoritas");
+            Assert.True(host.RunUntil(() => ultima.Valor != null));
+            Assert.True(host.RunUntil(() => visiveis.Count(ativas.Contains) <= 1), visiveis.Count(ativas.Contains) + " readings still on");
+            Tocar("leituras_exibirTodas");
+
+            // Back on every reading and scrolled to the end, the one before the last is asked for too.
+            var penultima = todas[todas.Count - 2];
+            Assert.Null(penultima.Valor);
             var nativa = ((ListViewExRenderer)Platform.GetRenderer(lista)).Control;
             host.Looper.Post(() => nativa.SetSelection(nativa.Adapter.Count - 1));
-            Assert.True(host.RunUntil(() => ultima.Valor != null));
+            Assert.True(host.RunUntil(() => penultima.Valor != null));
         }
 
         [Fact]
