@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AndroidHost;
 using DevExpress.Xpo;
@@ -20,7 +21,28 @@ namespace Tests.Osciloscopio
     /// </summary>
     public class OsciloscopioTests : TesteDeTela
     {
-        private readonly MemoryTarget log = new MemoryTarget { Layout = "${message} ${exception:format=tostring}" };
+        private readonly Registro log = new Registro { Layout = "${message} ${exception:format=tostring}" };
+
+        /// <summary>
+        /// The log, kept under a lock: the simulator's frames are logged from other threads while the test reads it.
+        /// </summary>
+        private class Registro : TargetWithLayout
+        {
+            private readonly List<string> linhas = new List<string>();
+
+            protected override void Write(NLog.LogEventInfo logEvent)
+            {
+                var linha = RenderLogEvent(Layout, logEvent);
+                lock (linhas)
+                    linhas.Add(linha);
+            }
+
+            public List<string> Linhas()
+            {
+                lock (linhas)
+                    return linhas.ToList();
+            }
+        }
 
         public OsciloscopioTests() : base("rsd-osc-") { }
 
@@ -48,15 +70,16 @@ namespace Tests.Osciloscopio
         }
 
         /// <summary>
-        /// The 3-channel scope, once the settings it replays have been answered (the first one the simulator does
-        /// not answer, the trigger slope, is left waiting).
+        /// The 3-channel scope, once the saved settings it replays have been answered: channel 1 was last used at
+        /// 500 mV, the rest are the defaults (scale 0: channels 2 and 3 off, the last command replayed).
         /// </summary>
         private OsciloscopioPresenter AbrirOsciloscopio()
         {
             AbrirFuncoesDedicadas();
+            Aplicativo.Instance.GetService<SettingsService>().Ch1Escala = 6;
             Tocar("osc3Canais");
             Ver("oscRunStop", "oscSingle", "oscCanal1", "oscCanal2", "oscCanal3", "oscEscalaTempo", "oscTrigger", "oscSair");
-            Enviado("OSC_Trigger_MudaInclinacao");
+            Respondido("OSC_CH3_MudaEscala=00");
             return Aplicativo.Instance.GetPresenter<OsciloscopioPresenter>();
         }
 
@@ -71,33 +94,36 @@ namespace Tests.Osciloscopio
         /// Waits until the app has sent the command (its text up to the arguments given).
         /// </summary>
         private void Enviado(string comando) =>
-            Assert.True(host.RunUntil(() => log.Logs.Any(l => l.StartsWith("Enviando comando '" + comando))),
-                comando + " not sent; sent:\n" + string.Join("\n", log.Logs.Where(l => l.StartsWith("Enviando"))));
+            Assert.True(host.RunUntil(() => log.Linhas().Any(l => l.StartsWith("Enviando comando '" + comando))),
+                comando + " not sent; sent:\n" + string.Join("\n", log.Linhas().Where(l => l.StartsWith("Enviando"))));
 
         /// <summary>
-        /// Waits until the simulator has answered the command sent last with a config frame.
+        /// Waits until the simulator has answered the command sent last, with a config frame unless another reply
+        /// is named.
         /// </summary>
-        private void Respondido(string comando)
+        private void Respondido(string comando, string resposta = "OSC_Config")
         {
             Enviado(comando);
             Assert.True(host.RunUntil(() =>
             {
-                var logs = log.Logs.ToList();
+                var logs = log.Linhas();
                 var enviado = logs.FindLastIndex(l => l.StartsWith("Enviando comando '" + comando));
-                return logs.Skip(enviado + 1).Any(l => l.StartsWith("Comando recebido: 'OSC_Config'"));
+                return logs.Skip(enviado + 1).Any(l => l.StartsWith("Comando recebido: '" + resposta + "'"));
             }), comando + " not answered");
             // The app polls for the reply every 100 ms.
             host.RunUntil(() => false, TimeSpan.FromMilliseconds(500));
         }
 
         [Fact]
-        public void Osciloscopio_AbreComValoresDoSimulador_RunStopESair()
+        public void Osciloscopio_AbreComAsConfiguracoesSalvas_RunStopESair()
         {
             var osc = AbrirOsciloscopio();
-            // The simulator's config frame: 500 mV on each channel, time scale 3, trigger on channel 1; it starts
-            // stopped, so the scope is set running.
-            Respondido("OSC_RunStop");
-            Ver("CH1 500mV", "CH2 500mV", "CH3 500mV", "T 3", "TRIG CH1", "oscRun");
+            // The simulator starts stopped, so the scope is set running; then the saved settings are replayed and
+            // its frames report them: channels 2 and 3 off, the time scale kept at its first (the setting's 0 is
+            // none), trigger at 50, pulse type, auto mode and falling slope on channel 1.
+            Ver("CH1 500mV", "CH2 0.00V", "CH3 0.00V", "T 1", "TRIG CH1", "50", "oscRun");
+            Assert.True(osc.DadosTrigger.TipoPulso && osc.DadosTrigger.Modo && osc.DadosTrigger.InclinacaoDescida);
+            Assert.False(osc.DadosTrigger.QuandoPulsoMenor);
 
             Tocar("oscRunStop");
             Respondido("OSC_RunStop");
@@ -118,6 +144,7 @@ namespace Tests.Osciloscopio
             Ver("oscEscalaTensao", "20V");
             Tocar("1V");
             Respondido("OSC_CH1_MudaEscala=07");
+            Ver("CH1 1V");
             Tocar("sair");
             Sumir("20V");
 
@@ -142,9 +169,9 @@ namespace Tests.Osciloscopio
             Tocar("oscCanalMover");
             Assert.True(osc.DadosCanal1.Mover);
 
-            // The simulator does not answer the coupling: the command is sent and waits.
             Tocar("oscCanal1", "oscCanal1", "oscCanalAcoplamentoCC");
-            Enviado("OSC_CH1_MudaAcoplamento");
+            Respondido("OSC_CH1_MudaAcoplamento");
+            Assert.True(osc.DadosCanal1.MudaAcoplamento);
         }
     
         [Fact]
@@ -168,10 +195,14 @@ namespace Tests.Osciloscopio
             Respondido("OSC_Trigger_Canal");
             Tocar("oscTriggerModo");
             Respondido("OSC_Trigger_MudaModo");
+            Assert.False(osc.DadosTrigger.Modo);
+            Tocar("oscTriggerInclinacao");
+            Respondido("OSC_Trigger_MudaInclinacao");
+            Assert.False(osc.DadosTrigger.InclinacaoDescida);
 
-            // The simulator does not answer the peak filter: the command is sent and waits.
             Tocar("oscCanal1", "oscCanalFiltroPico");
-            Enviado("OSC_CH1_MudaFiltro");
+            Respondido("OSC_CH1_MudaFiltro");
+            Assert.True(osc.DadosCanal1.MudaFiltroPico);
         }
     
         [Fact]
@@ -305,8 +336,9 @@ namespace Tests.Osciloscopio
             Tocar("oscGuiaTesteCompIniciar");
             Enviado("OSC_Start");
             VerTela("OscTesteCompressao");
-            // The simulator does not answer the autoset: the command is sent and waits.
-            Enviado("OSC_AutoSet=03");
+            // The autoset is answered; with no samples from the simulator, the test stays at its first step.
+            Respondido("OSC_AutoSet=03");
+            Ver("oscGuiaTesteCompInf_1");
             // Help is shown once a test has run (samples needed); its hidden button's command opens it.
             Executar(() => Aplicativo.Instance.GetPresenter<OscTesteCompressaoPresenter>().AjudaCommand.Execute(null));
             VerTela("OscAjudaTesteCompressao");
@@ -315,17 +347,17 @@ namespace Tests.Osciloscopio
         }
     
         /// <summary>
-        /// Commands the simulator does not answer: each is sent from its control and waits.
+        /// Commands answered without a setting of their own to show: each is sent from its control and answered.
         /// </summary>
         [Theory]
-        [InlineData("OSC_Single", "oscSingle")]
-        [InlineData("OSC_AutoSet=01", "oscAutoSet", "oscAutoSetGenerico")]
-        [InlineData("OSC_Calibra0V", "oscConfiguracoes", "oscConfiguracoesAutoCalibracao", "oscAutoCalibracaoIniciar")]
-        public void ComandoSemRespostaDoSimulador_Enviado(string comando, params string[] toques)
+        [InlineData("OSC_Single", "OSC_Config", "oscSingle")]
+        [InlineData("OSC_AutoSet=01", "OSC_Config", "oscAutoSet", "oscAutoSetGenerico")]
+        [InlineData("OSC_Calibra0V", "OSC_Calibra0V", "oscConfiguracoes", "oscConfiguracoesAutoCalibracao", "oscAutoCalibracaoIniciar")]
+        public void Comando_RespondidoPeloSimulador(string comando, string resposta, params string[] toques)
         {
             AbrirOsciloscopio();
             Tocar(toques);
-            Enviado(comando);
+            Respondido(comando, resposta);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
@@ -135,6 +136,11 @@ namespace Tests.Screens
                 Tocar(PageText.Find(host.Page, "voltar") != null ? "voltar" : "cancelar");
                 Ver("menuConfiguracoes_titulo");
             }
+            // The simulated scanner's self-test passes.
+            Tocar("menuConfiguracoes_autoTeste", "continuar");
+            Ver("autoTeste_ok");
+            Tocar("ok");
+            Ver("menuConfiguracoes_titulo");
             // Nothing in the menus opens the AutoAuth login screen; its presenter's Show does.
             var login = typeof(LoginAutoAuthPresenter).GetMethod("Show", BindingFlags.Instance | BindingFlags.NonPublic);
             host.Looper.Post(() => login.Invoke(Aplicativo.Instance.GetPresenter<LoginAutoAuthPresenter>(), null));
@@ -142,9 +148,11 @@ namespace Tests.Screens
         }
 
         [Fact]
-        public void Liberacao_UnlockByPhone_RefusesAMalformedCodeTypedOnTheKeypad()
+        public void Liberacao_UnlockByPhone_RefusesAMalformedCodeTypedOnTheKeypad_ThenTheScannerRefusesAWellFormedOne()
         {
             Iniciar();
+            host.Looper.Post(() => _ = Aplicativo.Instance.IniciarModoSimulador());
+            Assert.True(host.RunUntil(() => Aplicativo.Instance.GetService<BluetoothService>().ModoOperacao == ModoOperacao.Normal));
             Tocar("menu_liberacao");
             Ver("menuLiberacao_titulo");
             Tocar("menuLiberacao_liberacaoTelefone");
@@ -156,7 +164,19 @@ namespace Tests.Screens
             Tocar("Ok");
             Ver("dialogoInformarCodigo_codigoInvalido");
             Assert.Equal("12AB", Aplicativo.Instance.GetPresenter<DialogoInformarCodigoPresenter>().Codigo);
-            Tocar("ok", "Cancelar");
+            // The notice's ok ends the dialog's Ok command once the notice has faded out.
+            Tocar("ok");
+            host.RunUntil(() => false, TimeSpan.FromMilliseconds(500));
+            // The simulator holds no key to check a code against: it refuses every well-formed one as invalid.
+            Tocar("DEL", "DEL", "DEL", "DEL");
+            Tocar("1234567890ABCDEF".Select(c => c.ToString()).ToArray());
+            Ver("1234-5678-90AB-CDEF");
+            Tocar("Ok");
+            Sumir("DialogoInformarCodigo");
+            Ver("1234-5678-90AB-CDEF");
+            Tocar("continuar");
+            Ver("liberacao_codigoInvalido");
+            Tocar("ok");
             Tocar("voltar");
             Ver("menuLiberacao_titulo");
         }

@@ -64,17 +64,14 @@ namespace Raven.ScannerDiesel.Core.Simulador
                     {"OSC_Stop", OscStopHandler},
                     {"OSC_StatusCal", OscStatusCalHandler},
                     {"OSC_RunStop", OscRunStopHandler},
-                    {"OSC_Trigger_Nivel", OscRespostaGenericaHandler},
-                    {"OSC_Tempo_MudaEscala", OscRespostaGenericaHandler},
-                    {"OSC_CH1_MudaEscala", OscRespostaGenericaHandler},
-                    {"OSC_CH2_MudaEscala", OscRespostaGenericaHandler},
-                    {"OSC_CH3_MudaEscala", OscRespostaGenericaHandler},
-                    {"OSC_Trigger_Canal", OscRespostaGenericaHandler},
-                    {"OSC_CH1_MudaDetecPico", OscRespostaGenericaHandler},
-                    {"OSC_Tempo_Horizontal", OscRespostaGenericaHandler},
-                    {"OSC_Trigger_MudaModo", OscRespostaGenericaHandler},
-                    {"OSC_Trigger_MudaQuandoPulso", OscRespostaGenericaHandler},
+                    {"OSC_Calibra0V", OscCalibra0VHandler},
+                    {"Bloco_Liberar", BlocoLiberarHandler},
+                    {"AutoTeste", AutoTesteHandler},
                 };
+
+            // The oscilloscope's settings commands change the state that its next config frame reports.
+            foreach (var comando in SimuladorOsciloscopio.Comandos)
+                commandHandlers[comando] = args => osciloscopioSimulacao.Comando(comando, args);
 
             // The firewall exists only in debug mode with SimularConexaoGateway. Every check below
             // treats a null firewall as unlocked.
@@ -87,9 +84,9 @@ namespace Raven.ScannerDiesel.Core.Simulador
             osciloscopioSimulacao.OscRunStop();
         }
 
-        private void OscRespostaGenericaHandler(string obj)
+        private void OscCalibra0VHandler(string obj)
         {
-            osciloscopioSimulacao.OscRespostaGenerica();
+            osciloscopioSimulacao.OscCalibra0V();
         }
 
         private void OscStatusCalHandler(string obj)
@@ -244,6 +241,23 @@ namespace Raven.ScannerDiesel.Core.Simulador
         private void BlocoVerificarHandler(string obj)
         {
             ComandoRecebido(BluetoothCommands.BlocoVerificar, "LLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLLL");
+        }
+
+        /// <summary>
+        /// The simulator holds no key to check a code against, so it refuses every code as the scanner refuses an
+        /// invalid one.
+        /// </summary>
+        private void BlocoLiberarHandler(string obj)
+        {
+            ComandoRecebido("Bloco_Liberar", "Erro_02");
+        }
+
+        /// <summary>
+        /// The simulated scanner has no hardware to fail, so its self-test passes.
+        /// </summary>
+        private void AutoTesteHandler(string obj)
+        {
+            ComandoRecebido("AutoTeste", "OK");
         }
 
         private void LicencaDataCheckHandler(string obj)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Raven.ScannerDiesel.Core.Simulador.Osciloscopio;
@@ -40,6 +41,42 @@ namespace Raven.ScannerDiesel.Core.Simulador {
 
         private System.Timers.Timer timerOnda;
 
+        /// <summary>
+        /// The settings commands: each sets the state it names from its argument (hex digits), or toggles or cycles
+        /// the flag it names; a forced trigger changes no setting. The channel commands are added for each channel. As
+        /// the scanner does, a scale is kept within the ones the app lists: time scales 1 to 18, channel scales 0 (off)
+        /// to 12.
+        /// </summary>
+        private static readonly Dictionary<string, Action<SimuladorOsciloscopio, string>> comandos = new Dictionary<string, Action<SimuladorOsciloscopio, string>> {
+            {"OSC_Single", (o, a) => o.singleAtivo = !o.singleAtivo},
+            {"OSC_AutoSet", (o, a) => o.autoSet = true},
+            {"OSC_Tempo_MudaEscala", (o, a) => o.escalaHorizontal = Math.Min(Math.Max(Convert.ToInt32(a, 16), 1), OsciloscopioUtil.temposValor.Length)},
+            {"OSC_Tempo_Horizontal", (o, a) => o.posicaoHorizontal = Convert.ToInt32(a, 16)},
+            {"OSC_Trigger_Force", (o, a) => { }},
+            {"OSC_Trigger_MudaModo", (o, a) => o.triggerAutomatico = !o.triggerAutomatico},
+            {"OSC_Trigger_MudaTipo", (o, a) => o.triggerPulso = !o.triggerPulso},
+            {"OSC_Trigger_MudaInclinacao", (o, a) => o.triggerDescida = !o.triggerDescida},
+            {"OSC_Trigger_MudaQuandoPulso", (o, a) => o.triggerMenor = !o.triggerMenor},
+            {"OSC_Trigger_Nivel", (o, a) => o.tensaoTrigger = Convert.ToInt32(a, 16)},
+            {"OSC_Trigger_Length", (o, a) => o.lengthTrigger = Convert.ToInt32(a, 16)},
+            {"OSC_Trigger_Canal", (o, a) => o.triggerCanalSelecionado = o.triggerCanalSelecionado % 3 + 1},
+            {"OSC_TelaMais", (o, a) => o.numeroTelas++},
+            {"OSC_TelaMenos", (o, a) => o.numeroTelas = Math.Max(0, o.numeroTelas - 1)},
+        };
+
+        static SimuladorOsciloscopio() {
+            for (var i = 0; i < 3; i++) {
+                var c = i;
+                comandos[$"OSC_CH{c + 1}_MudaEscala"] = (o, a) => o.canais[c].EscalaTensao = Math.Min(Convert.ToInt32(a, 16), OsciloscopioUtil.tensoesValor.Length - 1);
+                comandos[$"OSC_CH{c + 1}_MudaAcoplamento"] = (o, a) => o.canais[c].AcoplamentoCA = !o.canais[c].AcoplamentoCA;
+                comandos[$"OSC_CH{c + 1}_MudaAutoRange"] = (o, a) => o.canais[c].AutoRange = !o.canais[c].AutoRange;
+                comandos[$"OSC_CH{c + 1}_MudaDetecPico"] = (o, a) => o.canais[c].DetectaPico = !o.canais[c].DetectaPico;
+                comandos[$"OSC_CH{c + 1}_MudaFiltro"] = (o, a) => o.canais[c].FiltroAtivo = !o.canais[c].FiltroAtivo;
+            }
+        }
+
+        public static IEnumerable<string> Comandos => comandos.Keys;
+
         public SimuladorOsciloscopio(SimuladorBluetooth bt) {
             this.bt = bt;
 
@@ -53,6 +90,11 @@ namespace Raven.ScannerDiesel.Core.Simulador {
             // reply is sent.
             int canaisAtivos = canais.Count(c => c.EscalaTensao > 0);
             if (canaisAtivos == 0) {
+                return;
+            }
+
+            // Once the link is stopped (the app left simulator mode or ended), no frame is sent.
+            if (!bt.BluetoothConectado) {
                 return;
             }
 
@@ -94,6 +136,19 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         public void OscRespostaGenerica() {
             bt.ComandoRecebido("OSC_Config", MontaRespostaConfig());
             bt.ComandoRecebido("OSC_ConURC", MontaRespostaConfig());
+        }
+
+        /// <summary>
+        /// Applies a settings command, then answers with the config frame. An autoset is over once it is answered.
+        /// </summary>
+        public void Comando(string comando, string args) {
+            comandos[comando](this, args);
+            OscRespostaGenerica();
+            autoSet = false;
+        }
+
+        public void OscCalibra0V() {
+            bt.ComandoRecebido("OSC_Calibra0V", "OK");
         }
 
         public void OscStatusCal() {

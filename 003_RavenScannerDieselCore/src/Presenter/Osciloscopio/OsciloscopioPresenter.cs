@@ -582,7 +582,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
 
             if (setting.TriggerTipo != DadosTrigger.TipoPulso)
             {
-                await _btService.Osciloscopio.TriggerMudaQuandoPulso();
+                await _btService.Osciloscopio.TriggerMudaTipo();
             }
 
             if (setting.TriggerModo != DadosTrigger.Modo)
