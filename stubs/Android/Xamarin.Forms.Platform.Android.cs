@@ -26,6 +26,11 @@ namespace Xamarin.Forms
         /// <summary>Installs the platform services Xamarin.Forms needs to build pages, styles and bindings, and reads the renderers and effects the app registers.</summary>
         public static void Init(Context activity, Bundle bundle)
         {
+            // A new activity in the same process (the tests start one each) starts with no layout pass pending: one
+            // posted to an earlier main loop that quit before running it would hold back every later one.
+            var layouts = typeof(Layout).GetField("s_resolutionList", BindingFlags.NonPublic | BindingFlags.Static);
+            ((System.Collections.IList)layouts.GetValue(null)).Clear();
+            typeof(Layout).GetField("s_relayoutInProgress", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             if (IsInitialized) return;
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices();
             Device.Info = new Platform.Android.AndroidDeviceInfo();
@@ -210,7 +215,13 @@ namespace Xamarin.Forms.Platform.Android
 
         public static IVisualElementRenderer GetRenderer(Element bindable) => (IVisualElementRenderer)bindable?.GetValue(RendererProperty);
 
-        internal static void SetRenderer(Element bindable, IVisualElementRenderer renderer) => bindable.SetValue(RendererProperty, renderer);
+        internal static void SetRenderer(Element bindable, IVisualElementRenderer renderer)
+        {
+            bindable.SetValue(RendererProperty, renderer);
+            // An element with a renderer takes part in layout.
+            if (bindable is VisualElement view)
+                view.IsPlatformEnabled = renderer != null;
+        }
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
@@ -228,6 +239,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (page == null || GetRenderer(page) != null) return;
             CreateRendererWithContext(page, context);
+            // Laid out on the screen, as the platform does, so that views have a size (a canvas draws once it has one).
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             page.DescendantAdded += (s, e) =>
             {
                 if (e.Element is VisualElement view && GetRenderer(view) == null)

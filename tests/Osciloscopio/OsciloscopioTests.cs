@@ -5,10 +5,12 @@ using AndroidHost;
 using DevExpress.Xpo;
 using NLog.Targets;
 using Raven.ScannerDiesel.Core;
+using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.Osciloscopio;
 using Raven.ScannerDiesel.Core.Services;
 using Tests.Kernel;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Tests.Osciloscopio
@@ -61,6 +63,8 @@ namespace Tests.Osciloscopio
         /// </summary>
         private void AbrirFuncoesDedicadas()
         {
+            // A static of the compression analysis, left set when an earlier test's app ended between its two passes.
+            OsciloscopioUtil.ProcessaDC = false;
             var configuracao = new NLog.Config.LoggingConfiguration();
             configuracao.AddRuleForAllLevels(log);
             NLog.LogManager.Configuration = configuracao;
@@ -231,12 +235,6 @@ namespace Tests.Osciloscopio
             Tocar("oscConfiguracoes");
             Sumir("oscTemaFundoBranco");
 
-            // The simulator sends no samples, so no frame was recorded and the history has nothing to show.
-            Tocar("oscHistorico");
-            Assert.Equal(0, osc.DadosOsciloscopio.TotalHistorico);
-            Sumir("OscDialogoHistorico");
-            Ver("oscRunStop");
-
             // Saved on exit, read back when the scope opens again.
             Tocar("oscSair");
             Ver("menu_testar");
@@ -336,16 +334,100 @@ namespace Tests.Osciloscopio
             Tocar("oscGuiaTesteCompIniciar");
             Enviado("OSC_Start");
             VerTela("OscTesteCompressao");
-            // The autoset is answered; with no samples from the simulator, the test stays at its first step.
             Respondido("OSC_AutoSet=03");
-            Ver("oscGuiaTesteCompInf_1");
-            // Help is shown once a test has run (samples needed); its hidden button's command opens it.
+            // Help is shown once a test has run; its hidden button's command opens it.
             Executar(() => Aplicativo.Instance.GetPresenter<OscTesteCompressaoPresenter>().AjudaCommand.Execute(null));
             VerTela("OscAjudaTesteCompressao");
             Tocar("voltar");
             VerTela("OscTesteCompressao");
         }
     
+        /// <summary>
+        /// Channel 1 at 1V, running: the simulator's samples (a cranking battery, 12 V at most) arrive, Grafico draws
+        /// them, each frame is kept and the history dialog opens with them; leaving the scope stops them.
+        /// </summary>
+        [Fact]
+        public void Traco_AmostrasDesenhadasEGuardadasNoHistorico()
+        {
+            var osc = AbrirOsciloscopio();
+            var grafico = PageText.Items(host.Page).First(i => i.Text == "Osciloscopio").Element
+                .FindByName<Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls.Grafico>("grafico")
+                .FindByName<SkiaSharp.Views.Forms.SKCanvasView>("grafico");
+            var desenhos = 0;
+            grafico.PaintSurface += (s, e) => desenhos++;
+            Tocar("oscCanal1", "oscCanalEscala", "1V");
+            Respondido("OSC_CH1_MudaEscala=07");
+            Assert.True(host.RunUntil(() => desenhos > 0 && osc.DadosOsciloscopio.TotalHistorico > 1), "no frame drawn and kept");
+            Assert.Equal(6144, osc.DadosCanal1.Valores.Max(v => v.hi));
+            // Nothing failed once the scope started: no handler, drawing or UI error was logged (the update check,
+            // refused with no server, aside).
+            Assert.DoesNotContain(log.Linhas().SkipWhile(l => !l.StartsWith("Enviando comando 'OSC_Start'")),
+                l => l.Contains("Exception") && !l.StartsWith("Erro ao verificar atualização"));
+
+            Tocar("sair");
+            Sumir("20V");
+            Tocar("oscHistorico");
+            VerTela("OscDialogoHistorico");
+            Tocar("sair");
+            Sumir("OscDialogoHistorico");
+
+            // Leaving the scope stops its frames and samples.
+            Tocar("oscSair");
+            Respondido("OSC_Stop", "OSC_Stop");
+            Func<int> quadros = () => log.Linhas().Count(l => l.StartsWith("Comando recebido: 'OSC_ConURC'"));
+            var recebidos = quadros();
+            host.RunUntil(() => false, TimeSpan.FromMilliseconds(750));
+            Assert.Equal(recebidos, quadros());
+        }
+
+        /// <summary>
+        /// The maximum measured on channel 1 reads the same volts at 1V and at 2V a division.
+        /// </summary>
+        [Fact]
+        public void Medida_MesmaTensaoEmDuasEscalas()
+        {
+            var osc = AbrirOsciloscopio();
+            Tocar("oscCanal1", "oscCanalMedidas", "oscCanalMedidasMaximo", "sair");
+            Sumir("oscCanalMedidasRMS");
+            var medidas = new List<string>();
+            foreach (var (escala, comando) in new[] { ("1V", "07"), ("2V", "08") })
+            {
+                Tocar("oscCanalEscala", escala);
+                Respondido("OSC_CH1_MudaEscala=" + comando);
+                Tocar("sair");
+                Sumir("20V");
+                Assert.True(host.RunUntil(() => osc.DadosCanal1.Valores.Max(v => v.hi) == 12 * 512 * 1000 / OsciloscopioUtil.tensoesValor[osc.DadosCanal1.EscalaTensao]));
+                host.RunUntil(() => false, TimeSpan.FromMilliseconds(300));
+                medidas.Add(osc.MedidasSelecionadasCanal.Single(m => m.Medida == Medidas.Maximo).Valor);
+            }
+            Assert.Equal(medidas[0], medidas[1]);
+            Assert.Equal("12.00V", medidas[0]);
+        }
+
+        /// <summary>
+        /// The compression test in its default mode (the battery's voltage on channel 1), from the guide's start: the
+        /// simulator's 4 cylinders at 200 rpm are found, and the battery's level is read once AC coupling is off.
+        /// </summary>
+        [Fact]
+        public void TesteCompressao_TensaoDaBateria_CalculaRotacaoECilindros()
+        {
+            AbrirFuncoesDedicadas();
+            Tocar("oscTesteCompressao", "oscGuiaTesteCompGuia", "oscGuiaTesteCompTensaoBateria", "proximo", "proximo", "proximo");
+            Tocar("oscGuiaTesteCompIniciar");
+            VerTela("OscTesteCompressao");
+            Ver("oscGuiaTesteCompInf_3");
+            var teste = Aplicativo.Instance.GetPresenter<OscTesteCompressaoPresenter>();
+            Assert.Equal(new float[] { 100, 100, 100, 100 }, teste.ValoresCilindro.Select(v => (float)Math.Round(v)));
+            // A stroke every 60 points of 2.5 ms (250 ms a division): the engine's cycle, from which the speed is
+            // computed, spans 240.
+            Assert.Equal(new[] { 60, 60, 60, 60 }, teste.IndicesCilindro.Skip(1).Zip(teste.IndicesCilindro, (b, a) => b - a));
+            Assert.Equal(14, teste.DadosTempo.Escala);
+            // The battery's level was read at 5V a division, with AC coupling off; then the scope was stopped.
+            Assert.Equal(9, teste.DadosCanal1.EscalaTensao);
+            Assert.False(teste.DadosCanal1.MudaAcoplamento);
+            Assert.True(host.RunUntil(() => !teste.DadosOsciloscopio.RunStop));
+        }
+
         /// <summary>
         /// Commands answered without a setting of their own to show: each is sent from its control and answered.
         /// </summary>

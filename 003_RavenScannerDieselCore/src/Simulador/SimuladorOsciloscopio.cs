@@ -1,8 +1,10 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Raven.ScannerDiesel.Core.Simulador.Osciloscopio;
+using Java.Nio;
 
 namespace Raven.ScannerDiesel.Core.Simulador {
     /// <summary>
@@ -36,7 +38,26 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         private int tensaoTrigger;
         private int lengthTrigger;
 
-        private int numeroTelas;
+        /// <summary>
+        /// The scanner shows one screen at least; at most as many as the app's page buffer (72000 bytes) holds for
+        /// three channels.
+        /// </summary>
+        private int numeroTelas = 1;
+        private const int MaximoTelas = 72000 / (1600 * 3);
+
+        /// <summary>
+        /// The simulated signals, fixed in volts and time: each channel's DC level and amplitude in mV, and its wave
+        /// (from -1 to 1) at a time in µs. Channel 1 is a cranking engine's battery: 4 cylinders at 200 rpm give a
+        /// compression stroke every 150 ms, where the voltage dips. Channel 2 is a 1 kHz square wave, channel 3 a
+        /// 100 Hz sine.
+        /// </summary>
+        private static readonly double[] niveis = { 11000, 2500, 0 };
+        private static readonly double[] amplitudes = { 1000, 2500, 2000 };
+        private static readonly Func<double, double>[] ondas = {
+            t => Math.Cos(2 * Math.PI * t / 150000),
+            t => t % 1000 < 500 ? 1 : -1,
+            t => Math.Sin(2 * Math.PI * t / 10000),
+        };
 
 
         private System.Timers.Timer timerOnda;
@@ -49,7 +70,7 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         /// </summary>
         private static readonly Dictionary<string, Action<SimuladorOsciloscopio, string>> comandos = new Dictionary<string, Action<SimuladorOsciloscopio, string>> {
             {"OSC_Single", (o, a) => o.singleAtivo = !o.singleAtivo},
-            {"OSC_AutoSet", (o, a) => o.autoSet = true},
+            {"OSC_AutoSet", (o, a) => o.AutoSet(Convert.ToInt32(a, 16))},
             {"OSC_Tempo_MudaEscala", (o, a) => o.escalaHorizontal = Math.Min(Math.Max(Convert.ToInt32(a, 16), 1), OsciloscopioUtil.temposValor.Length)},
             {"OSC_Tempo_Horizontal", (o, a) => o.posicaoHorizontal = Convert.ToInt32(a, 16)},
             {"OSC_Trigger_Force", (o, a) => { }},
@@ -60,8 +81,8 @@ namespace Raven.ScannerDiesel.Core.Simulador {
             {"OSC_Trigger_Nivel", (o, a) => o.tensaoTrigger = Convert.ToInt32(a, 16)},
             {"OSC_Trigger_Length", (o, a) => o.lengthTrigger = Convert.ToInt32(a, 16)},
             {"OSC_Trigger_Canal", (o, a) => o.triggerCanalSelecionado = o.triggerCanalSelecionado % 3 + 1},
-            {"OSC_TelaMais", (o, a) => o.numeroTelas++},
-            {"OSC_TelaMenos", (o, a) => o.numeroTelas = Math.Max(0, o.numeroTelas - 1)},
+            {"OSC_TelaMais", (o, a) => o.numeroTelas = Math.Min(MaximoTelas, o.numeroTelas + 1)},
+            {"OSC_TelaMenos", (o, a) => o.numeroTelas = Math.Max(1, o.numeroTelas - 1)},
         };
 
         static SimuladorOsciloscopio() {
@@ -98,9 +119,66 @@ namespace Raven.ScannerDiesel.Core.Simulador {
                 return;
             }
 
-            // The data size is 1600 per active channel. For example, two active channels give
-            // 3200.
-            bt.ComandoRecebido("OSC_ConURC", MontaRespostaConfig(1600 * canaisAtivos));
+            // One frame at a time, so that its packets do not mix with the next one's.
+            lock (timerOnda) {
+                // The frame announces the size of its samples, 1600 bytes per active channel and screen (two
+                // active channels on one screen give 3200); they follow in packets of 9 header bytes and 200
+                // bytes of samples, the last one as OSC_BinU.
+                var amostras = Amostras();
+                bt.ComandoRecebido("OSC_ConURC", MontaRespostaConfig(1600 * canaisAtivos * numeroTelas));
+                bt.ComandoBinRecebido("OSC_BinS", null);
+                for (var i = 0; i < amostras.Length; i += 200) {
+                    var pacote = new byte[209];
+                    Array.Copy(amostras, i, pacote, 9, 200);
+                    bt.ComandoBinRecebido(i + 200 < amostras.Length ? "OSC_BinP" : "OSC_BinU", new ByteBuffer(pacote));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The active channels' samples, in channel order: screens × 800 little-endian Int16 each, a count being
+        /// 1/512 of the channel's division and a point 1/100 of the time division. AC coupling leaves the DC
+        /// level out.
+        /// </summary>
+        private byte[] Amostras() {
+            var pontos = numeroTelas * 800;
+            var ativos = Enumerable.Range(0, 3).Where(c => canais[c].EscalaTensao > 0).ToArray();
+            var dados = new byte[ativos.Length * pontos * 2];
+            var passo = OsciloscopioUtil.temposValor[escalaHorizontal - 1] / 100.0;
+            for (var a = 0; a < ativos.Length; a++) {
+                var c = ativos[a];
+                var contagens = 512.0 / OsciloscopioUtil.tensoesValor[canais[c].EscalaTensao];
+                for (var i = 0; i < pontos; i++) {
+                    var mV = (canais[c].AcoplamentoCA ? 0 : niveis[c]) + amplitudes[c] * ondas[c](i * passo);
+                    BinaryPrimitives.WriteInt16LittleEndian(dados.AsSpan((a * pontos + i) * 2), (short)Math.Clamp(Math.Round(mV * contagens), short.MinValue, short.MaxValue));
+                }
+            }
+            return dados;
+        }
+
+        /// <summary>
+        /// As the scanner does, each active channel gets the smallest scale that holds its signal within the
+        /// screen's 4 divisions above and below its zero, and the scope runs. The compression test's first autoset
+        /// (3) turns channel 1 on with AC coupling, so that its dips fill the screen, at 250 ms a division for
+        /// several strokes; its second (4) turns AC coupling off, so that the battery's level is read.
+        /// </summary>
+        private void AutoSet(int tipo) {
+            autoSet = true;
+            if (tipo == 3) {
+                canais[0].EscalaTensao = Math.Max(canais[0].EscalaTensao, 1);
+                escalaHorizontal = 14;
+            }
+            if (tipo == 3 || tipo == 4) {
+                canais[0].AcoplamentoCA = tipo == 3;
+            }
+            for (var c = 0; c < 3; c++) {
+                if (canais[c].EscalaTensao > 0) {
+                    var pico = amplitudes[c] + (canais[c].AcoplamentoCA ? 0 : Math.Abs(niveis[c]));
+                    canais[c].EscalaTensao = Enumerable.Range(1, OsciloscopioUtil.tensoesValor.Length - 1).First(e => 4 * OsciloscopioUtil.tensoesValor[e] >= pico);
+                }
+            }
+            stopRun = true;
+            timerOnda.Start();
         }
 
         /// <summary>
@@ -126,8 +204,8 @@ namespace Raven.ScannerDiesel.Core.Simulador {
             string aux8 = lengthTrigger.ToHexString(maxCaracteres: 8);
             string aux9 = numeroTelas.ToHexString(maxCaracteres: 2);
 
-            // The final field is always eight zero digits.
-            return $"01~{aux1}~{aux2}~{aux3}~{aux4}~{aux5}~{aux6}~{aux7}~{aux8}~{aux9}~{(0).ToHexString(maxCaracteres: 8)}~";
+            // The final field is the size of the samples that follow (none with a reply to a command).
+            return $"01~{aux1}~{aux2}~{aux3}~{aux4}~{aux5}~{aux6}~{aux7}~{aux8}~{aux9}~{tamanhoBin.ToHexString(maxCaracteres: 8)}~";
         }
 
         /// <summary>
@@ -142,7 +220,9 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         /// Applies a settings command, then answers with the config frame. An autoset is over once it is answered.
         /// </summary>
         public void Comando(string comando, string args) {
-            comandos[comando](this, args);
+            lock (timerOnda) {
+                comandos[comando](this, args);
+            }
             OscRespostaGenerica();
             autoSet = false;
         }
