@@ -210,7 +210,7 @@ namespace Tests.Osciloscopio
         }
     
         [Fact]
-        public void CursorMedidasReguaConfiguracoesEHistorico_AbremEVoltam()
+        public void CursorMedidasReguaEConfiguracoes_AbremEVoltam()
         {
             var osc = AbrirOsciloscopio();
             Tocar("oscCursor");
