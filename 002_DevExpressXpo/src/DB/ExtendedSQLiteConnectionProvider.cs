@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.DB.Helpers;
@@ -56,10 +57,10 @@ namespace DevExpress.Xpo.DB
                 throw new InvalidOperationException("Schema não foi inicializado.");
             }
 
-            // Single() throws unless exactly one class maps to the table and exactly one
-            // persistent member maps to the column. Column names are compared without regard to
+            // All classes that map to the table are searched, and First() throws unless at least
+            // one persistent member maps to the column. Column names are compared without regard to
             // case.
-            XPMemberInfo TabelaCampo = schema.Classes.Cast<XPClassInfo>().Where(c => c.TableName == table.Name).Single().Members.Cast<XPMemberInfo>().Where(c => c.IsPersistent && c.MappingField != null && c.MappingField.ToLower() == column.Name.ToLower()).Single();
+            XPMemberInfo TabelaCampo = schema.Classes.Cast<XPClassInfo>().Where(c => c.TableName == table.Name).SelectMany(t => t.Members.Cast<XPMemberInfo>()).Where(c => c.IsPersistent && c.MappingField != null && c.MappingField.ToLower() == column.Name.ToLower()).First();
 
             DBDefaultValueAttribute DBDefAttr = TabelaCampo.Attributes.Where(c => c is DBDefaultValueAttribute).Select(c => (DBDefaultValueAttribute)c).SingleOrDefault();
             
@@ -81,8 +82,8 @@ namespace DevExpress.Xpo.DB
                     colDefaultValue = "'" + Guid.Empty.ToString() + "'";
                 } else if (colType == typeof(DateTime)) {
                     // The minimum SQL Server date is used for non-nullable DateTime columns,
-                    // formatted as text using the current culture.
-                    colDefaultValue = "'" + System.Data.SqlTypes.SqlDateTime.MinValue.ToString() + "'";
+                    // formatted as text using the invariant culture.
+                    colDefaultValue = "'" + System.Data.SqlTypes.SqlDateTime.MinValue.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 } else {
                     colDefaultValue = "0";
                 }
