@@ -16,15 +16,13 @@ namespace DevExpress.Xpo {
         public static void VerificaNulls(this PersistentBase dataObj) {
             PropertyInfo[] notNulls;
 
-            // Double-checked cache: the unlocked read avoids taking the lock for types already
-            // seen, and the second read inside the lock keeps Add from failing on a duplicate key.
-            if (!Properties.TryGetValue(dataObj.GetType(), out notNulls)) {
-                lock (SyncRoot) {
-                    if (!Properties.TryGetValue(dataObj.GetType(), out notNulls)) {
-                        Type type = dataObj.GetType();
-                        notNulls = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.IsDefined(typeof(NotNullAttribute), true)).ToArray();
-                        Properties.Add(type, notNulls);
-                    }
+            // Every cache read and the Add run under SyncRoot, because Dictionary does not allow a
+            // read while another thread adds.
+            lock (SyncRoot) {
+                if (!Properties.TryGetValue(dataObj.GetType(), out notNulls)) {
+                    Type type = dataObj.GetType();
+                    notNulls = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.IsDefined(typeof(NotNullAttribute), true)).ToArray();
+                    Properties.Add(type, notNulls);
                 }
             }
             StringBuilder erro = null;
