@@ -87,6 +87,7 @@ namespace Raven.ScannerDiesel.Core.Model.Osciloscopio
                 }
                 else
                 {
+                    _skpPincel.Color = temaGrafico == 1 ? _corFundoPreto.ToSKColor() : _corFundoBranco.ToSKColor();
                     canvas.DrawLine(startX, ponto0, startX, ponto1, _skpPincel);
                     if (startX != paddingLeft && oldY != Int32.MinValue)
                     {
