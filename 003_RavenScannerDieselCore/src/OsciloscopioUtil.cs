@@ -69,7 +69,7 @@ namespace Raven.ScannerDiesel.Core
         /// <param name="escala">escala informada</param>
         /// <param name="posicao">posição informada</param>
         /// <returns>Texto do tempo</returns>
-        public static string RetornaTempo(int escala, int posicao) => FormataTempo(temposValor[escala - 1] / 100.0f * ((posicao / 100) * 800));
+        public static string RetornaTempo(int escala, int posicao) => FormataTempo(temposValor[escala - 1] / 100.0f * ((posicao / 100.0f) * 800));
 
         /// <summary>
         /// Retornar o texto da tensão pela escala, modo, e a atenuação.
@@ -338,7 +338,7 @@ namespace Raven.ScannerDiesel.Core
         /// <param name="atenuacaoModo">Atenuação Modo [direto] ou [inverso]</param>
         /// <param name="atenuacao">Atenuação</param>
         /// <returns></returns>
-        public static float CalculaTensaoPontos(int escala, float pontos, int atenuacaoModo, int atenuacao) => (pontos * ((tensoesValor[escala] * atenuacao) / 512.0f));
+        public static float CalculaTensaoPontos(int escala, float pontos, int atenuacaoModo, int atenuacao) => atenuacaoModo == 1 ? (pontos * ((tensoesValor[escala] * atenuacao) / 512.0f)) : (pontos * (((float)tensoesValor[escala] / (float)atenuacao) / 512.0f));
 
         /// <summary>
         /// Calcular o valor da tensão a partir do ponto de referência
@@ -597,9 +597,9 @@ namespace Raven.ScannerDiesel.Core
                     }
                 }
             }
-            // The level is the mean over the whole array, including any Int32.MinValue markers,
-            // while maxLevel and minLevel are unused.
-            var level = valores.Select(x => x.hi).Average();
+            // The level is the mean of the valid samples over the whole array, leaving out any
+            // Int32.MinValue markers, while maxLevel and minLevel are unused.
+            var level = valores.Where(x => x.hi != Int32.MinValue).Select(x => x.hi).DefaultIfEmpty().Average();
             var sample = 0;
             var total = 0;
             var started = false;
@@ -698,7 +698,7 @@ namespace Raven.ScannerDiesel.Core
                     }
                 }
             }
-            var level = valores.Select(x => x.hi).Average();
+            var level = valores.Where(x => x.hi != Int32.MinValue).Select(x => x.hi).DefaultIfEmpty().Average();
             var sample = 0;
             var total = 0;
             var started = false;
@@ -812,7 +812,7 @@ namespace Raven.ScannerDiesel.Core
                     }
                 }
             }
-            var level = valores.Select(x => x.hi).Average();
+            var level = valores.Where(x => x.hi != Int32.MinValue).Select(x => x.hi).DefaultIfEmpty().Average();
             var sample = 0;
             var total = 0;
             var started = false;
@@ -1141,11 +1141,11 @@ namespace Raven.ScannerDiesel.Core
             // The minimum search further down still reads the real samples.
             var dados = (Valor[])ValoresCanal1.Clone();
 
-            var inicioHi = 0;
-            // Both starting values are 4095 and 0, so a half whose samples all lie above 4095 or
-            // below 0 leaves these seeds in place.
+            var inicioHi = ValoresCanal1.Length > 0 ? ValoresCanal1[0].hi : 0;
+            // The maxima start from the first sample of each half and the minima from 4095, so a
+            // half whose samples all lie above 4095 leaves the minimum seed in place.
             var minimoHi = 4095;
-            var inicioLow = 0;
+            var inicioLow = ValoresCanal1.Length > 0 ? ValoresCanal1[ValoresCanal1.Length / 2].hi : 0;
             var minimoLow = 4095;
             // The trace is split into two halves, and the max and min of each half are compared as
             // a stability check. For an odd length the second half gets the extra sample.
