@@ -103,6 +103,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao
         private Task Fechar(bool IrParaInformacoes = false)
 		{
             Aplicativo.GetService<BluetoothEventsService>().ModoOperacaoChanged -= BluetoothEvents_ModoOperacaoChanged;
+            cancellationToken?.Cancel();
+            cancellationToken = null;
             if (IrParaInformacoes)
                 return Aplicativo.GetPresenter<Configuracoes.InformacoesSistemaPresenter>().Show(VoltarParaMenu: true);
 
