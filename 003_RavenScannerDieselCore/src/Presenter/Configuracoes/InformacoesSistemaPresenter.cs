@@ -109,7 +109,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.Configuracoes {
         public Task Show(bool VoltarParaMenu = false) {
             // OnVoltar reads this to choose between the main menu and the settings menu.
             voltarParaMenu = VoltarParaMenu;
-            // Every Show call adds a handler, and only OnVoltar removes one.
+            // Each Show call keeps a single handler subscribed, and OnVoltar removes it.
+            Aplicativo.GetService<BluetoothEventsService>().InformacoesScannerChanged -= BluetoothEvents_InformacoesScannerChanged;
             Aplicativo.GetService<BluetoothEventsService>().InformacoesScannerChanged += BluetoothEvents_InformacoesScannerChanged;
 
             AtualizaInformacoes();
@@ -179,6 +180,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Configuracoes {
 
                 Result<IList<Bloco>> blocos = new Result<IList<Bloco>>();
                 var result = await btService.Protocolo.VerificarBlocosLiberadosAsync(blocos);
+                Blocos.Clear();
                 if (result == VerificarBlocosLiberadosResult.Ok) {
                     foreach (var bloco in blocos.Value) {
                         Blocos.Add(bloco);
@@ -212,6 +214,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Configuracoes {
                 await btService.VerificarStatusLiberacaoAsync();
 
                 var liberacoes = Aplicativo.GetService<SettingsService>().SistemasLiberados;
+                Liberacoes.Clear();
                 // The oscilloscope entry and entries that are not valid are left out of the list.
                 foreach (var item in liberacoes.Where(l => l.Key != SistemaLiberacao.Osciloscopio && l.Value.Valido).Select(l => l.Value)) {
                     Liberacoes.Add(item);
