@@ -153,12 +153,18 @@ namespace Raven.ScannerDiesel.Core.Presenter
 				logger.Debug("Efetuando download do arquivo {0}", destFiles[idx]);
 				// Append keeps bytes already on disk, so a partial file resumes instead of
 				// restarting.
+				try {
 				using (var st = new FileStream(destFiles[idx], FileMode.Append, FileAccess.Write))
 				{
 	                st.Seek(st.Length, SeekOrigin.Begin);
 	                await webClient.DownloadDataTaskAsync(new Uri(toDownload[idx]), st);
 	                st.Close();
 	            }
+				} catch (Exception ex) {
+					logger.Error(ex, "Falha no download do arquivo {0}", destFiles[idx]);
+					Fail();
+					return;
+				}
 				// The file's full expected size is added so the next file's progress starts after
 				// it.
 				currentDownloadSize += toDownloadSizes[idx];
