@@ -398,6 +398,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
             // This flag is set before listing so that opening or saving a selected entry fetches
             // it from the service rather than the local database.
             online = true;
+            PaginaReferenciaOnlineAtual = 1;
             ListarRefenciasOnline();
             // The search form is hidden immediately. The online list only becomes visible once a
             // page actually returns data.
@@ -507,6 +508,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
             {
                 Referencia = await AbrirReferencia(ReferenciaDadosSelecionado.Oid, false);
             }
+
+            if (Referencia == null) return;
 
             // The reference is handed over before navigating back, so the oscilloscope screen
             // already has it when it reappears.
@@ -657,6 +660,11 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
                         using (var dataSession = new UnitOfWork(Aplicativo.Database.UserDataLayer))
                         {
                             var modeloOnline = await AbrirReferencia(ReferenciaDadosOnlineSelecionado.Oid, online);
+                            if (modeloOnline == null)
+                            {
+                                await aguarde.Close();
+                                return;
+                            }
 
                             Dados.Osciloscopio.Referencia xpo = new Dados.Osciloscopio.Referencia( dataSession );
                             xpo.Scanner = modeloOnline.Serial;
