@@ -129,10 +129,11 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
         {
             Titulo = titulo;
 
-            // Order matters here. Boxes are cleared before the new list is assigned, and on the
-            // first open MedidasSelecionadas is still null, which the unselect path checks for.
+            // Order matters here. Boxes are cleared before the new list is assigned, and
+            // MedidasSelecionadas is set to null first, which the unselect path checks for.
             // Ticking from the list runs afterwards, and each entry is already present, so nothing
             // is added twice and the count stays at medidas.Count.
+            MedidasSelecionadas = null;
             LimpaChecks();
             TotalSelecionadas = medidas.Count;
             MedidasSelecionadas = medidas;
