@@ -163,7 +163,16 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
                             );
                             canvas.Flush();
 
-                            resizedBitmap.Encode(SKEncodedImageFormat.Jpeg, 100);
+                            using (SKData data = resizedBitmap.Encode(SKEncodedImageFormat.Jpeg, 100))
+                            {
+                                string caminho = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "foto_perfil-tmp.jpg");
+                                using (FileStream destino = File.Create(caminho))
+                                {
+                                    data.SaveTo(destino);
+                                }
+                                CaminhoFoto = caminho;
+                                Foto = caminho;
+                            }
                         }
                     }
                 }
