@@ -96,12 +96,13 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
 
         /// <summary>
         /// New-reference mode: dados must hold at least three channels, indexed 0 to 2 for CH1 to
-        /// CH3. posicaoInicialCanal is not stored, so PosicaoInicialCanal keeps its current value.
+        /// CH3. posicaoInicialCanal is stored in PosicaoInicialCanal.
         /// </summary>
         public Task ShowAsync(List<CanalOrigem> CanaisAtivos, DadosCanal[] dados, byte escala, int posicaoInicialCanal, string versaoFirmware) {
 
             dadosCanais = dados;
             Escala = escala;
+            PosicaoInicialCanal = posicaoInicialCanal;
             VersaoFirmware = versaoFirmware;
             AtivaBotoes();
 
