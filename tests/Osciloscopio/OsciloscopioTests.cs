@@ -426,6 +426,18 @@ namespace Tests.Osciloscopio
             Assert.Equal(9, teste.DadosCanal1.EscalaTensao);
             Assert.False(teste.DadosCanal1.MudaAcoplamento);
             Assert.True(host.RunUntil(() => !teste.DadosOsciloscopio.RunStop));
+
+            // Restarted, the test has no raw values until its next analysis: recalculating the cylinders meanwhile
+            // does nothing.
+            Assert.True(host.RunUntil(() => teste.ExibirReiniciar));
+            var antes = log.Linhas().Count;
+            Executar(() =>
+            {
+                teste.ReiniciarCommand.Execute(null);
+                teste.RecalcularCilindrosCommand.Execute(null);
+            });
+            Assert.False(teste.ExibirReiniciar);
+            Assert.DoesNotContain(log.Linhas().Skip(antes), l => l.Contains("NullReferenceException"));
         }
 
         /// <summary>

@@ -239,6 +239,10 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
         }
         private async Task OnRecalcularCilindros()
         {
+            if (valoresCanal1Bruto == null || valoresCanal2Bruto == null)
+            {
+                return;
+            }
             await ProcessoFinalizado();
         }
         private async Task OnEditarTeste()
@@ -593,6 +597,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
                 return;
             }
 
+            try
+            {
             float tensaoMin = 0, correnteMax = 0;
             int[] indiceCilindro = null;
 
@@ -622,10 +628,10 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
                     await btService.Osciloscopio.CanalMudaEscala(1, DadosCanal1.EscalaTensao - 1);
                     break;
                 case TesteCompressaoEnum.SubirEscalaCh2:
-                    await btService.Osciloscopio.CanalMudaEscala(1, DadosCanal2.EscalaTensao + 1);
+                    await btService.Osciloscopio.CanalMudaEscala(2, DadosCanal2.EscalaTensao + 1);
                     break;
                 case TesteCompressaoEnum.DescerEscalaCh2:
-                    await btService.Osciloscopio.CanalMudaEscala(1, DadosCanal2.EscalaTensao - 1);
+                    await btService.Osciloscopio.CanalMudaEscala(2, DadosCanal2.EscalaTensao - 1);
                     break;
                 case TesteCompressaoEnum.SubirEscalaTempo:
                     await btService.Osciloscopio.TempoMudaEscala(DadosTempo.Escala + 1);
@@ -678,7 +684,15 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio
                     await ProcessoFinalizado();
                     break;
             }
-            AsyncRelease(guardKey);
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex, "ProcessaTesteCompressao");
+            }
+            finally
+            {
+                AsyncRelease(guardKey);
+            }
         }
 
         /// <summary>
