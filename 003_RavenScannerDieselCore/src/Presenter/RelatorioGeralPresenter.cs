@@ -98,7 +98,10 @@ namespace Raven.ScannerDiesel.Core.Presenter
                 // this screen with the same model once it ends.
                 var requerAtualizacao = await this.Aplicativo.GetPresenter<AtualizacaoFirmwarePresenter>().VerificaRequerAtualizacao(() => Show(Modelo, sistemaRecente));
                 if (requerAtualizacao)
+                {
+                    erroVerificando = true;
                     return;
+                }
 
                 var sucesso = await VerificarFalhas(false);
                 if (!sucesso)
@@ -453,6 +456,9 @@ namespace Raven.ScannerDiesel.Core.Presenter
                         }
                     }
                 }
+
+                if (listar != ListarFalhasResult.Ok)
+                    return ResultadoVerificacao.ErroConectar;
 
                 falhas = null;
             }
