@@ -74,6 +74,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
             // FecharAsync navigates.
             primeiroAcesso = Aplicativo.GetService<SettingsService>().SerialScanner == 0;
             Scanners.Clear();
+            ScannerSelecionado = null;
             continuarBusca = true;
             ListarScannersAsync();
         }
