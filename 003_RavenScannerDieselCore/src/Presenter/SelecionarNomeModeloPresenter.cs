@@ -128,7 +128,11 @@ namespace Raven.ScannerDiesel.Core.Presenter
         public string ModeloSelecionado
         {
             get { return _ModeloSelecionado; }
-            set { ChangeProperty(ref _ModeloSelecionado, value); }
+            set
+            {
+                ChangeProperty(ref _ModeloSelecionado, value);
+                ContinuarCommand?.RaiseCanExecuteChanged();
+            }
         }
 
         private List<string> _Anos;
