@@ -289,6 +289,10 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
 
             logger.Debug("Conexão perdida ({0})", Argumentos);
 
+            // marca que o usuário fechou manualmente, por isso não reconectar
+            if (fechando)
+                return;
+
             NotificaDesconectado();
 
         }
