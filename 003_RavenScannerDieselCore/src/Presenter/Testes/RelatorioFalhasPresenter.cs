@@ -58,12 +58,13 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
         }
 
         bool permiteRepetirValores;
+        bool dadosLidos;
 
         public RelatorioFalhasPresenter(Aplicativo Aplicativo) : base(Aplicativo)
         {
             // Sharing is blocked while Atualizando is true, which covers both reading data and
             // building the PDF.
-            CompartilharCommand = new AsyncDelegateCommand(OnCompartilhar, () => !Atualizando);
+            CompartilharCommand = new AsyncDelegateCommand(OnCompartilhar, () => !Atualizando && dadosLidos);
             RepetirValoresCommand = new AsyncDelegateCommand(OnRepetirValores, () => permiteRepetirValores);
         }
 
@@ -147,6 +148,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
             // The null check is there because the command may not be built yet when this runs.
             RepetirValoresCommand?.RaiseCanExecuteChanged();
 
+            dadosLidos = false;
             this.sistema = sistema;
             this.modelo = modelo;
 
@@ -168,7 +170,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
                     var retCodigoEcu = new Result<List<DadosECU>>();
                     var retCodigoEcuStatus = await bt.Protocolo.ListarCodigoECUAsync(retCodigoEcu);
                     // On a failed ECU identification read, fault codes are not read either; the
-                    // previous lists stay in place and sharing would report them.
+                    // previous lists stay in place but sharing stays blocked.
                     if (retCodigoEcuStatus != ListarCodigoECUResult.Ok) return;
 
                     // Ordena os dados do código de ECU para sair no relatório
@@ -190,9 +192,10 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes
                 var retFalhas = new Result<List<Falha>>();
                 var retFalhasStatus = await bt.Protocolo.ListarFalhasAsync(retFalhas);
                 // A failed fault read keeps the previous fault list; the finally block still
-                // clears Atualizando so sharing becomes available again.
+                // clears Atualizando, but sharing stays blocked until a read succeeds.
                 if (retFalhasStatus != ListarFalhasResult.Ok) return;
                 falhas = retFalhas.Value;
+                dadosLidos = true;
             }
             finally
             {
