@@ -50,9 +50,9 @@ namespace Raven.ScannerDiesel.Dados
         [DevExpress.Xpo.NonPersistent()]
         public string AnoExibicao
         {
-            // Two-digit year range, e.g. 2008 and 2015 give "08-15". Substring(2, 2) throws unless
-            // each year has at least four digits, so an unset year of 0 fails here.
-            get => AnoInicial.ToString().Substring(2, 2) + "-" + AnoFinal.ToString().Substring(2, 2);
+            // Two-digit year range, e.g. 2008 and 2015 give "08-15". Years are zero-padded to four
+            // digits first, so an unset year of 0 shows as "00".
+            get => AnoInicial.ToString().PadLeft(4, '0').Substring(2, 2) + "-" + AnoFinal.ToString().PadLeft(4, '0').Substring(2, 2);
         }
 
         public int AnoInicial
