@@ -65,22 +65,11 @@ namespace Raven.ScannerDiesel
             else
                 this.data = data;
 
-            // A MemoryStream passed in is also the target stream, so the copy at the start of this
-            // branch reads from and writes to the same stream.
+            // A stream passed in is also the target stream, so it is positioned at its end and the
+            // new bytes are appended after the part already downloaded.
             if (data != null && data.Length > 0)
             {
-                //produce valid Stream
-                if (data is MemoryStream)
-                {
-                    data.Seek(0, SeekOrigin.Begin);
-                    data.CopyTo(this.data);
-                }
-                else
-                {
-                    // Any other stream is positioned at its end so that the new bytes are appended
-                    // after the part already downloaded.
-                    data.Seek(data.Length, SeekOrigin.Begin);
-                }
+                data.Seek(data.Length, SeekOrigin.Begin);
 
                 //ranged requests
                 this.request.AddRange(this.data.Length);
@@ -91,9 +80,8 @@ namespace Raven.ScannerDiesel
         }
 
         /// <summary>
-        /// Wraps the event-based download in a Task. The task completes even when the download
-        /// fails; the error is available only to DownloadDataCompleted handlers, not through this
-        /// task.
+        /// Wraps the event-based download in a Task. A failed download faults the task with its
+        /// error.
         /// </summary>
         public async Task DownloadDataTaskAsync(Uri address, Stream data)
         {
@@ -101,7 +89,13 @@ namespace Raven.ScannerDiesel
 
             // The handler is removed in the finally block so that a later download on the same
             // instance cannot call SetResult on a task that has already completed.
-            EventHandler<ResumableDownloadDataCompletedEventArgs> handler = (s, e) => { tcs.SetResult(true); };
+            EventHandler<ResumableDownloadDataCompletedEventArgs> handler = (s, e) =>
+            {
+                if (e.Error != null)
+                    tcs.SetException(e.Error);
+                else
+                    tcs.SetResult(true);
+            };
             this.DownloadDataCompleted += handler;
 
             try
@@ -120,7 +114,13 @@ namespace Raven.ScannerDiesel
         {
             var tcs = new TaskCompletionSource<Stream>();
 
-            EventHandler<ResumableDownloadDataCompletedEventArgs> handler = (s, e) => { tcs.SetResult(e.Result); };
+            EventHandler<ResumableDownloadDataCompletedEventArgs> handler = (s, e) =>
+            {
+                if (e.Error != null)
+                    tcs.SetException(e.Error);
+                else
+                    tcs.SetResult(e.Result);
+            };
             this.DownloadDataCompleted += handler;
 
             try
@@ -158,7 +158,10 @@ namespace Raven.ScannerDiesel
                      x = null;
                  }
 
-                 tcs.SetResult(x);
+                 if (e.Error != null)
+                     tcs.SetException(e.Error);
+                 else
+                     tcs.SetResult(x);
              };
 
             this.DownloadDataCompleted += handler;
@@ -201,6 +204,8 @@ namespace Raven.ScannerDiesel
             {
                 //get response
                 this.response = (HttpWebResponse)this.request.EndGetResponse(ar);
+                if (this.data.Length > 0 && this.response.StatusCode != HttpStatusCode.PartialContent)
+                    this.data.SetLength(0);
                 // ContentLength is -1 when the server sends no length, so progress handlers can
                 // receive a negative total. For a ranged request it is the remaining length, not
                 // the full file size.
