@@ -267,7 +267,9 @@ namespace Scanner3.Droid.Services
 			using (Stream ResourceStream = resourcesService.GetResourceStream($@"Firmware\{NomeEnum}")) {
 				if (ResourceStream != null) {
 					byte[] fwBytes = new byte[ResourceStream.Length];
-					ResourceStream.Read(fwBytes, 0, fwBytes.Length);
+					int lidos = 0, n;
+					while (lidos < fwBytes.Length && (n = ResourceStream.Read(fwBytes, lidos, fwBytes.Length - lidos)) > 0)
+						lidos += n;
 					return fwBytes;
 				}
 			}
