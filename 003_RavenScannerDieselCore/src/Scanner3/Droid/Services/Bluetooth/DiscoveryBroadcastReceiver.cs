@@ -93,7 +93,7 @@ namespace Scanner3.Droid.Services.Bluetooth
                 var device = intent.GetParcelableExtra(BluetoothDevice.ExtraDevice);
                 var uuidExtra = intent.GetParcelableArrayExtra(BluetoothDevice.ExtraUuid);
 
-                for (int i = 0; i < uuidExtra.Length; i++)
+                for (int i = 0; uuidExtra != null && i < uuidExtra.Length; i++)
                 {
                     var uuid = uuidExtra[i];
                     logger.Debug(uuid);
