@@ -51,7 +51,7 @@ namespace Scanner3.Droid.XamarinForms.Effects
                 var alternating = Raven.ScannerDiesel.Core.Xaml.Effects.ListItemBackgroundEffect.GetAlternatingBackground(Element);
                 var useAlternating = Raven.ScannerDiesel.Core.Xaml.Effects.ListItemBackgroundEffect.GetUseAlternatingBackground(Element);
 
-                var renderer = Platform.GetRenderer(Element);
+                var renderer = Element is VisualElement visualElement ? Platform.GetRenderer(visualElement) : null;
 
                 // Selected wins over alternating. With alternating off, resource 0 clears the
                 // background.
