@@ -61,6 +61,12 @@ namespace Scanner3.Droid.XamarinForms.Renderers.Mask
             }
             int returnValue = newString.Length;
 
+            if ((text.Length + newString.Length) > maxLength)
+            {
+                returnValue = Math.Max(0, maxLength - text.Length);
+                newString = newString.Substring(0, returnValue);
+            }
+
             if (start > 0)
             {
                 s1 = text.Substring(0, start);
@@ -78,11 +84,6 @@ namespace Scanner3.Droid.XamarinForms.Renderers.Mask
                 int length = text.Length - offsetInText;
 
                 s2 = text.Substring(offsetInText, length);
-            }
-            if ((text.Length + newString.Length) > maxLength)
-            {
-                returnValue = maxLength - text.Length;
-                newString = newString.Substring(0, returnValue);
             }
             text = s1 + newString + s2;
             return returnValue;
