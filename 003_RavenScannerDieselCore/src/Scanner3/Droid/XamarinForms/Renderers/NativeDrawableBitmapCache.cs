@@ -142,7 +142,7 @@ namespace Scanner3.Droid.XamarinForms.Renderers
                             if (isNinePatch)
                             {
                                 
-                                var chunk = BuildChunk(paddingLeft, paddingTop, paddingRight, paddingBottom);
+                                var chunk = BuildChunk(paddingTop, paddingLeft, paddingBottom, paddingRight);
 
 
                                 drawabled = new NinePatchDrawable(AndroidContext.Resources, bitmap, chunk, new Rect(),
