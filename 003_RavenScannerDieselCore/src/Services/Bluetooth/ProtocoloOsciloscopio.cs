@@ -197,9 +197,8 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
             var done = false;
             var handler = new BluetoothService.BluetoothCommandDelegate((c, s, a) =>
             {
-                // Only OscStatusCal is registered, so this branch only runs if the service
-                // delivers OscError under that registration; an error other than Erro_01 leaves
-                // ErroBt.
+                // OscError is registered alongside OscStatusCal; an error other than Erro_01
+                // leaves ErroBt.
                 if (c == ComandosBluetooth.OscError)
                 {
                     if (a == "Erro_01")
@@ -214,11 +213,13 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
                 done = true;
             });
             btService.AddHandler(ComandosBluetooth.OscStatusCal, handler);
+            btService.AddHandler(ComandosBluetooth.OscError, handler);
             btService.EnviarComando(ComandosBluetooth.OscStatusCal);
 
             while (!done && btService.BluetoothConectado)
                 await Task.Delay(100);
             btService.RemoveHandler(ComandosBluetooth.OscStatusCal, handler);
+            btService.RemoveHandler(ComandosBluetooth.OscError, handler);
 
             if (!btService.BluetoothConectado)
                 ret = OscCalibracaoResult.ErroBt;
