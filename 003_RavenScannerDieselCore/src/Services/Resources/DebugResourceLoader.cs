@@ -102,10 +102,17 @@ namespace Raven.ScannerDiesel.Core.Services.Resources
 			using (var xmlReader = new XmlTextReader(LangStream))
 			{
 				xmlReader.XmlResolver = null;
-				while (xmlReader.Read())
+				bool skipRead = false;
+				while (skipRead || xmlReader.Read())
 				{
+					skipRead = false;
 					if (xmlReader.NodeType == XmlNodeType.Element)
 					{
+						if (xmlReader.Name == "condition")
+						{
+							condSist = xmlReader.GetAttribute("sist");
+							condApp = xmlReader.GetAttribute("app");
+						}
 						if (xmlReader.Name == "string")
 						{
 							if (condSist == null || condSist == sist)
@@ -126,6 +133,8 @@ namespace Raven.ScannerDiesel.Core.Services.Resources
 												// be read.
 												xmlReader.MoveToElement();
 												var text = UnescapeString(xmlReader.ReadElementContentAsString());
+												// The reader is already on the next node.
+												skipRead = true;
 												// Each entry is written as the id followed by its
 												// text; a reader must consume them in this order.
 												bw.Write(id);
