@@ -340,7 +340,7 @@ namespace Raven.ScannerDiesel.Core.Services
         /// A stored UpdateUrl value overrides this built-in address; without one, the built-in
         /// address is used.
         /// </summary>
-        public string UpdateUrl => LoadStringSetting(UpdateUrlKey, "http://www.updates.example/update/");
+        public string UpdateUrl => LoadStringSetting(UpdateUrlKey, "https://www.updates.example/update/");
 
         public String UpdateExtension => ".osdu";
 
