@@ -99,8 +99,10 @@ namespace Raven.ScannerDiesel.Core.Services
             reader.XmlResolver = null;
 
             string sist = null, app = null;
-            while (reader.Read())
+            bool skipRead = false;
+            while (skipRead || reader.Read())
             {
+                skipRead = false;
                 switch (reader.NodeType)
                 {
                     case XmlNodeType.EndElement:
@@ -113,6 +115,12 @@ namespace Raven.ScannerDiesel.Core.Services
                     }
                     case XmlNodeType.Element:
                     {
+                        if (reader.Name == "condition")
+                        {
+                            sist = reader.GetAttribute("sist");
+                            app = reader.GetAttribute("app");
+                        }
+
                         // A string element is kept only if it has a name attribute. When present,
                         // sist must be "android" and app must be "scannerdiesel".
                         if (reader.Name == "string" &&
@@ -127,6 +135,8 @@ namespace Raven.ScannerDiesel.Core.Services
                             // back on the element before its content can be read.
                             reader.MoveToElement();
                             var valor = UnescapeString(reader.ReadElementContentAsString());
+                            // The reader is already on the next node.
+                            skipRead = true;
 
                             // A later entry with the same name replaces the earlier one.
                             strings[name] = valor;
