@@ -14,21 +14,27 @@ namespace Raven.ScannerDiesel.Core.Simulador
 
         private bool bargraf1;
 
+        private int execucao;
+
         public override void Resetar()
         {
             base.Resetar();
             this.bargraf1 = false;
+            this.execucao++;
         }
 
         /// <summary>
-        /// async void: exceptions after the await cannot be caught by the caller, and Resetar
-        /// during the 10 s delay does not stop the rest.
+        /// async void: exceptions after the await cannot be caught by the caller; Resetar
+        /// during the 10 s delay stops the rest.
         /// </summary>
         public async override void Iniciar()
         {
             this.bt.ComandoRecebido("Ajuste_Iniciar", "OK");
             this.bt.ComandoRecebido("Ajuste", "MsgView_" + DadosScanner.EnumTextos["TXT_TenteLigar10s"].ToString("X4"));
+            int execucao = this.execucao;
             await Task.Delay(10000);
+            if (execucao != this.execucao)
+                return;
             this.bt.ComandoRecebido("Ajuste", "MsgView_End");
             // Six bars, each "reading id#8-hex value~".
             this.bt.ComandoRecebido("Ajuste", "BarGraf_06_" + this.IDUnidade("Unit_s", 2) + "_" + this.IDTexto("TXT_GR_TempoCompressao", 4) + "~" + this.IDLeitura("Lt_Comp_Cilindro1", 4) + "#0000222E~" + this.IDLeitura("Lt_Comp_Cilindro2", 4) + "#0000225A~" + this.IDLeitura("Lt_Comp_Cilindro3", 4) + "#0000226D~" + this.IDLeitura("Lt_Comp_Cilindro4", 4) + "#00002255~" + this.IDLeitura("Lt_Comp_Cilindro5", 4) + "#00002243~" + this.IDLeitura("Lt_Comp_Cilindro6", 4) + "#00002267~");
