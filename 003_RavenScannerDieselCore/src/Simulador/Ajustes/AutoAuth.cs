@@ -40,7 +40,7 @@ namespace Raven.ScannerDiesel.Core.Simulador.Ajustes {
                 string cmd = Args.StartsWith("[SGW]L_OK") ? "LR" : "CR";
 
                 bt.ComandoRecebido($"Ajuste", $"[SGW]{cmd}_{"0"}_{BytesPorRequisicao.ToHexString(maxCaracteres: 8)}");
-            } else if (Args.StartsWith("[SGW]LR_") || Args.StartsWith("[AutoAuth]CR_")) {
+            } else if (Args.StartsWith("[SGW]LR_") || Args.StartsWith("[SGW]CR_")) {
                 string cmd = Args.StartsWith("[SGW]LR_") ? "LR" : "CR";
 
                 string[] p = Args.Split('_');
