@@ -326,8 +326,13 @@ namespace Raven.ScannerDiesel.Core.Simulador
 
         public void Ajuste(string args)
         {
-            // Requires an adjustment in progress; ajusteAtual is dereferenced without a null
-            // check. A true result means the adjustment finished.
+            // Requires an adjustment in progress; without one it answers Erro_01. A true result
+            // means the adjustment finished.
+            if (ajusteAtual == null)
+            {
+                bt.ComandoRecebido("Ajuste", "Erro_01");
+                return;
+            }
             if (ajusteAtual.EfetuaAjuste(args))
             {
                 ajusteAtual.Resetar();
