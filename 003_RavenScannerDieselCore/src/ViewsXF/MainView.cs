@@ -210,6 +210,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
                 // made visible here because AddView hid it.
                 container.IsVisible = false;
 
+                this.dialogContent.Children.Remove(dialog);
                 container.Children.Add(dialog);
                 dialog.IsVisible = true;
 
