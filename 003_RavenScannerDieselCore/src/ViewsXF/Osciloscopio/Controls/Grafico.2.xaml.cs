@@ -516,13 +516,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
                         // Simple rule of three. For example, x 540 on a 1080 px graph gives point
                         // 400.
                         int posicaoX = (int)((x * 800) / LarguraGrafico);    //regra de 3 simples 
-                        // Indexes channel CanalSelecionado - 1 directly, without the 0 mapping
-                        // used in desenhaPosicaoTrigger.
-                        int fatorY = DadosCanais[DadosTrigger.CanalSelecionado - 1].InverterOnOff ? -1 : 1;//pegando fator Y positivo ou negativo
-                        float y_Real = DadosCanais[DadosTrigger.CanalSelecionado - 1].Posicao * (_fatorVertical) - y; //pegando Y posição real.
+                        // Uses the same 0 mapping as desenhaPosicaoTrigger.
+                        int canal = DadosTrigger.CanalSelecionado == 0 ? 0 : DadosTrigger.CanalSelecionado - 1;
+                        int fatorY = DadosCanais[canal].InverterOnOff ? -1 : 1;//pegando fator Y positivo ou negativo
+                        float y_Real = DadosCanais[canal].Posicao * (_fatorVertical) - y; //pegando Y posição real.
                         // Inverse of the trigger drawing formula: pixel distance from the channel
                         // offset, divided by pixels per volt step, gives the trigger voltage.
-                        int posicaoY = (int)((fatorY * y_Real) / (_fatorEscalaVertical / OsciloscopioUtil.tensoesValor[DadosCanais[DadosTrigger.CanalSelecionado - 1].EscalaTensao] * _fatorVertical));
+                        int posicaoY = (int)((fatorY * y_Real) / (_fatorEscalaVertical / OsciloscopioUtil.tensoesValor[DadosCanais[canal].EscalaTensao] * _fatorVertical));
 
                         DadosTrigger.TensaoAtualizar = posicaoY;
                         DadosTrigger.TempoAtualizar = posicaoX;
@@ -565,9 +565,10 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 
                         else if (DadosTrigger.PosicaoMover)
                         {
-                            int fatorY = DadosCanais[DadosTrigger.CanalSelecionado - 1].InverterOnOff ? -1 : 1;//pegando fator Y positivo ou negativo
-                            float y_Real = DadosCanais[DadosTrigger.CanalSelecionado - 1].Posicao * (_fatorVertical) - y; //pegando Y posição real.
-                            int posicaoY = (int)((fatorY * y_Real) / (_fatorEscalaVertical / OsciloscopioUtil.tensoesValor[DadosCanais[DadosTrigger.CanalSelecionado - 1].EscalaTensao] * _fatorVertical));
+                            int canal = DadosTrigger.CanalSelecionado == 0 ? 0 : DadosTrigger.CanalSelecionado - 1;
+                            int fatorY = DadosCanais[canal].InverterOnOff ? -1 : 1;//pegando fator Y positivo ou negativo
+                            float y_Real = DadosCanais[canal].Posicao * (_fatorVertical) - y; //pegando Y posição real.
+                            int posicaoY = (int)((fatorY * y_Real) / (_fatorEscalaVertical / OsciloscopioUtil.tensoesValor[DadosCanais[canal].EscalaTensao] * _fatorVertical));
 
                             DadosTrigger.TensaoAtualizar = posicaoY;
 
