@@ -32,12 +32,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 					PosicaoLinhaTriggerInicial = imgIconTrigger.TranslationY;
 					var posicaoY = PosicaoLinhaTriggerInicial + e.TotalY;
 
-					// CanalSelecionado is 1-based, so 1 maps to DadosCanais[0].
-					int posicao = DadosCanais[DadosTrigger.CanalSelecionado - 1].Posicao;
+					// Uses the same 0 mapping as desenhaPosicaoTrigger.
+					int canal = DadosTrigger.CanalSelecionado == 0 ? 0 : DadosTrigger.CanalSelecionado - 1;
+					int posicao = DadosCanais[canal].Posicao;
 					// This is the number of pixels per voltage unit at the channel's current
 					// scale. The divisor carries _fatorVertical because gf below is also in
 					// pixels.
-					float divisor = _fatorEscalaVertical / tensoesValor[DadosCanais[DadosTrigger.CanalSelecionado - 1].EscalaTensao] * _fatorVertical;
+					float divisor = _fatorEscalaVertical / tensoesValor[DadosCanais[canal].EscalaTensao] * _fatorVertical;
 					float gf = posicao * _fatorVertical;
 					// This is the distance in pixels between the channel's zero line and the
 					// finger. Screen Y grows downward, so a drag above the zero line gives a
@@ -46,7 +47,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 					// This is the pixel distance divided by pixels per unit. For example, gf 300,
 					// posicaoY 200 and divisor 2 give 50. With the channel inverted the result is
 					// -50. The cast truncates toward zero.
-					int tensao = (int)((DadosCanais[DadosTrigger.CanalSelecionado - 1].InverterOnOff ? -1 : 1) * (diferenca / divisor));
+					int tensao = (int)((DadosCanais[canal].InverterOnOff ? -1 : 1) * (diferenca / divisor));
 					// The value is only staged in TensaoAtualizar. The command below is what
 					// applies it.
 					DadosTrigger.TensaoAtualizar = tensao;
@@ -151,6 +152,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 							if (gerarNovoGrafico)
 							{
 								gerarNovoGrafico = false;
+								taskAtualizarGrafico = null;
 
 								AtualizarGrafico();
 							}
