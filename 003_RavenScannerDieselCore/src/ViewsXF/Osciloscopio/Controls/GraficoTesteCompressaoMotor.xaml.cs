@@ -404,7 +404,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
                     // which covers the handle bitmaps, and only in edit mode.
                     if (_viewY >= (paddingTopGrafico + AlturaGrafico) - 30 && _viewY <= (paddingTopGrafico + AlturaGrafico) + 45 && EditarTeste)
                     {
-                        moverHorizontal = true;
+                        moverHorizontal = false;
 
                         float[] posicoes = new float[IndicesCilindro.Length];
 
@@ -418,19 +418,21 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
                         for (int i = 0; i < posicoes.Length; i++)
                         {
                             // A marker is grabbed when the touch is within 20 px of it, and the
-                            // first match in array order wins. If nothing matches, IndiceMover
-                            // keeps its value from the previous drag.
+                            // first match in array order wins. If nothing matches, no drag
+                            // starts.
                             if (_viewX > paddingLeftGrafico + (IndicesCilindro[i] * FatorHorizontal) - 20 &&
                                 _viewX < paddingLeftGrafico + (IndicesCilindro[i] * FatorHorizontal) + 20)
                             {
                                 IndiceMover = i;
+                                moverHorizontal = true;
                                 break;
                             }
                         }
 
                         // The start index is captured so that each Moved event is measured from
                         // the original press. This keeps rounding from piling up over many moves.
-                        _PosicaoIndiceInicialHorizontal = IndicesCilindro[IndiceMover];
+                        if (moverHorizontal)
+                            _PosicaoIndiceInicialHorizontal = IndicesCilindro[IndiceMover];
                     }
                     break;
 
