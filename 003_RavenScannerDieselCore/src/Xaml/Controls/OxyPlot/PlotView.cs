@@ -169,6 +169,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls.OxyPlot
             {
                 ((IPlotModel)newValue).AttachPlotView((IPlotView)bindable);
             }
+
+            ((PlotView)bindable).InvalidatePlot(true);
         }
 
         /// <summary>
