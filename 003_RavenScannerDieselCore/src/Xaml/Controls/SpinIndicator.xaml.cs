@@ -60,7 +60,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
             while (parent != null)
             {
                 currentParent = parent as XFViewBase;
-                if (currentParent != null) { break; }
+                if (currentParent != null || parent is Application) { break; }
                 // Ancestors may not be linked up yet, so this polls every 10 ms until the next
                 // level exists.
                 while (parent.Parent == null) { await Task.Delay(10); }
