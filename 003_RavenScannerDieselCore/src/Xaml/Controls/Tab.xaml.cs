@@ -74,8 +74,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
 
         void TogglePropertyChanged()
         {
-            // A null ToggleProperty yields null here rather than false.
-            Toggled = ToggleProperty?.Equals(ToggleValue);
+            // A null ToggleProperty yields false here.
+            Toggled = ToggleProperty?.Equals(ToggleValue) ?? false;
         }
 
         static void TogglePropertyChanged(BindableObject bindable, object oldValue, object newValue)
