@@ -113,8 +113,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls.Teclados
                 return true;
             }
 
-            // Delete and cursor keys stay enabled even when AllowedChars would exclude them.
-            if(arg == "-" || arg == "<" || arg == ">")
+            // OK, Cancel, delete and cursor keys stay enabled even when AllowedChars would exclude them.
+            if(arg == "-" || arg == "<" || arg == ">" || arg == "OK" || arg == "CANCELAR")
             {
                 return true;
             }
