@@ -111,6 +111,12 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
         /// </summary>
         void SKCanvasView_PaintSurface(object sender, SKPaintSurfaceEventArgs e)
         {
+            if (image == null)
+            {
+                e.Surface.Canvas.Clear();
+                return;
+            }
+
             using (SKPaint paint = new SKPaint())
             {
                 SKMatrix shaderMatrix = SKMatrix.CreateIdentity();
