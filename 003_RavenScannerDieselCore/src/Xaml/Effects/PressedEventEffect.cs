@@ -12,9 +12,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Effects
 
 		public PressedEventEffect() : base("Raven.ScannerDiesel.Effects.PressedEventEffect")
 		{
-			// Every instance subscribes to the singleton main view and never unsubscribes, so the
-			// effect stays referenced for the life of that view.
-			Aplicativo.Instance.MainView.CurrentViewChanging += MainView_CurrentViewChanging;
+			// The singleton main view is subscribed to only while pressed, so the effect is not
+			// kept referenced by that view otherwise.
 		}
 
 		/// <summary>
@@ -31,6 +30,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Effects
 
 		void IPressedEventInvoker.InvokePressed(PressedEventArgs args)
 		{
+			if (!pressed)
+				Aplicativo.Instance.MainView.CurrentViewChanging += MainView_CurrentViewChanging;
 			pressed = true;
 			Pressed?.Invoke(this, args);
 		}
@@ -46,6 +47,8 @@ namespace Raven.ScannerDiesel.Core.Xaml.Effects
 		/// </summary>
 		private void InvokeReleasedInternal(ReleasedEventArgs args)
 		{
+			if (pressed)
+				Aplicativo.Instance.MainView.CurrentViewChanging -= MainView_CurrentViewChanging;
 			pressed = false;
 			Released?.Invoke(this, args);
 		}
