@@ -173,14 +173,15 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
                         && low > imax && hi > imax)) {
                         low = low < paddingTop ? paddingTop : (low > imax ? imax : low);
                         hi = hi < paddingTop ? paddingTop : (hi > imax ? imax : hi);
-                        // Samples beyond ±4096 counts turn the pen red, and it stays red for the
-                        // remaining samples of this channel.
+                        // Samples beyond ±4096 counts are drawn red, the others in the channel's colour.
                         if (valor.hi > 4096 || valor.hi < -4096) {
                             _skpPincel.Color = Color.Red.ToSKColor();
                             canvas.DrawLine(x, low, x, hi, _skpPincel);
                             if (x != paddingLeft && yAnterior != Int32.MinValue)
                                 canvas.DrawLine(xAnterior, yAnterior, x, low, _skpPincel);
                         } else {
+                            _skpPincel.Color = (DadosOsciloscopio.TemaGrafico == 1) ?
+                                corCanalFundoPreto.ToSKColor() : corCanalFundoBranco.ToSKColor();
                             canvas.DrawLine(x, low, x, hi, _skpPincel);
                             if (x != paddingLeft && yAnterior != Int32.MinValue)
                                 canvas.DrawLine(xAnterior, yAnterior, x, low, _skpPincel);
