@@ -2277,7 +2277,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
                                 perfil1.DataCadastro = DateProvider.Now;
                                 dataSession.CommitChanges();
 
-                                var imagem = File.Exists(caminhoFotoLocal) ? File.ReadAllBytes(caminhoFotoLocal) : null;
+                                var imagem = File.Exists(dlgOscRefPerfil.CaminhoFoto) ? File.ReadAllBytes(dlgOscRefPerfil.CaminhoFoto) : null;
                                 if (await api.AtualizarPerfilOnlineAsync(perfil1, imagem))
                                 {
                                     perfil1.Enviado = true;
