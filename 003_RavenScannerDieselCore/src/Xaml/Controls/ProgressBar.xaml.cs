@@ -118,7 +118,7 @@ namespace Raven.ScannerDiesel.Core.Xaml.Controls
             {
                 // The nearest XFViewBase ancestor is the hosting screen whose Appearing and
                 // Disappearing drive the animation.
-                if ((this.currentParent = p as XFViewBase) != null)
+                if ((this.currentParent = p as XFViewBase) != null || p is Application)
                 {
                     break;
                 }
