@@ -384,7 +384,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
                     // The vertical line is drawn for every marker, but the handle bitmap is drawn
                     // only when the marker lies roughly inside the plot. The bitmap hangs below
                     // the plot bottom, where the touch band expects it.
-                    if (x > paddingLeftGrafico - 15 && x < paddingLeftGrafico + LarguraGrafico)
+                    if (bitmap != null && x > paddingLeftGrafico - 15 && x < paddingLeftGrafico + LarguraGrafico)
                         canvas.DrawBitmap(bitmap, x - (bitmap.Width / 2), paddingTopGrafico + AlturaGrafico, null);
                 }
             }
