@@ -38,7 +38,7 @@ namespace Raven.ScannerDiesel.Core.Model
         /// <summary>
         /// Obtém o ano de fabricação/lançamento do modelo informado.
         /// </summary>
-        public String AnoExibicao { get { return AnoInicial.ToString().Substring(2, 2) + "-" + AnoFinal.ToString().Substring(2, 2); } }
+        public String AnoExibicao { get { return AnoInicial.ToString().PadLeft(4, '0').Substring(2, 2) + "-" + AnoFinal.ToString().PadLeft(4, '0').Substring(2, 2); } }
 
         /// <summary>
         /// Obtém modelo e motor.
