@@ -754,7 +754,9 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
       // Stops mid-batch if the link drops.
       for(int i = 0; i < numBlocos && bt.BluetoothConectado; i++)
       {
-        ms.Read(buffer, 0, 4080);
+        int lidos = 0, n;
+        while (lidos < 4080 && (n = ms.Read(buffer, lidos, 4080 - lidos)) > 0)
+          lidos += n;
         bt.EnviarComandoUpdate(buffer);
 
         await Task.Delay(delay);
