@@ -1,7 +1,7 @@
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
     /// <summary>
-    /// Row template loaders of the maker, model and system columns (InitializeComponent in BuscaAvancada.2).
+    /// Row template loaders of the maker, model and system columns (InitializeComponent in BuscaAvancada.Componentes).
     /// </summary>
     public partial class BuscaAvancada
     {

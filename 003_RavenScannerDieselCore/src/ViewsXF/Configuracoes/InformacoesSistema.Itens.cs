@@ -1,7 +1,7 @@
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
 {
     /// <summary>
-    /// Item factories of the licence and block lists that InitializeComponent (InformacoesSistema.2) names.
+    /// Item factories of the licence and block lists that InitializeComponent (InformacoesSistema.Componentes) names.
     /// </summary>
     public partial class InformacoesSistema
     {
