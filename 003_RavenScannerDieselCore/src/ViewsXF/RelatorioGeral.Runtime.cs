@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 namespace Raven.ScannerDiesel.Core.ViewsXF
 {
     /// <summary>
-    /// What the generated layout (CoreViewsXFRelatorioGeral) and its row loaders (RelatorioGeral.ItemSistema) use besides.
+    /// What the generated layout (RelatorioGeral.Componentes) and its row loaders (RelatorioGeral.ItemSistema) use besides.
     /// </summary>
     public partial class RelatorioGeral
     {
