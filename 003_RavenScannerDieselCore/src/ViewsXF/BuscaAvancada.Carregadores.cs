@@ -5,21 +5,21 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
     /// </summary>
     public partial class BuscaAvancada
     {
-        private sealed class di
+        private sealed class MontadoraTemplateLoader
         {
             internal object[] parentValues;
             internal BuscaAvancada root;
             internal object LoadDataTemplate() => root.CriarCelulaMontadora();
         }
 
-        private sealed class dj
+        private sealed class ModeloTemplateLoader
         {
             internal object[] parentValues;
             internal BuscaAvancada root;
             internal object LoadDataTemplate() => root.CriarCelulaModelo();
         }
 
-        private sealed class dm
+        private sealed class SistemaTemplateLoader
         {
             internal object[] parentValues;
             internal BuscaAvancada root;

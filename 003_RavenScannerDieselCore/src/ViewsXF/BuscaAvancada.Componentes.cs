@@ -81,13 +81,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             colunas.Children.Add(abas);
 
             colunas.Children.Add(CriarColuna(1, "buscaAvancada_montadora", lstMontadoras, "MontadoraSelecionada", "Montadoras"));
-            var carregadorMontadoras = new di { root = this };
+            var carregadorMontadoras = new MontadoraTemplateLoader { root = this };
             var modeloMontadoras = new DataTemplate(carregadorMontadoras.LoadDataTemplate);
             carregadorMontadoras.parentValues = Ancestrais(modeloMontadoras, lstMontadoras, colunas, grade, viewBox);
             lstMontadoras.ItemTemplate = modeloMontadoras;
 
             colunas.Children.Add(CriarColuna(2, "buscaAvancada_modelo", lstModelos, "ModeloSelecionado", "Modelos"));
-            var carregadorModelos = new dj { root = this };
+            var carregadorModelos = new ModeloTemplateLoader { root = this };
             var modeloModelos = new DataTemplate(carregadorModelos.LoadDataTemplate);
             carregadorModelos.parentValues = Ancestrais(modeloModelos, lstModelos, colunas, grade, viewBox);
             lstModelos.ItemTemplate = modeloModelos;
@@ -105,7 +105,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             lstTipos.ItemTemplate = modeloTipos;
 
             colunas.Children.Add(CriarColuna(5, "buscaAvancada_sistema", listaSistemas, "SistemaSelecionado", "Sistemas"));
-            var carregadorSistemas = new dm { root = this };
+            var carregadorSistemas = new SistemaTemplateLoader { root = this };
             var modeloSistemas = new DataTemplate(carregadorSistemas.LoadDataTemplate);
             carregadorSistemas.parentValues = Ancestrais(modeloSistemas, listaSistemas, colunas, grade, viewBox);
             listaSistemas.ItemTemplate = modeloSistemas;

@@ -9,7 +9,7 @@ using Raven.ScannerDiesel.Core.Xaml.Controls;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF {
     public partial class CentralDoCliente : XFViewBase, ICentralDoClienteView {
-        private sealed partial class dp {
+        private sealed partial class FaturaTemplateLoader {
             /// <summary>
             /// Builds one invoice card: a framed 5-column grid with a header row, a separator row
             /// and a content row. Column 4 holds two stacks, payment slip and recurring credit,

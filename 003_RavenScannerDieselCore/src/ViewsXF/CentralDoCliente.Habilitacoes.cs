@@ -1,7 +1,7 @@
 namespace Raven.ScannerDiesel.Core.ViewsXF {
     public partial class CentralDoCliente : global::Raven.ScannerDiesel.Core.ViewsXF.XFViewBase, global::Raven.ScannerDiesel.Core.ViewsXF.ICentralDoClienteView {
         
-        private sealed partial class dn {
+        private sealed partial class HabilitacaoTemplateLoader {
             
             /// <summary>
             /// Builds a new, unshared row for each item: name, start date and expiry date side by
@@ -49,13 +49,13 @@ namespace Raven.ScannerDiesel.Core.ViewsXF {
             }
         }
         
-        private sealed partial class dp {
+        private sealed partial class FaturaTemplateLoader {
             
             internal object[] parentValues;
             
             internal CentralDoCliente root;
             
-            public dp() {
+            public FaturaTemplateLoader() {
             }
         }
     }

@@ -8,8 +8,8 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
         public CentralDoCliente()
         {
             InitializeComponent();
-            BindableLayout.SetItemTemplate(listaHabilitacoes, new DataTemplate(new dn().LoadDataTemplate));
-            BindableLayout.SetItemTemplate(listaFaturas, new DataTemplate(new dp { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(listaHabilitacoes, new DataTemplate(new HabilitacaoTemplateLoader().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(listaFaturas, new DataTemplate(new FaturaTemplateLoader { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
         }
 
         /// <summary>

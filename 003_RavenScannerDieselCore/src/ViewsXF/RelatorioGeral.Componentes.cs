@@ -708,7 +708,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             bindInfo.Path = "Relatorio";
             global::Xamarin.Forms.BindingBase bindInfo__bindingbase = ((global::Xamarin.Forms.Xaml.IMarkupExtension<global::Xamarin.Forms.BindingBase>)(bindInfo)).ProvideValue(null);
             staFalhas.SetBinding(global::Xamarin.Forms.BindableLayout.ItemsSourceProperty, bindInfo__bindingbase);
-            var templateFalhasLoader = new dr();
+            var templateFalhasLoader = new SistemaTemplateLoader();
             templateFalhasLoader.parentValues = new object[] {
                         templateFalhas,
                         staFalhas,

@@ -7,7 +7,7 @@ using Raven.ScannerDiesel.Core.Xaml.Controls;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF {
 	public partial class RelatorioGeral : XFViewBase, IRelatorioGeralView {
-		private sealed partial class dr {
+		private sealed partial class SistemaTemplateLoader {
 			/// <summary>
 			/// Builds one report section: bound title, divider, then three mutually exclusive
 			/// status views.
@@ -74,7 +74,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF {
 				falhasStack.Spacing = 0;
 				falhasStack.Triggers.Add (VisibleWhen (typeof (StackLayout), StatusSistema.FalhasEncontradas));
 
-				var itemLoader = new ds ();
+				var itemLoader = new FalhaTemplateLoader ();
 				var itemTemplate = new DataTemplate (itemLoader.LoadDataTemplate);
 				// Child loader gets this loader's ancestor chain shifted by three, with the item
 				// template, the faults stack and this layout in the first slots; the order of

@@ -18,7 +18,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
             this.LoadFromXaml(typeof(RelatorioGeral));
         }
 
-        private sealed partial class dr
+        private sealed partial class SistemaTemplateLoader
         {
             internal object[] parentValues;
             internal RelatorioGeral root;
@@ -27,7 +27,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF
         /// <summary>
         /// Loader of a fault row (CreateFalhaItemTemplate).
         /// </summary>
-        private sealed class ds
+        private sealed class FalhaTemplateLoader
         {
             internal object[] parentValues;
             internal RelatorioGeral root;

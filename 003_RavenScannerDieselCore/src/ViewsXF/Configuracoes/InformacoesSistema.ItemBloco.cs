@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes {
     public partial class InformacoesSistema : XFViewBase, IInformacoesSistemaView {
-        private sealed partial class fh {
+        private sealed partial class BlocoTemplateLoader {
             internal object LoadDataTemplate() {
                 var grid = new Grid {
                     WidthRequest = 70D,

@@ -7,9 +7,9 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Configuracoes
     {
         private object CriarItemLiberacao() => CriarTemplateLiberacao().CreateContent();
 
-        private object CriarItemBloco() => new fh { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object CriarItemBloco() => new BlocoTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private sealed partial class fh
+        private sealed partial class BlocoTemplateLoader
         {
             internal object[] parentValues;
         }

@@ -14,7 +14,7 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio.Controls
 {
     public partial class Grafico : ContentView
     {
-        private sealed partial class ff
+        private sealed partial class ReguaVerticalTemplateLoader
         {
             internal Grafico root;
             internal object[] parentValues;
