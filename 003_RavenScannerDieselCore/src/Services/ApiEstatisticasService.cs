@@ -119,7 +119,7 @@ namespace Raven.ScannerDiesel.Core.Services
                 SettingsService settings = app.GetService<SettingsService>();
                 // Build.Model is the Android device model string, sent so program errors can be
                 // grouped by device.
-                string str1 = Build.Model;
+                string modelo = Build.Model;
                 NameValueCollection queryString = new NameValueCollection();
                 queryString.Add("ID", erro.Oid.ToString());
                 queryString.Add("Serial", erro.Serial.ToString());
@@ -130,7 +130,7 @@ namespace Raven.ScannerDiesel.Core.Services
                 queryString.Add("Scanner", ((int)settings.App).ToString());
                 queryString.Add("InstallID", settings.InstallID.ToString());
                 queryString.Add("TipoSO", ((int)settings.Sistema).ToString());
-                queryString.Add("Modelo", str1);
+                queryString.Add("Modelo", modelo);
                 var responseArray = webClient.UploadValues($"{UrlEstatisticas}/notificaerro", queryString);
 
                 string str = webClient.Encoding.GetString(responseArray);

@@ -9,7 +9,7 @@ namespace Raven.ScannerDiesel.Core.Simulador
         int hi;
         int variacao;
 
-        public enum gc
+        public enum UnidadeSonda
         {
             MilliVols,
             Volts
@@ -18,13 +18,13 @@ namespace Raven.ScannerDiesel.Core.Simulador
         /// <summary>
         /// Any unit outside the enum throws.
         /// </summary>
-        static string GetUnidade(gc Unidade)
+        static string GetUnidade(UnidadeSonda Unidade)
         {
             switch (Unidade)
             {
-                case gc.MilliVols:
+                case UnidadeSonda.MilliVols:
                     return "Unit_mV";
-                case gc.Volts:
+                case UnidadeSonda.Volts:
                     return "Unit_V";
                 default:
                     throw new Exception("Valor inválido para unidade");
@@ -32,10 +32,10 @@ namespace Raven.ScannerDiesel.Core.Simulador
         }
 
         Random rnd = new Random();
-        public LeituraSimulacaoSondaLambda(string Identificador, int CasasDecimais, int ValorMinimo, int ValorMaximo, gc Unidade, int Valor, bool TravarEmBaixa = false)
+        public LeituraSimulacaoSondaLambda(string Identificador, int CasasDecimais, int ValorMinimo, int ValorMaximo, UnidadeSonda Unidade, int Valor, bool TravarEmBaixa = false)
         : base(DadosScanner.EnumLeituras[Identificador], CasasDecimais, ValorMinimo, ValorMaximo, DadosScanner.EnumUnidades[GetUnidade(Unidade)], Valor)
         {
-            var b = Unidade == gc.MilliVols ? 1000 : 1;
+            var b = Unidade == UnidadeSonda.MilliVols ? 1000 : 1;
 
             // f is full scale in raw units. Volts with 2 decimals gives f=100, low=10, hi=90,
             // variacao=5. Millivolts with 0 decimals gives 100, 900 and 50.

@@ -186,26 +186,26 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         /// value must fit its width.
         /// </summary>
         string MontaRespostaConfig(int tamanhoBin = 0) {
-            string aux1 = ((stopRun ? 1 : 0) | (singleAtivo ? 2 : 0) | (autoSet ? 4 : 0)).ToHexString(maxCaracteres: 2);
+            string estado = ((stopRun ? 1 : 0) | (singleAtivo ? 2 : 0) | (autoSet ? 4 : 0)).ToHexString(maxCaracteres: 2);
 
-            string aux2 = escalaHorizontal.ToHexString(maxCaracteres: 2);
-            string aux3 = posicaoHorizontal.ToHexString(maxCaracteres: 4);
+            string escalaTempo = escalaHorizontal.ToHexString(maxCaracteres: 2);
+            string posicaoTempo = posicaoHorizontal.ToHexString(maxCaracteres: 4);
             // With the default scale of 6 on all channels, the scale field is 6 | 6<<4 | 6<<8 =
             // 0x666.
-            string aux4 = (canais[0].StatusCanal() | canais[1].StatusCanal() << 4 | canais[2].StatusCanal() << 8).ToHexString(maxCaracteres: 4);
-            string aux5 = (canais[0].EscalaTensao | canais[1].EscalaTensao << 4 | canais[2].EscalaTensao << 8).ToHexString(maxCaracteres: 4);
+            string statusCanais = (canais[0].StatusCanal() | canais[1].StatusCanal() << 4 | canais[2].StatusCanal() << 8).ToHexString(maxCaracteres: 4);
+            string escalasCanais = (canais[0].EscalaTensao | canais[1].EscalaTensao << 4 | canais[2].EscalaTensao << 8).ToHexString(maxCaracteres: 4);
             // Trigger flags take bits 0 to 3, the channel starts at bit 4 and the status at bit 7.
             // The channel must stay below 8 or it overlaps the status. The default channel 1 alone
             // gives 0x10.
-            string aux6 = ((triggerAutomatico ? 1 : 0) | (triggerPulso ? 2 : 0) | (triggerDescida ? 4 : 0) | (triggerMenor ? 8 : 0) | triggerCanalSelecionado << 4 | triggerStatus << 7).ToHexString(maxCaracteres: 4);
+            string trigger = ((triggerAutomatico ? 1 : 0) | (triggerPulso ? 2 : 0) | (triggerDescida ? 4 : 0) | (triggerMenor ? 8 : 0) | triggerCanalSelecionado << 4 | triggerStatus << 7).ToHexString(maxCaracteres: 4);
 
-            string aux7 = tensaoTrigger.ToHexString(maxCaracteres: 8);
+            string tensao = tensaoTrigger.ToHexString(maxCaracteres: 8);
 
-            string aux8 = lengthTrigger.ToHexString(maxCaracteres: 8);
-            string aux9 = numeroTelas.ToHexString(maxCaracteres: 2);
+            string comprimento = lengthTrigger.ToHexString(maxCaracteres: 8);
+            string telas = numeroTelas.ToHexString(maxCaracteres: 2);
 
             // The final field is the size of the samples that follow (none with a reply to a command).
-            return $"01~{aux1}~{aux2}~{aux3}~{aux4}~{aux5}~{aux6}~{aux7}~{aux8}~{aux9}~{tamanhoBin.ToHexString(maxCaracteres: 8)}~";
+            return $"01~{estado}~{escalaTempo}~{posicaoTempo}~{statusCanais}~{escalasCanais}~{trigger}~{tensao}~{comprimento}~{telas}~{tamanhoBin.ToHexString(maxCaracteres: 8)}~";
         }
 
         /// <summary>

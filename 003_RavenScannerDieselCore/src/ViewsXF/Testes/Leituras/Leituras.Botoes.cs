@@ -9,51 +9,51 @@ namespace Raven.ScannerDiesel.Core.ViewsXF.Testes.Leituras {
     public partial class Leituras : LeiturasViewBase, ILeiturasView {
         
         private static View CriarBotoesLeituras() {
-            StackLayout __rootStackLayout = new StackLayout {
+            StackLayout botoes = new StackLayout {
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 5d
             };
 
-            SimpleButton SimpleButton = new SimpleButton {
+            SimpleButton btnLeiturasSelecionadas = new SimpleButton {
                 WidthRequest = 200d,
                 HeightRequest = 50d
             };
-            SimpleButton.Text = Texto("leituras_leiturasSelecionadas");
+            btnLeiturasSelecionadas.Text = Texto("leituras_leiturasSelecionadas");
             // TemplateBinding resolves against the templated parent, so these commands and flag
             // bind only when this row sits inside a ControlTemplate whose parent has a
             // BindingContext.
-            SimpleButton.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.LeiturasSelecionadasCommand"));
+            btnLeiturasSelecionadas.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.LeiturasSelecionadasCommand"));
             // Hidden but still added and bound; an invisible child takes no space in the row.
-            SimpleButton.IsVisible = false;
-            __rootStackLayout.Children.Add(SimpleButton);
+            btnLeiturasSelecionadas.IsVisible = false;
+            botoes.Children.Add(btnLeiturasSelecionadas);
 
-            SimpleButton SimpleButton1 = new SimpleButton {
+            SimpleButton btnFavoritas = new SimpleButton {
                 WidthRequest = 200d,
                 HeightRequest = 50d
             };
-            SimpleButton1.Text = Texto("leituras_exibirFavoritas");
-            SimpleButton1.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.LeiturasFavoritasCommand"));
-            DataTrigger DataTrigger = new DataTrigger(typeof(SimpleButton));
-            DataTrigger.Binding = new TemplateBinding("BindingContext.ExibindoLeiturasFavoritas");
+            btnFavoritas.Text = Texto("leituras_exibirFavoritas");
+            btnFavoritas.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.LeiturasFavoritasCommand"));
+            DataTrigger gatilhoFavoritas = new DataTrigger(typeof(SimpleButton));
+            gatilhoFavoritas.Binding = new TemplateBinding("BindingContext.ExibindoLeiturasFavoritas");
             // While ExibindoLeiturasFavoritas matches, the label offers show-all; once it stops
             // matching, the trigger restores the show-favourites text set above.
-            DataTrigger.Value = "True";
-            Setter Setter = new Setter();
-            Setter.Property = SimpleButton.TextProperty;
-            Setter.Value = Texto("leituras_exibirTodas");
-            DataTrigger.Setters.Add(Setter);
-            SimpleButton1.Triggers.Add(DataTrigger);
-            __rootStackLayout.Children.Add(SimpleButton1);
+            gatilhoFavoritas.Value = "True";
+            Setter textoTodas = new Setter();
+            textoTodas.Property = SimpleButton.TextProperty;
+            textoTodas.Value = Texto("leituras_exibirTodas");
+            gatilhoFavoritas.Setters.Add(textoTodas);
+            btnFavoritas.Triggers.Add(gatilhoFavoritas);
+            botoes.Children.Add(btnFavoritas);
 
-            SimpleButton SimpleButton2 = new SimpleButton {
+            SimpleButton btnGraficos = new SimpleButton {
                 WidthRequest = 200d,
                 HeightRequest = 50d
             };
-            SimpleButton2.Text = Texto("leituras_visualizarGraficos");
-            SimpleButton2.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.VisualizarGraficosCommand"));
-            __rootStackLayout.Children.Add(SimpleButton2);
+            btnGraficos.Text = Texto("leituras_visualizarGraficos");
+            btnGraficos.SetBinding(SimpleButton.CommandProperty, new TemplateBinding("BindingContext.VisualizarGraficosCommand"));
+            botoes.Children.Add(btnGraficos);
 
-            return __rootStackLayout;
+            return botoes;
         }
 
         private static string Texto(string chave) {
