@@ -561,8 +561,7 @@ namespace Raven.ScannerDiesel.Core
             float periodo = CalculaMedidaPeriodo(valores, tempoEscala, posicaoTempo);
             // A period of 0, meaning no cycle was found, gives positive infinity rather than an
             // exception.
-            float resultado = 1 / (periodo / 1000000);
-            return resultado;
+            return 1 / (periodo / 1000000);
         }
 
         /// <summary>

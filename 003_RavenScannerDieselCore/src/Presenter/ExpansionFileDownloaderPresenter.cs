@@ -204,8 +204,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
 			cts = new CancellationTokenSource();
 			Progresso = 0;
 			await ShowView();
-			var result = await tcs.Task;
-			return result;
+			return await tcs.Task;
 		}
 	}	
 }

@@ -65,8 +65,7 @@ namespace Raven.ScannerDiesel.Core.Services
                 // All records with the matching identifier are joined with commas in list order,
                 // and a null Dados counts as empty text; for example "A", null, "B" gives "A,,B".
                 // If no record matches, the result is empty text, not null.
-                var d = DadosECU.Where(c => c.Identificacao == id).Select(c => c.Dados ?? "").Aggregate("", (c, n) => c + (c == "" ? "" : ",") + n);
-                return d;
+                return DadosECU.Where(c => c.Identificacao == id).Select(c => c.Dados ?? "").Aggregate("", (c, n) => c + (c == "" ? "" : ",") + n);
             }
             catch 
             {

@@ -3,6 +3,7 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Raven.ScannerDiesel.Core.Model.Osciloscopio;
 using Raven.ScannerDiesel.Core.Simulador.Osciloscopio;
 using Java.Nio;
 
@@ -141,7 +142,7 @@ namespace Raven.ScannerDiesel.Core.Simulador {
         /// level out.
         /// </summary>
         private byte[] Amostras() {
-            var pontos = numeroTelas * 800;
+            var pontos = numeroTelas * DadosOsciloscopio.PontosHorizontal;
             var ativos = Enumerable.Range(0, 3).Where(c => canais[c].EscalaTensao > 0).ToArray();
             var dados = new byte[ativos.Length * pontos * 2];
             var passo = OsciloscopioUtil.temposValor[escalaHorizontal - 1] / 100.0;

@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
-using Xamarin.Forms.Xaml;
-
 namespace Raven.ScannerDiesel.Core.ViewsXF.Osciloscopio {
     public partial class OscDialogoEscalaTempo: XFDialogBase, IOscDialogoEscalaTempoView {
     

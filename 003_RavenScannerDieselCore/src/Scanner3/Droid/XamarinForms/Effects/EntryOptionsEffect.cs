@@ -162,7 +162,7 @@ namespace Scanner3.Droid.XamarinForms.Effects
                     // Adds a space and every distinct mask char except 'A'. For example,
                     // "0123456789" with mask "AA-A.A" becomes "0123456789 -.". A null AllowedChars
                     // plus a non-empty mask limits input to those mask chars.
-                    allowedChars += mask.ToCharArray().Where(c => c != 'A').Distinct().Aggregate((string)" ", (c, n) => c + n.ToString());
+                    allowedChars += mask.ToCharArray().Where(c => c != 'A').Distinct().Aggregate(" ", (c, n) => c + n.ToString());
                 }
             }
 
