@@ -1,4 +1,4 @@
-// Stand-in for the ORM's mapping attributes, written from the persistent classes in 003 and from 001.
+// Stand-in for the ORM's mapping attributes, written from the persistent classes in RavenScannerDieselCore and from DevExpress.Xpo.
 using System;
 
 namespace DevExpress.Xpo

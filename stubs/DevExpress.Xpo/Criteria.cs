@@ -1,4 +1,4 @@
-// Stand-in for the ORM's criteria object model, written from its callers in 001, 002 and 003.
+// Stand-in for the ORM's criteria object model, written from its callers in DevExpress.Xpo, DevExpress.Xpo.Extensions and RavenScannerDieselCore.
 using System;
 using System.Collections;
 using System.Collections.Generic;

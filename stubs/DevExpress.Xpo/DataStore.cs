@@ -1,4 +1,4 @@
-// Stand-in for the ORM's SQL data store (SQLite over an ADO.NET connection), written from 002's provider and AndroidDatabase.
+// Stand-in for the ORM's SQL data store (SQLite over an ADO.NET connection), written from DevExpress.Xpo.Extensions' provider and AndroidDatabase.
 using System;
 using System.Collections.Generic;
 using System.Data;

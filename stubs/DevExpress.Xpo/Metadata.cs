@@ -1,4 +1,4 @@
-// Stand-in for the ORM's metadata (class and member infos read by reflection), written from the callers in 001, 002 and 003.
+// Stand-in for the ORM's metadata (class and member infos read by reflection), written from the callers in DevExpress.Xpo, DevExpress.Xpo.Extensions and RavenScannerDieselCore.
 using System;
 using System.Collections;
 using System.Collections.Generic;

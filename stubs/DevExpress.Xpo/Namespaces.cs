@@ -1,4 +1,4 @@
-// Stand-in for ORM pieces that 001 names: helper registrations, resource strings and namespaces its callers import.
+// Stand-in for ORM pieces that DevExpress.Xpo's files name: helper registrations, resource strings and namespaces its callers import.
 using System;
 using DevExpress.Xpo.Metadata;
 
