@@ -427,10 +427,12 @@ namespace Tests.Osciloscopio
             Assert.False(teste.DadosCanal1.MudaAcoplamento);
             Assert.True(host.RunUntil(() => !teste.DadosOsciloscopio.RunStop));
 
-            // Restarted, the test has no raw values until its next analysis: recalculating the cylinders meanwhile
-            // does nothing.
+            // The fine adjustment draws the cylinders' markers (their handle image is missing here). Restarted, the test
+            // has no raw values until its next analysis: recalculating the cylinders meanwhile does nothing.
             Assert.True(host.RunUntil(() => teste.ExibirReiniciar));
             var antes = log.Linhas().Count;
+            Tocar("oscGuiaTesteCompMotorAjusteFino");
+            Assert.True(teste.EditarTeste);
             Executar(() =>
             {
                 teste.ReiniciarCommand.Execute(null);
