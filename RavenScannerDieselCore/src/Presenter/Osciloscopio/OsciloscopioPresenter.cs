@@ -813,7 +813,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
         {
             if (MedidasSelecionadasCanal.Count > 0)
             {
-                foreach (var medida in MedidasSelecionadasCanal)
+                // A copy: the screen's start fills the list on the UI thread while frames already arrive.
+                foreach (var medida in MedidasSelecionadasCanal.ToList())
                 {
                     medida.Valor = CalculaMedidasSelecionada(DadosCanais[medida.Canal - 1], medida.Medida);
                 }
