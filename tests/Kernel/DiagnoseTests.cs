@@ -40,22 +40,6 @@ namespace Tests.Kernel
 
         private void ConectarEDC07() => Conectar("Volkswagen", "Constellation 24.250 MWM 6 cil.", "Injeção Eletrônica - VW EDC07 6 cil.");
 
-        /// <summary>
-        /// Touches the first item named botao that follows the text (the button of that text's row).
-        /// </summary>
-        private void TocarNaLinha(string texto, string botao)
-        {
-            PageItem item = null;
-            host.RunUntil(() =>
-            {
-                var itens = PageText.Items(host.Page);
-                item = itens.Skip(itens.FindIndex(i => i.Text == texto) + 1).FirstOrDefault(i => i.Text == botao && i.Tap != null);
-                return itens.Any(i => i.Text == texto) && item != null;
-            });
-            Assert.True(item != null, $"{botao} after {texto} not shown in\n" + PageText.Render(host.Page));
-            item.Tap();
-        }
-
         [Fact]
         public void Falhas_LidasComFreezeFrameEApagadas()
         {
@@ -130,15 +114,6 @@ namespace Tests.Kernel
             TocarNaLinha(bomba, "atuador_ativar");
             TocarNaLinha(bomba, "atuador_desativar");
             TocarNaLinha(bomba, "atuador_ativar");
-        }
-
-        private void IniciarAjuste(string nomeEnum) => IniciarAjuste(Dados.Instance.EnumAjustes[nomeEnum]);
-
-        private void IniciarAjuste(int id)
-        {
-            TocarNaLinha("scanner_ajustes_descricao_" + id, "avancado_iniciar");
-            Ver("IniciarAjuste");
-            Tocar("continuar");
         }
 
         private void Concluido(string texto)

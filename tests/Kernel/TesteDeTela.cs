@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using Raven.ScannerDiesel.Core;
@@ -8,6 +9,7 @@ using Raven.ScannerDiesel.Core.Services;
 using Raven.ScannerDiesel.Core.Simulador;
 using Tests.Orm;
 using Xunit;
+using Dados = Raven.ScannerDiesel.Core.Kernel.Dados;
 
 namespace Tests.Kernel
 {
@@ -92,6 +94,31 @@ namespace Tests.Kernel
                 Assert.Null(host.Tap(chave));
                 AguardarResposta();
             }
+        }
+
+        /// <summary>
+        /// Touches the first item named botao that follows the text (the button of that text's row).
+        /// </summary>
+        protected void TocarNaLinha(string texto, string botao)
+        {
+            PageItem item = null;
+            host.RunUntil(() =>
+            {
+                var itens = PageText.Items(host.Page);
+                item = itens.Skip(itens.FindIndex(i => i.Text == texto) + 1).FirstOrDefault(i => i.Text == botao && i.Tap != null);
+                return itens.Any(i => i.Text == texto) && item != null;
+            });
+            Assert.True(item != null, $"{botao} after {texto} not shown in\n" + PageText.Render(host.Page));
+            item.Tap();
+        }
+
+        protected void IniciarAjuste(string nomeEnum) => IniciarAjuste(Dados.Instance.EnumAjustes[nomeEnum]);
+
+        protected void IniciarAjuste(int id)
+        {
+            TocarNaLinha("scanner_ajustes_descricao_" + id, "avancado_iniciar");
+            Ver("IniciarAjuste");
+            Tocar("continuar");
         }
     }
 }

@@ -283,6 +283,8 @@ namespace Tests.Osciloscopio
             Tocar("oscReferenciaAbrir");
             Ver("oscRunStop", "oscReferenciaRef1");
             Assert.True(osc.ExibirRef1);
+            // The cursor's Ref1 origin reads the trace just loaded.
+            Assert.True(osc.DadosCanalRef1.OnOff);
 
             Tocar("oscReferenciaAutor");
             VerTela("OscDialogoReferenciaAutor");

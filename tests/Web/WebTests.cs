@@ -13,7 +13,9 @@ using Raven.ScannerDiesel.Core;
 using Raven.ScannerDiesel.Core.Presenter;
 using Raven.ScannerDiesel.Core.Presenter.AtualizacaoLiberacao;
 using Raven.ScannerDiesel.Core.Presenter.Configuracoes;
+using Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas;
 using Raven.ScannerDiesel.Core.Services;
+using Raven.ScannerDiesel.Core.Simulador;
 using Raven.ScannerDiesel.Dados.Estatisticas;
 using Tests.Kernel;
 using Tests.Orm;
@@ -264,7 +266,7 @@ namespace Tests.Web
         }
 
         [Fact]
-        public void SecurityGateway_LoginAutoAuthNaTelaNoLoginAutoAuthENoFirewallDoSimulador_Recusados()
+        public void SecurityGateway_LoginAutoAuthNaTelaNoLoginAutoAuthNoFirewallENoAjusteDoSimulador_Recusados()
         {
             IniciarServidor();
             Iniciar();
@@ -298,6 +300,24 @@ namespace Tests.Web
             // Refused: the unlock is cancelled, which the simulator's gateway takes as the end of it.
             Tocar("ok");
             Ver("menuTestes_leituras");
+
+            // The gateway's adjustment asks on its own screen: the name typed there, left unsaved, is the one that signs
+            // in. The simulator's AutoAuth script starts it; its gateway id is no hex, so the test sends the gateway's
+            // line as the scanner would.
+            typeof(Aplicativo).GetProperty("DebugMode").SetValue(Aplicativo.Instance, false);
+            Tocar("voltar");
+            ModoSimulador();
+            Tocar("menu_testar", "Fiat", "continuar", "Palio 1.4 8V Flex", "continuar", "conectar_IniciarTeste", "menuTestes_avancado");
+            IniciarAjuste(Dados.Instance.EnumAjustes.Values.Max() + 1);
+            var scanner = (SimuladorBluetooth)Aplicativo.Instance.GetService<BluetoothService>();
+            Executar(() => scanner.ComandoRecebido("Ajuste", "[SGW]L_00112233_TF1160301J1763039_988675126MKK70939__TF1160301J1763039_04"));
+            var autoAuth = Aplicativo.Instance.GetPresenter<AutoAuthPresenter>();
+            Assert.True(host.RunUntil(() => autoAuth.Usuario == "oficina"), PageText.Render(host.Page));
+            Executar(() => autoAuth.Usuario = "mecanico");
+            Tocar("continuar");
+            Assert.True(Esperar(() => Recebido("POST /api/autoauth/login {\"username\":\"mecanico\",\"password\":\"senha\"")), saida.ToString());
+            Assert.Equal("oficina", settings.AutoAuth_Usuario);
+            Tocar("ok", "cancelar", "sim");
         }
     }
 }

@@ -404,7 +404,7 @@ namespace Raven.ScannerDiesel.Core.Presenter
                 bool erroCorrompido = false;
                 int blocoAtual = 0;
                 bool mensagemInstalando = false;
-                while (!finalizado)
+                while (!finalizado && bt.ModoOperacao != ModoOperacao.Desconectado)
                 {
                     // After 7 seconds with no block sent, the scanner is taken to be installing,
                     // so the text changes and the bar turns indeterminate; mensagemInstalando

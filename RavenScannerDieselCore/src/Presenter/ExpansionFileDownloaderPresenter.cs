@@ -132,7 +132,10 @@ namespace Raven.ScannerDiesel.Core.Presenter
 				toDownload.Add(arquivos.Value[0]);
 				toDownloadSizes.Add(tamanhos.Value[0]);
 				destFiles.Add(src.FullName);
-				if (src.Exists) 
+				// A file longer than expected is not a partial download; it is fetched again.
+				if (src.Exists && src.Length > tamanhos.Value [0])
+					src.Delete();
+				else if (src.Exists) 
 					currentDownloadSize += (int)src.Length;
 			}
 
@@ -141,7 +144,10 @@ namespace Raven.ScannerDiesel.Core.Presenter
 				toDownload.Add(arquivos.Value [1]);
 				toDownloadSizes.Add(tamanhos.Value[1]);
 				destFiles.Add(dst.FullName);
-				if (dst.Exists) 
+				// A file longer than expected is not a partial download; it is fetched again.
+				if (dst.Exists && dst.Length > tamanhos.Value [1])
+					dst.Delete();
+				else if (dst.Exists) 
 					currentDownloadSize += (int)dst.Length;
 			}
 

@@ -442,7 +442,7 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
             DadosCanalRef1 = new DadosReferencia();
             DadosCanalRef2 = new DadosReferencia();
             DadosCanalRef3 = new DadosReferencia();
-            DadosReferencias = new DadosReferencia[] { new DadosReferencia(), new DadosReferencia(), new DadosReferencia()};
+            DadosReferencias = new DadosReferencia[] { (DadosReferencia)DadosCanalRef1, (DadosReferencia)DadosCanalRef2, (DadosReferencia)DadosCanalRef3 };
             Referencia = new Referencia();
             DadosCursor = new DadosCursor();
             MedidasSelecionadasCanal = new List<OsciloscopioMedidasCanal>();

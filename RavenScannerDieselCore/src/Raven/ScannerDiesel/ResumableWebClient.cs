@@ -258,15 +258,15 @@ namespace Raven.ScannerDiesel
         }
 
         /// <summary>
-        /// Handlers run before running is reset, so a handler that starts a new download on this
-        /// instance gets InvalidOperationException.
+        /// Running is reset before the handlers run, so a handler, or a task continuation that runs
+        /// inline, can start the next download on this instance.
         /// </summary>
         private void RaiseDownloadDataCompleted(Stream data, Exception ex, bool cancelled, object userToken)
         {
+            this.running = false;
+
             if (this.DownloadDataCompleted != null)
                 this.DownloadDataCompleted(this, new ResumableDownloadDataCompletedEventArgs(data, ex, cancelled, userToken));
-
-            this.running = false;
         }
 
         private void RaiseDownloadProgressChanged(long bytesReceived, long totalBytesToReceive, object userToken)

@@ -69,6 +69,12 @@ namespace Raven.ScannerDiesel.Core.Services.Bluetooth
                 iniciado = await bt.Protocolo.IniciarAjusteAsync(Dados.Instance.EnumAjustes["Ajuste_FreezeFrameData"]);
             }
 
+            // Any other refusal leaves no adjustment running, so no final status would come.
+            if (iniciado != IniciarAjusteResult.Ok)
+            {
+                return null;
+            }
+
             // Cancelling completes the wait with null. The token check after the wait then returns
             // null instead of partial data.
             cancellationFreezeFrame.Register(() => tcs.TrySetResult(null));

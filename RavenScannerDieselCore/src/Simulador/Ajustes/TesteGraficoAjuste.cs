@@ -157,5 +157,11 @@ namespace Raven.ScannerDiesel.Core.Simulador.Ajustes
 
             return false;
         }
+
+        public override void Cancelar()
+        {
+            timer.Stop();
+            base.Cancelar();
+        }
     }
 }

@@ -60,12 +60,14 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
             await this.Aplicativo.GetPresenter<MessagePresenter>().ShowAguarde();
             var sett = this.Aplicativo.GetService<SettingsService>();
             // Credentials are stored only when the user opts in. Otherwise the previously stored
-            // ones stay as they are.
+            // ones stay as they are; the login uses the typed ones either way.
             if (SalvarUsuarioSenha)
             {
                 sett.AutoAuth_Senha = Senha;
                 sett.AutoAuth_Usuario = Usuario;
             }
+            ((Services.Bluetooth.AutoAuth)firewall).Usuario = Usuario;
+            ((Services.Bluetooth.AutoAuth)firewall).Senha = Senha;
             await DesbloquearFirewall();
         }
 

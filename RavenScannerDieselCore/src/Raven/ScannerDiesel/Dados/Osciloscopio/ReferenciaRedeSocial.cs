@@ -4,8 +4,8 @@ using DevExpress.Data.Filtering;
 namespace Raven.ScannerDiesel.Dados.Osciloscopio
 {
     /// <summary>
-    /// Like flag for a reference waveform. It declares no Key property, so XPO's own defaults
-    /// decide how the record is identified.
+    /// Like flag for a reference waveform, one record for each reference: the reference's id is
+    /// its key.
     /// </summary>
     [FieldsFile("Fields", ConditionalSymbol = "!EDITOR_SCANNER_DIESEL")]
     [UserData]
@@ -18,6 +18,7 @@ namespace Raven.ScannerDiesel.Dados.Osciloscopio
         /// Holds the reference's id as a plain int, not an XPO association. Deleting the Referencia
         /// leaves this record in place.
         /// </summary>
+        [Key]
         public int Referencia
         {
             get { return _Referencia; }
