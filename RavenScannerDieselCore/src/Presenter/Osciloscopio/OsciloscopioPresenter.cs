@@ -2257,6 +2257,8 @@ namespace Raven.ScannerDiesel.Core.Presenter.Osciloscopio {
                         }
                         else if (objPerfilOnline.Value.Foto != null)
                         {
+                            // Kept where the profile dialog keeps the photo it saves.
+                            caminhoFotoLocal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "foto_perfil.jpg");
                             File.WriteAllBytes(caminhoFotoLocal, objPerfilOnline.Value.Foto);
                         }
                         objPerfilOnline.Value.CaminhoFoto = caminhoFotoLocal;
