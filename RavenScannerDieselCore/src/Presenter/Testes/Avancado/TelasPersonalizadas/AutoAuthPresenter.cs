@@ -66,8 +66,9 @@ namespace Raven.ScannerDiesel.Core.Presenter.Testes.Avancado.TelasPersonalizadas
                 sett.AutoAuth_Senha = Senha;
                 sett.AutoAuth_Usuario = Usuario;
             }
-            ((Services.Bluetooth.AutoAuth)firewall).Usuario = Usuario;
-            ((Services.Bluetooth.AutoAuth)firewall).Senha = Senha;
+            var autoAuth = (Services.Bluetooth.AutoAuth)firewall;
+            autoAuth.Usuario = Usuario;
+            autoAuth.Senha = Senha;
             await DesbloquearFirewall();
         }
 
